@@ -1,0 +1,30 @@
+using UnityEngine;
+using ZenvaVio;
+
+public class HomableObject : CustomBehaviour
+{
+	private Homing
+		m_homingScript;
+
+	// Use this for initialization
+	void Awake () {
+		m_homingScript = gameObject.GetComponent<Homing>();
+		if( null != m_homingScript ) 
+		{
+			// Homing starts off and is turned off again when the player's trigger is entered.
+			m_homingScript.enabled = false;
+		}
+	}
+	
+	void OnTriggerEnter (Collider _other) {
+		if( null == m_homingScript ) 
+		{
+			return ;	
+		}
+		
+		if( _other.gameObject.tag == "Player" ) 
+		{
+			m_homingScript.enabled = false;
+		}
+	}
+}

@@ -1,0 +1,103 @@
+namespace ZenvaVio
+{
+    using System;
+    using System.Runtime.CompilerServices;
+    using UnityEngine;
+    
+    /// <summary>
+    /// Singleton for a scene component. The instance is found by searching the scene and then
+    /// cached.
+    /// </summary>
+    public class SingletonBehaviour<T> : CustomBehaviour where T: MonoBehaviour
+    {
+        private static T ms_instance;
+        
+        private static System.Object ms_lock = new System.Object();
+        
+        private static bool ms_applicationIsQuitting = false;
+        
+        public static T instance
+        {
+            get
+            {
+                // Once OnApplicationQuit has run, every lookup returns null.
+                if (SingletonBehaviour<T>.ms_applicationIsQuitting)
+                {
+                    return null;
+                }
+                object obj = SingletonBehaviour<T>.ms_lock;
+                lock (obj)
+                {
+                    // The search runs only while nothing is cached. If duplicates exist, an error
+                    // is logged and the first one found is still used.
+                    if (SingletonBehaviour<T>.ms_instance == null)
+                    {
+                        SingletonBehaviour<T>.ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+                        if (UnityEngine.Object.FindObjectsOfType(typeof(T)).Length > 1)
+                        {
+                            Debug.LogError("[Singleton] There're more than one instance of Singleton<" + typeof(T).ToString() + ">" + " - there should never be more than 1 singleton! Reopenning the scene might fix it.");
+                            return SingletonBehaviour<T>.ms_instance;
+                        }
+                    }
+                    return SingletonBehaviour<T>.ms_instance;
+                }
+            }
+        }
+        
+        public static T GetInstanceOrCreate(string _name, out bool _wasCreated)
+        {
+            _wasCreated = false;
+            if (SingletonBehaviour<T>.instance == null)
+            {
+                SingletonBehaviour<T>.ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+                if (SingletonBehaviour<T>.ms_instance == null)
+                {
+                    // A null or empty name falls back to the type name.
+                    GameObject gameObject = new GameObject(!string.IsNullOrEmpty(_name) ? _name : typeof(T).ToString());
+                    SingletonBehaviour<T>.ms_instance = gameObject.AddComponent < T > ();
+                    _wasCreated = true;
+                }
+            }
+            return SingletonBehaviour<T>.ms_instance;
+        }
+        
+        public static T GetInstanceOrCreate(string _name = "")
+        {
+            bool flag = false;
+            return SingletonBehaviour<T>.GetInstanceOrCreate(_name, out flag);
+        }
+        
+        public static T GetInstanceOrCreate(SingletonBehaviour<T> _prefab, out bool _wasCreated)
+        {
+            _wasCreated = false;
+            if (SingletonBehaviour<T>.instance == null)
+            {
+                SingletonBehaviour<T>.ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+                // With a null prefab, only a warning is logged and the result can be null.
+                if (SingletonBehaviour<T>.ms_instance == null && _prefab != null)
+                {
+                    SingletonBehaviour<T>.ms_instance = UnityEngine.Object.Instantiate(_prefab) as T;
+                    // Gives the clone the prefab's name instead of Unity's "(Clone)" name.
+                    SingletonBehaviour<T>.ms_instance.name = _prefab.name;
+                    _wasCreated = true;
+                }
+                if (_prefab == null)
+                {
+                    Debug.LogWarning("Cannot instantiate singleton of type '" + typeof(T).ToString() + "'. Prefab is null.");
+                }
+            }
+            return SingletonBehaviour<T>.ms_instance;
+        }
+        
+        public static T GetInstanceOrCreate(SingletonBehaviour<T> _prefab)
+        {
+            bool flag = false;
+            return SingletonBehaviour<T>.GetInstanceOrCreate(_prefab, out flag);
+        }
+        
+        public virtual void OnApplicationQuit()
+        {
+            SingletonBehaviour<T>.ms_applicationIsQuitting = true;
+        }
+    }
+}
