@@ -1,7 +1,6 @@
 using System;
 using ZenvaVio;
 using UnityEngine;
-using SimpleJSON;
 
 [Serializable]
 public class Achievement 

@@ -44,7 +44,7 @@ public class ExitPopup : Popup
 	/// <summary>
 	/// The back button toggles: it shows the popup when hidden and cancels it when shown.
 	/// </summary>
-	public void OnBackButtonPressed()
+	public override void OnBackButtonPressed()
 	{
 		if (true == m_isHidden)
 		{

@@ -58,17 +58,17 @@ public class GamePlayUI : CustomBehaviour
 	}
 	
 	/// <summary>
-	/// Leaving the menu hides the widgets and returning shows them; going from MENU to MENU runs
+	/// Leaving play hides the HUD widgets and returning shows them; going from PLAY to PLAY runs
 	/// both, so the widgets end up visible.
 	/// </summary>
 	protected virtual void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
 	{
-		if (_prev == GamePlayAttribute.GameState.MENU)
+		if (_prev == GamePlayAttribute.GameState.PLAY)
 		{
 			MakeVisible(false);
 		}
 		
-		if (_next == GamePlayAttribute.GameState.MENU)
+		if (_next == GamePlayAttribute.GameState.PLAY)
 		{
 			MakeVisible(true);
 		}

@@ -19,7 +19,7 @@ public class ItemAchievement : AchievementLogic
 	void OnLevelWasLoaded(int _scene)
 	{
 		Global.Scene currentScene = (Global.Scene)_scene;
-		if( currentScene == Global.Scene.GAMEPLAY || currentScene == Global.Scene.ENDLESS_GAMEPLAY)
+		if( currentScene == Global.Scene.GAMEPLAY || currentScene == Global.Scene.GAMEPLAY)
 		{
 			// Gameplay scenes bring a fresh item manager, so the handlers are attached again.
 			Init();

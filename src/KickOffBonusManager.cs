@@ -171,7 +171,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
         }
         
         GamePlayAttribute _gameData = GamePlayAttribute.instance;
-        if (GamePlayAttribute.GameState.RUNNING == _gameData.gameState)
+        if (GamePlayAttribute.GameState.PLAY == _gameData.gameState)
         {
             InitPlayerRank();
             
@@ -186,7 +186,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     
     void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
     {
-        if (GamePlayAttribute.GameState.NONE == _prev && GamePlayAttribute.GameState.RUNNING == _next)
+        if (GamePlayAttribute.GameState.NONE == _prev && GamePlayAttribute.GameState.PLAY == _next)
         {
             InitPlayerRank();
         }

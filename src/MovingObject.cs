@@ -25,7 +25,7 @@ public class MovingObject : CustomBehaviour
 
 	void FixedUpdate () 
 	{
-		if(m_bStart && GamePlayState.Playing == GamePlayAttribute.instance.gameState) 
+		if(m_bStart && GamePlayAttribute.GameState.PLAY == GamePlayAttribute.instance.gameState) 
 		{
 			Vector3 position = cachedTransform.position;
 			// Movement is scaled by the gameplay time scale so slow-down effects also slow
@@ -38,7 +38,7 @@ public class MovingObject : CustomBehaviour
 	void Update() 
 	{
 		if(!m_bStart && null != mainCameraTransform 
-						&& GamePlayState.Playing == GamePlayAttribute.instance.gameState)
+						&& GamePlayAttribute.GameState.PLAY == GamePlayAttribute.instance.gameState)
 		{			
 			// Movement starts once the object is within m_startDistance ahead of the camera follow
 			// target.

@@ -117,6 +117,8 @@ public class PlayerInfo : ParseObject
 		HideFromGlobal = other.HideFromGlobal;
 	}
 
+	public bool HasSameId(PlayerInfo other) { return !string.IsNullOrEmpty(ObjectId) && ObjectId == other.ObjectId; }
+
 	public PlayerInfo Clone() {
 		return new PlayerInfo()
 		{

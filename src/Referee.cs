@@ -260,7 +260,7 @@ public class Referee : GameCharacter {
 
 	protected void OnPlayerCollide(Obstacle.CollisionResult _result) {
 		switch(_result) {
-		case Obstacle.CollisionResult.PLAYER_MISSED:
+		case Obstacle.CollisionResult.GRAZE:
 		case Obstacle.CollisionResult.PLAYER_HIT:
 			// Any obstacle result during a retreat brings the referee back; on a hit it first
 			// jumps to the player's lane.

@@ -107,7 +107,7 @@ public class ResultPopup : GamePlayPopup
 			m_character = Instantiate(m_characterPrefab) as PopupCharacter;
 		}
 		
-		if(null == Singleton<Localization>.instance) {
+		if(null == Localization.instance) {
 			Instantiate(m_localizationPrefab);
 		}
 		

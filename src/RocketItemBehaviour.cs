@@ -116,7 +116,7 @@ public class RocketItemBehaviour : ItemBehaviour {
             Timer t_timer = null;
 
             // Landing protection only applies if the game is still running.
-            if(GamePlayAttribute.GameState.RUNNING == m_gameData.gameState) {
+            if(GamePlayAttribute.GameState.PLAY == m_gameData.gameState) {
                 t_timer = Timer.GetTimer("Invincible Timer");
                 t_timer.onFinishCallback += OnInvincibleTimeEnd;
                 t_timer.CountDown(m_landingInvincibleTime);

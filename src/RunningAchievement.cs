@@ -27,7 +27,7 @@ public class RunningAchievement : AchievementLogic
 		}
 
 		SingletonBehaviour<GamePlayAttribute>.instance.onStateChange += OnGameStateChange;
-		if ( SingletonBehaviour<GamePlayAttribute>.instance.gameState != GamePlayAttribute.GameState.PLAYING ) {
+		if ( SingletonBehaviour<GamePlayAttribute>.instance.gameState != GamePlayAttribute.GameState.PLAY ) {
 			// Stays off until the state change handler sees PLAYING.
 			enabled = false;
 		}
@@ -36,7 +36,7 @@ public class RunningAchievement : AchievementLogic
 	protected void OnLevelWasLoaded(int _scene)
 	{
 		Global.Scene currentScene = (Global.Scene)Application.loadedLevel;
-		if( currentScene == Global.Scene.GAMEPLAY || currentScene == Global.Scene.ENDLESS_GAMEPLAY)
+		if( currentScene == Global.Scene.GAMEPLAY || currentScene == Global.Scene.GAMEPLAY)
 		{
 			// Start is run again so the new scene's GamePlayAttribute is subscribed.
 			this.StartCoroutine(Start());
@@ -47,7 +47,7 @@ public class RunningAchievement : AchievementLogic
 
 	protected void OnGameStateChange(GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
 	{
-		if ( _next == GamePlayAttribute.GameState.PLAYING ) {
+		if ( _next == GamePlayAttribute.GameState.PLAY ) {
 			if ( _prev == GamePlayAttribute.GameState.NONE ) {
 				// Only a run starting from NONE takes a new baseline; resuming from another state
 				// keeps the first one so distance is not counted twice.
