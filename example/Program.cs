@@ -15,6 +15,7 @@ static class Program
   type NAME TEXT      type TEXT into the input field NAME and submit it
   gui LABEL           press the OnGUI button labelled LABEL (test scenes)
   load SCENE          load a scene by name (test scenes)
+  phone share true|false     the phone answers the share sheet
   pause | resume      the phone sends the app to the background / brings it back
   show                print the loaded scenes, the game state and what the screen shows
   restart | quit      end the program (and start it again)";
@@ -24,7 +25,7 @@ static class Program
 		Debug.log = Environment.GetEnvironmentVariable("GAME_LOG") == "1" ? Console.Error : null;
 		EngineHost.Boot();
 		EngineHost.Step();
-		Console.WriteLine("Started: scene " + Application.loadedLevelName + ". Type 'help' for the commands.");
+		Console.WriteLine("Started: " + string.Join(", ", EngineHost.loadedScenes) + ". Type 'help' for the commands.");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -68,11 +69,17 @@ static class Program
 				EngineHost.Step();
 				break;
 			case "gui": GUILayout.Press(string.Join(" ", w.Skip(1))); EngineHost.Step(); break;
-			case "load": Application.LoadLevel(w[1]); EngineHost.Step(); break;
+			case "load": Application.LoadLevel(w[1]); EngineHost.Step(3); break;
+			case "phone":
+				// The phone answers a share sheet by UnitySendMessage to the SocialManager object.
+				SocialManager social = UnityEngine.Object.FindObjectOfType<SocialManager>();
+				if (social != null && w.Length > 2 && w[1] == "share") social.gameObject.SendMessage("OnAndroidShareResult", w[2]);
+				EngineHost.Step();
+				break;
 			case "pause": EngineHost.SendApplicationPause(true); break;
 			case "resume": EngineHost.SendApplicationPause(false); EngineHost.Step(); break;
 			case "show": Show(); break;
-			case "restart": EngineHost.Restart(); EngineHost.Step(); Console.WriteLine("Restarted: scene " + Application.loadedLevelName); break;
+			case "restart": EngineHost.Restart(); EngineHost.Step(); Console.WriteLine("Restarted: " + string.Join(", ", EngineHost.loadedScenes)); break;
 			case "quit": return false;
 			default: Console.WriteLine("unknown command; type 'help'"); break;
 		}
@@ -83,8 +90,9 @@ static class Program
 
 	static GameObject Find(string name)
 	{
-		return EngineHost.AllObjects().FirstOrDefault(g => g.name == name && g.GetComponent<UIButton>() != null)
-			?? EngineHost.AllObjects().FirstOrDefault(g => g.name == name);
+		GameObject[] named = EngineHost.AllObjects().Where(g => g.name == name).ToArray();
+		return named.FirstOrDefault(g => g.GetComponent<UIButton>() != null && g.GetComponent<UIButton>().isEnabled)
+			?? named.FirstOrDefault(g => g.GetComponent<UIButton>() != null) ?? named.FirstOrDefault();
 	}
 
 	static void Swipe(string direction)
@@ -107,16 +115,19 @@ static class Program
 		EngineHost.Step();
 	}
 
+	/// <summary>A UI whose camera is switched off is not drawn.</summary>
+	static bool Drawn(Component c) { return c.transform.root.GetComponentsInChildren<Camera>().All(cam => cam.enabled); }
+
 	static void Show()
 	{
 		Console.WriteLine("scenes: " + string.Join(", ", EngineHost.loadedScenes));
 		GamePlayAttribute attribute = UnityEngine.Object.FindObjectOfType<GamePlayAttribute>();
 		if (attribute != null) Console.WriteLine("state: " + attribute.gameState);
-		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
+		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>().Where(p => Drawn(p) && p.GetComponentsInChildren<UIWidget>().Any(w => w.isVisible)))
 			Console.WriteLine("popup: " + popup.name);
-		var labels = UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.isVisible && !string.IsNullOrEmpty(l.text));
+		var labels = UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.isVisible && !string.IsNullOrEmpty(l.text) && Drawn(l));
 		foreach (UILabel label in labels) Console.WriteLine("label " + label.name + ": " + label.text.Replace("\n", " / "));
-		var buttons = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.gameObject.activeInHierarchy && b.isEnabled).Select(b => b.name);
+		var buttons = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.gameObject.activeInHierarchy && b.isEnabled && Drawn(b)).Select(b => b.name);
 		Console.WriteLine("buttons: " + string.Join(", ", buttons.Distinct()));
 		foreach (string label in GUILayout.shown) Console.WriteLine("gui button: " + label);
 	}

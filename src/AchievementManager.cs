@@ -217,6 +217,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
 
 		//receive a reward to player
 		saveFile.data.currency += _reward;
+		saveFile.Save();
 
 		SaveProgress(_achievement);
 

@@ -34,7 +34,7 @@ public class AchievementPersistantData : PersistantData< AchievementPersistantDa
 		{
 			Record record = new Record();
 			record.progress = 0;
-			record.tier = 0;
+			record.tier = (int)Achievement.Tier.NONE;
 			records.Add(id, record);
 		}
 	}

@@ -88,6 +88,8 @@ public class EditPlayerName : MonoBehaviour
 		if ( ! string.IsNullOrEmpty (name ) )
 		{
 			PlayerPersistantData.instance.data.name = name;
+			// Keeps the social record's name equal to the player name, as SytemInit does.
+			PlayerPersistantData.instance.socialData.player.Name = name;
 			PlayerPersistantData.instance.Save();
 		}
 		m_textField.label.text = PlayerPersistantData.instance.data.name;

@@ -10,11 +10,6 @@ public class KeyboardInputHandler : InputHandler {
 	[SerializeField]
 	private KeyCode m_slidingKey = KeyCode.S;
 
-	private void Start() {
-		// Starts disabled; Player.inputEnable turns it on.
-		enabled = false;
-	}
-
 	protected override InputDirection InterpretInput() {
 		// Acts only on the frame some key goes down, and left wins when several mapped keys are
 		// held.

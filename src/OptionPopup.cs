@@ -96,6 +96,11 @@ public class OptionPopup : Popup
 			// Option changes are only written to PlayerPrefs when the popup closes.
 			option.SavePlayerPrefs ();
 		}
+		// So is the choice to hide from the global ranking, kept in the social record.
+		if (null != playerSavedData)
+		{
+			playerSavedData.socialData.Save();
+		}
 	}
 
 	private void Refresh()

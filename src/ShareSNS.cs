@@ -80,7 +80,7 @@ public class ShareSNS : CustomBehaviour
 	{
         // The scene name overrides the Inspector value: the shop shares as an invite, gameplay as
         // a score message. Other scenes keep the serialized type.
-        if (Application.loadedLevelName == "ShopScreen")
+        if (Application.loadedLevelName == "CharacterInfo")
         {
             m_messageType = MessageType.SHARE_FRIEND;
         }
@@ -300,10 +300,12 @@ public class ShareSNS : CustomBehaviour
                 
                 // 재화 보상 제공 (팝업을 활용해 제공)
                 PlayerPersistantData.instance.data.currency += amount;
-                PlayerPersistantData.instance.Save();
                 
                 // 마지막 보상 날짜 저장
                 PlayerPersistantData.instance.socialData.SetShareTimeToNow();
+                // Cleared before saving, so the start screen does not pay it again on the next launch.
+                PlayerPersistantData.instance.socialData.SetFlagForShareSNS(false);
+                PlayerPersistantData.instance.Save();
             
                 // 지급 완료 팝업 표시
                 if (null != m_rewardPopupPrefab)

@@ -33,6 +33,7 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 	Vector3 m_tweenDiff = Vector3.zero;
 	
 	bool m_updateTween = false;
+	bool m_ready = false;
 	ZenvaVio.Timer m_timer = null;
 	
 	void Awake()
@@ -52,6 +53,9 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 	/// </summary>
 	IEnumerator Start()
 	{
+		// Update stays off until BeginPlay, so the start sequence only runs after the button is
+		// pressed.
+		enabled = false;
 		// waiting for game controller is spawned (in game scene)
 		while (null == GameController.instance)
 		{
@@ -106,6 +110,7 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 			
 		// start game
 		Time.timeScale = 1f;
+		m_ready = true;
 		
 		// give share reward if any
 		if (null != PlayerPersistantData.instance && null != SocialManager.instance && true == PlayerPersistantData.instance.socialData.didShareSNS)
@@ -125,10 +130,6 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 				rewardPopup.Show();
 			}
 		}
-		
-		// Update stays off until BeginPlay, so the start sequence only runs after the button is
-		// pressed.
-		enabled = false;
 	}
 	
 	void OnPopupClosed(Popup popup, Popup.Result result)
@@ -149,6 +150,8 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 	
 	public void BeginPlay()
 	{
+		// Pressed before Start has found the gameplay scene: tried again next frame.
+		if (!m_ready) { Invoke("BeginPlay", 0f); return; }
 		ChartboostManager.instance.DoNotShowInterstitial();
 		if (null != m_exitPopup)
 		{

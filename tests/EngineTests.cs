@@ -88,31 +88,33 @@ public class EngineTests : GameTest
 	[Fact]
 	public void CharacterControllerLandsAndHitsWallsAndTriggersFire()
 	{
-		var floor = new GameObject("floor").AddComponent<BoxCollider>();
+		var world = new GameObject("world").transform;
+		world.position = new Vector3(-5000, -5000, -5000);
+		var floor = SceneKit.Add<BoxCollider>("floor", world);
 		floor.size = new Vector3(10, 1, 100);
-		floor.transform.position = new Vector3(0, -0.5f, 0);
-		var wall = new GameObject("wall").AddComponent<BoxCollider>();
-		wall.transform.position = new Vector3(0, 1, 3);
-		var coin = new GameObject("coin").AddComponent<BoxCollider>();
+		floor.transform.localPosition = new Vector3(0, -0.5f, 0);
+		var wall = SceneKit.Add<BoxCollider>("wall", world);
+		wall.transform.localPosition = new Vector3(0, 1, 3);
+		var coin = SceneKit.Add<BoxCollider>("coin", world);
 		coin.isTrigger = true;
-		coin.transform.position = new Vector3(3, 1, 0);
+		coin.transform.localPosition = new Vector3(3, 1, 0);
 
-		var player = new GameObject("player");
+		var player = SceneKit.Go("player", world);
 		var cc = player.AddComponent<CharacterController>();
 		player.AddComponent<Probe>();
-		player.transform.position = new Vector3(0, 2, 0);
+		player.transform.localPosition = new Vector3(0, 2, 0);
 		cc.Move(new Vector3(0, -5, 0));
 		Assert.True(cc.isGrounded);
-		Assert.Equal(1f, player.transform.position.y, 3);
+		Assert.Equal(1f, player.transform.localPosition.y, 3);
 
 		cc.Move(new Vector3(0, 0, 5));
 		Assert.Contains("hit wall (0.0, 0.0, -1.0)", Probe.calls);
-		Assert.True(player.transform.position.z < 3);
+		Assert.True(player.transform.localPosition.z < 3);
 
-		player.transform.position = new Vector3(3, 1, 0);
+		player.transform.localPosition = new Vector3(3, 1, 0);
 		EngineHost.Step();
 		Assert.Contains("enter coin", Probe.calls);
-		player.transform.position = new Vector3(-3, 1, 0);
+		player.transform.localPosition = new Vector3(-3, 1, 0);
 		EngineHost.Step();
 		Assert.Contains("exit coin", Probe.calls);
 	}
@@ -122,15 +124,15 @@ public class EngineTests : GameTest
 	{
 		var got = new List<string>();
 		System.Action<string, float> handler = (t, s) => got.Add(t + s);
-		Messenger<string, float>.Register("notif_display", handler);
-		Messenger<string, float>.Register("notif_display", handler);
-		Messenger<string, float>.Invoke("notif_display", "hi", 2f);
-		Messenger.Invoke("notif_display");
+		Messenger<string, float>.Register("test", handler);
+		Messenger<string, float>.Register("test", handler);
+		Messenger<string, float>.Invoke("test", "hi", 2f);
+		Messenger.Invoke("test");
 		Assert.Equal(new[] { "hi2", "hi2" }, got);
-		Messenger<string, float>.Unregister("notif_display", handler);
-		Messenger<string, float>.Unregister("notif_display", handler);
-		Messenger<string, float>.Unregister("notif_display", handler);
-		Assert.Null(Messenger<string, float>.GetInvocationList("notif_display"));
+		Messenger<string, float>.Unregister("test", handler);
+		Messenger<string, float>.Unregister("test", handler);
+		Messenger<string, float>.Unregister("test", handler);
+		Assert.Null(Messenger<string, float>.GetInvocationList("test"));
 		Messenger<int>.Invoke("nobody", 1);
 	}
 }

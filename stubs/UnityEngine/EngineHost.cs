@@ -88,8 +88,10 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsLiteral && !f.IsInitOnly && (!t.IsGenericType || f.FieldType.IsValueType || typeof(Object).IsAssignableFrom(f.FieldType)))
 						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-				if (t.TypeInitializer != null && !t.IsGenericType) ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
 			}
+			// Only once all are set back, so a constructor reading another type (SystemUtils reads PlayerPrefs) sees this launch.
+			foreach (Type t in types)
+				if (t.TypeInitializer != null && !t.IsGenericType) ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
 			AudioSource.played.Clear();
 		}
 	}

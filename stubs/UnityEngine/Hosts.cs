@@ -21,15 +21,20 @@ namespace UnityEngine
 		public static void ReportScore(long score, string board, Action<bool> callback) { Debug.Log("Social.ReportScore " + board + " " + score); callback(false); }
 	}
 
-	/// <summary>The Android bridge without a phone: calls are logged and answer defaults.</summary>
+	/// <summary>The Android bridge without a phone: calls are logged and answer new Java objects, empty strings (an unknown locale) or defaults.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
 		readonly string m_class;
 		public AndroidJavaObject(string className, params object[] args) { m_class = className; Debug.Log("AndroidJavaObject: new " + className); }
 		public void Call(string method, params object[] args) { Debug.Log("AndroidJavaObject: " + m_class + "." + method + "(" + string.Join(", ", args) + ")"); }
-		public T Call<T>(string method, params object[] args) { Call(method, args); return default(T); }
+		public T Call<T>(string method, params object[] args)
+		{
+			Call(method, args);
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(m_class + "." + method + "()")
+				: typeof(T) == typeof(string) ? (T)(object)"" : default(T);
+		}
 		public void CallStatic(string method, params object[] args) { Call(method, args); }
-		public T CallStatic<T>(string method, params object[] args) { Call(method, args); return default(T); }
+		public T CallStatic<T>(string method, params object[] args) { return Call<T>(method, args); }
 		public T GetStatic<T>(string field)
 		{
 			Debug.Log("AndroidJavaObject: " + m_class + "." + field);

@@ -201,7 +201,9 @@ namespace UnityEngine
 			if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsValueType)
 			{
 				if (map.TryGetValue(v, out mapped)) return mapped;
-				object copy = Activator.CreateInstance(t, true);
+				// As Unity's serializer: a class without a parameterless constructor is made without running one.
+				object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				map[v] = copy;
 				CopyFields(v, copy, map);
 				map.Remove(v);

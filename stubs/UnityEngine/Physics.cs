@@ -176,7 +176,7 @@ namespace UnityEngine
 				Bounds ab = a.bounds;
 				foreach (Collider b in all)
 				{
-					if (a == b || (!a.isTrigger && !b.isTrigger) || b.transform.root == a.transform.root) continue;
+					if (a == b || (!a.isTrigger && !b.isTrigger) || b.transform.IsChildOf(a.transform) || a.transform.IsChildOf(b.transform)) continue;
 					if (((b is CharacterController) || b.attachedRigidbody != null) && b.GetInstanceID() < a.GetInstanceID()) continue;
 					if (Overlap(ab, b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}

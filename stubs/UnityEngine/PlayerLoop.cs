@@ -403,10 +403,9 @@ namespace UnityEngine
 			EngineHost.loadedScenes.Add(scene.name);
 			GameObject[] loaded = PlayerLoop.sceneObjects.Where(g => !before.Contains(g) && g.transform.parent == null).ToArray();
 			foreach (GameObject go in loaded) PlayerLoop.Activate(go);
-			if (!additive)
-				foreach (GameObject go in PlayerLoop.sceneObjects.ToArray())
-					if (go.activeInHierarchy)
-						foreach (Component c in go.components.ToArray()) PlayerLoop.Send(c, "OnLevelWasLoaded", scene.index);
+			foreach (GameObject go in PlayerLoop.sceneObjects.ToArray())
+				if (go.activeInHierarchy)
+					foreach (Component c in go.components.ToArray()) PlayerLoop.Send(c, "OnLevelWasLoaded", scene.index);
 		}
 
 		public static void Quit()

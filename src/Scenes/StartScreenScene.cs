@@ -1,0 +1,157 @@
+using UnityEngine;
+using static SceneKit;
+
+/// <summary>
+/// The start screen, scene 0: SytemInit with the prefab of each shared service, StartScreen with the spots where the
+/// gameplay scene's runner, referee and camera wait, and the menu: play, options, edit name and the exit popup that
+/// the back button opens.
+/// </summary>
+[SceneAsset(0, "StartScreen")]
+static class StartScreenScene
+{
+	static void Build()
+	{
+		Services(Add<SytemInit>("SytemInit"));
+
+		StartScreen screen = Add<StartScreen>("StartScreen");
+		Set(screen, "m_playerRoot", Go("PlayerRoot", screen.transform).transform);
+		// The referee waits where it follows the runner, 3 m behind.
+		Transform referee = Go("RefereeRoot", screen.transform).transform;
+		referee.localPosition = new Vector3(0f, 0f, -3f);
+		Set(screen, "m_refereeRoot", referee);
+		// The camera looks back at them from ahead.
+		Transform camera = Go("CameraRoot", screen.transform).transform;
+		camera.localPosition = new Vector3(0f, 2f, 6f);
+		camera.localRotation = Quaternion.Euler(0f, 180f, 0f);
+		Set(screen, "m_cameraRoot", camera);
+		Set(screen, "m_playerLoopAnimation", Clip("idle", WrapMode.Loop));
+		Set(screen, "m_playerStartAnimation", Clip("kick_off", WrapMode.Once));
+		Set(screen, "m_refereeLoopAnimation", Clip("referee_idle", WrapMode.Loop));
+		Set(screen, "m_refereeStartAnimation", Clip("referee_whistle", WrapMode.Once));
+		Set(screen, "m_rewardPopupPrefab", SocialScreens.RewardPopup());
+
+		// Popups are sorted for the back button by the depth of the camera that draws them, then of their panel.
+		Transform ui = Go("UI Root", null, typeof(UIRoot), typeof(UIPanel)).transform;
+		Go("UICamera", ui, typeof(UICamera));
+		Set(screen, "m_uiRoot", ui.gameObject);
+		Button("PlayButton", ui, screen, "BeginPlay", "UI_PLAY");
+		Set(ButtonOf<OptionButton>("OptionButton", ui, "UI_OPTIONS"), "m_optionPopupPrefab", OptionPopup());
+
+		UIInput input = Go("NameInput", ui, typeof(UIInput)).GetComponent<UIInput>();
+		input.label = Label("NameLabel", input.transform);
+		EditPlayerName editName = input.gameObject.AddComponent<EditPlayerName>();
+		input.onSubmit.Add(new EventDelegate(editName, "Submit"));
+		Set(ButtonOf<EditNameButton>("EditNameButton", ui, "UI_EDIT_NAME"), "m_inputField", editName);
+
+		ExitPopup exit = Add<ExitPopup>("ExitPopup", ui);
+		Label("Message", exit.transform, "", "UI_EXIT_CONFIRM");
+		Button("OkButton", exit.transform, exit, "OnOkButtonPressed", "UI_OK");
+		Button("CancelButton", exit.transform, exit, "OnCancelButtonPressed", "UI_CANCEL");
+		Set(screen, "m_exitPopup", exit);
+	}
+
+	/// <summary>The prefab of each service that SytemInit asks for; Option makes the Localization it reads.</summary>
+	static void Services(SytemInit init)
+	{
+		GameObject achievements = Go("AchievementManager", null, typeof(AchievementManager));
+		Logic(achievements.AddComponent<RunningAchievement>(), "RUN_DISTANCE");
+		Logic(achievements.AddComponent<GlidingAchievement>(), "GLIDE_DISTANCE");
+		Logic(achievements.AddComponent<MangoCollectingAchievement>(), "COLLECT_MANGO");
+		Logic(achievements.AddComponent<RunXTimeAchievement>(), "PLAY_GAMES");
+		Set(Logic(achievements.AddComponent<GetXItemAchievement>(), "GET_MAGNET"), "m_itemType", ItemData.ItemType.MAGNET);
+		Set(Logic(achievements.AddComponent<GetXItemAchievement>(), "GET_GLIDER"), "m_itemType", ItemData.ItemType.GLIDER);
+		Logic(achievements.AddComponent<FBLikeAchievement>(), "FB_LIKE");
+		Set(init, "m_achievementManagerPrefab", Prefab(achievements.GetComponent<AchievementManager>()));
+
+		GameObject challenges = Go("ChallengeManager", null, typeof(ChallengeManager));
+		AddChallenge(challenges, "RUN_DISTANCE", 1000, 100);
+		AddChallenge(challenges, "COLLECT_MANGO", 100, 100);
+		AddChallenge(challenges, "PLAY_GAMES", 3, 150);
+		Set(init, "m_challengeManagerPrefab", Prefab(challenges.GetComponent<ChallengeManager>()));
+
+		Localization localization = Prefab(Add<Localization>("Localization"));
+		Set(init, "m_localizationPrefab", localization);
+		Set(init, "m_optionPrefab", Prefab(Set(Add<Option>("Option"), "m_localisationPrefab", localization)));
+		Set(init, "m_soundManagerPrefab", Prefab(Add<SoundManager>("SoundManager")));
+		Set(init, "m_renderSettingsPrefab", Prefab(Add<RenderSettingManager>("RenderSettingManager")));
+		Set(init, "m_chartBoostManagerPrefab", Prefab(Add<ChartboostManager>("ChartboostManager")));
+		Set(init, "m_socialManagerPrefab", Prefab(Add<SocialManager>("SocialManager")));
+		Set(init, "m_appliftNativeAdPrefab", Prefab(Add<AppLiftNativeAd>("AppLiftNativeAd")));
+		Set(init, "m_googleAnalyticsManager", Prefab(Add<GoogleAnalyticsManager>("GoogleAnalyticsManager")));
+		Set(init, "m_wechatManager", Prefab(Add<WechatManager>("WechatManager")));
+		Set(init, "m_backButtonManager", Prefab(Add<AndroidBackButtonManager>("AndroidBackButtonManager")));
+		NotificationMessage notification = Add<NotificationMessage>("NotificationMessage");
+		Set(notification, "m_label", Label("Message", notification.transform));
+		Set(init, "m_notificationPrefab", Prefab(notification));
+	}
+
+	static AchievementLogic Logic(AchievementLogic logic, string id)
+	{
+		return Set(logic, "m_achievementData", new Achievement { id = id });
+	}
+
+	static void AddChallenge(GameObject manager, string id, int target, int reward)
+	{
+		Challenge data = new Challenge(id) { description = "CHALLENGE_" + id, target = target, reward = reward };
+		Set(manager.AddComponent<ChallengeLogic>(), "m_data", data);
+	}
+
+	static AnimationSet Clip(string name, WrapMode wrapMode)
+	{
+		return new AnimationSet { animation = new AnimationClip(name, 1f, wrapMode) };
+	}
+
+	/// <summary>A button with its handler component on it, pressed through OnButtonPressed.</summary>
+	static T ButtonOf<T>(string name, Transform parent, string localizeKey) where T : MonoBehaviour
+	{
+		UIButton button = Button(name, parent, null, null, localizeKey);
+		T handler = button.gameObject.AddComponent<T>();
+		button.onClick.Add(new EventDelegate(handler, "OnButtonPressed"));
+		return handler;
+	}
+
+	/// <summary>
+	/// Each setting is a pair of buttons, the one of the current state disabled; the languages in Option.Language order.
+	/// Switching notifications on asks for a confirmation first. Closing saves.
+	/// </summary>
+	static OptionPopup OptionPopup()
+	{
+		OptionPopup popup = Go("OptionPopup", null, typeof(UIPanel)).AddComponent<OptionPopup>();
+		popup.GetComponent<UIPanel>().depth = 10;
+		Transform t = popup.transform;
+		Label("Title", t, "", "UI_OPTIONS");
+		Label("Music", t, "", "UI_MUSIC");
+		Set(popup, "m_musicOnButton", Button("MusicOnButton", t, popup, "OnMusicOnButtonPressed"));
+		Set(popup, "m_musicOffButton", Button("MusicOffButton", t, popup, "OnMusicOffButtonPressed"));
+		Label("Sound", t, "", "UI_SOUND");
+		Set(popup, "m_soundOnButton", Button("SoundOnButton", t, popup, "OnSounOnButtonPressed"));
+		Set(popup, "m_soundOffButton", Button("SoundOffButton", t, popup, "OnSoundOffButtonPressed"));
+		Label("Notifications", t, "", "UI_NOTIFICATIONS");
+		Set(popup, "m_notificationOnButton", Button("NotificationOnButton", t, popup, "OnNotificationOnButtonPressed"));
+		Set(popup, "m_notificationOffButton", Button("NotificationOffButton", t, popup, "OnNotificationOffButtonPressed"));
+		Label("Ranking", t, "", "UI_SHOW_IN_RANKING");
+		Set(popup, "m_rankingOnButton", Button("RankingOnButton", t, popup, "OnGlobalRankingOnButtonPressed"));
+		Set(popup, "m_rankingOffButton", Button("RankingOffButton", t, popup, "OnGlobalRankingOffButtonPressed"));
+		Label("Language", t, "", "UI_LANGUAGE");
+		string[,] languages = {
+			{ "English", "English" }, { "TraditionalChinese", "繁體中文" }, { "SimplifiedChinese", "简体中文" },
+			{ "Japanese", "日本語" }, { "Thai", "ภาษาไทย" }, { "Bahasa", "Bahasa Indonesia" } };
+		UIButton[] languageButtons = new UIButton[languages.GetLength(0)];
+		for (int i = 0; i < languageButtons.Length; ++i)
+		{
+			languageButtons[i] = Button(languages[i, 0] + "Button", t, popup, "On" + languages[i, 0] + "ButtonPressed");
+			Label("Label", languageButtons[i].transform, languages[i, 1]);
+		}
+		Set(popup, "m_languageButtons", languageButtons);
+		SocialScreens.SNSSettings(t);
+		Button("CloseButton", t, popup, "OnCancelButtonPressed", "UI_CLOSE");
+
+		Popup confirm = Go("NotificationPopup", null, typeof(UIPanel)).AddComponent<Popup>();
+		confirm.GetComponent<UIPanel>().depth = 20;
+		Label("Message", confirm.transform, "", "UI_NOTIFICATIONS");
+		Button("OkButton", confirm.transform, confirm, "OnConfirmButtonPressed", "UI_OK");
+		Button("CancelButton", confirm.transform, confirm, "OnCancelButtonPressed", "UI_CANCEL");
+		Set(popup, "m_notificationPopupPrefab", Prefab(confirm));
+		return Prefab(popup);
+	}
+}

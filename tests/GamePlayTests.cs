@@ -1,0 +1,144 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using State = GamePlayAttribute.GameState;
+
+/// <summary>The run, from the start screen's play button to the shop.</summary>
+public class GamePlayTests : GameTest
+{
+	static GamePlayAttribute game { get { return GamePlayAttribute.instance; } }
+	static Player player { get { return GameController.instance.player; } }
+
+	static void Press(string button)
+	{
+		UICamera.Click(EngineHost.AllObjects().First(g => g.name == button && g.GetComponent<UIButton>() != null));
+		EngineHost.Step();
+	}
+
+	static void Key(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		EngineHost.Step();
+		Input.SetKey(key, false);
+		EngineHost.Step();
+	}
+
+	/// <summary>Boots, presses play and runs until the runner takes the keys.</summary>
+	void StartRun()
+	{
+		Boot();
+		Press("PlayButton");
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.PLAY && player.enabled && player.GetComponent<KeyboardInputHandler>().enabled, 300));
+		EngineHost.Step();
+	}
+
+	[Fact]
+	public void RunForwardScoresAndTheTrackKeepsComing()
+	{
+		StartRun();
+		Floor first = Object.FindObjectsOfType<Floor>().OrderBy(f => f.transform.position.z).First();
+		EngineHost.Step(15);
+		Assert.True(PlayerScore.instance.currentScore > 3);
+		Assert.Equal(PlayerScore.instance.currentScore.ToString(), GameObject.Find("DistanceCounter").GetComponent<UILabel>().text);
+		Assert.Equal(1f, game.timeScale);
+		// Obstacles pass through the runner as they would with a power-up on.
+		player.isInvincible = true;
+		Assert.True(EngineHost.StepUntil(() => PlayerScore.instance.distance > 320, 1500));
+		Assert.False(first);
+		Assert.Contains(Object.FindObjectsOfType<Floor>(), f => f.transform.position.z > player.transform.position.z + 60f);
+		Assert.Contains(Object.FindObjectsOfType<Obstacle>(), o => o.transform.position.z > player.transform.position.z);
+		Assert.Equal(1.1f, game.timeScale, 3);
+		Assert.InRange(GamePlayCamera.instance.transform.position.z, player.transform.position.z - 7f, player.transform.position.z);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void KeysDodgeJumpAndRoll()
+	{
+		StartRun();
+		Key(KeyCode.A);
+		EngineHost.Step(6);
+		Assert.Equal(Lane.Index.LEFT, player.lane);
+		Key(KeyCode.D);
+		EngineHost.Step(6);
+		Assert.Equal(Lane.Index.CENTER, player.lane);
+		Key(KeyCode.W);
+		EngineHost.Step(5);
+		float single = player.transform.position.y;
+		Assert.True(single > 1f);
+		Assert.True(EngineHost.StepUntil(() => player.characterData.state == CharacterData.State.RUN, 30));
+		game.canDoubleJump = true;
+		Key(KeyCode.W);
+		Key(KeyCode.W);
+		EngineHost.Step(3);
+		Assert.True(player.transform.position.y > single + 0.5f);
+		Key(KeyCode.S);
+		Assert.Equal(CharacterData.State.ROLL, player.characterData.state);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void MangoesCollectedRaiseTheCounter()
+	{
+		StartRun();
+		Assert.True(EngineHost.StepUntil(() => game.mango >= 2, 60));
+		EngineHost.Step();
+		Assert.Equal(game.mango.ToString(), GameObject.Find("MangoCounter").GetComponent<UILabel>().text);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void FrontalHitLeadsToRetryAndTimingOutEndsTheRun()
+	{
+		StartRun();
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
+		Assert.True(player.isDead);
+		Assert.True(GameObject.Find("ContinuePopup").activeInHierarchy);
+		Assert.Equal("50", GameObject.Find("Cost").GetComponent<UILabel>().text);
+		Assert.True(EngineHost.StepUntil(() => game.gameState != State.RETRY, 330));
+		Assert.NotNull(Object.FindObjectOfType<ResultPopup>());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void PaidRetryTakesTheCostDoublesItAndResumes()
+	{
+		StartRun();
+		PlayerPersistantData.instance.data.currency = 120;
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
+		Press("RetryButton");
+		Assert.Equal(70, PlayerPersistantData.instance.data.currency);
+		Assert.Equal(100, GameController.instance.retryCost);
+		Assert.Equal(State.PLAY, game.gameState);
+		float z = player.transform.position.z;
+		EngineHost.Step(120);
+		Assert.True(player.transform.position.z > z + 5f);
+		// Not enough left for the next retry: the run ends.
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
+		Press("RetryButton");
+		Press("OkButton");
+		Assert.Equal(State.RESULT, game.gameState);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void EndOfRunSavesTheScorePaysTheLevelUpBanksMangoesAndOpensTheShop()
+	{
+		StartRun();
+		player.isInvincible = true;
+		Assert.True(EngineHost.StepUntil(() => PlayerScore.instance.distance > 520, 2000));
+		player.isInvincible = false;
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
+		int mango = game.mango, score = PlayerScore.instance.currentScore;
+		Press("GiveUpButton");
+		Assert.NotNull(Object.FindObjectOfType<ResultPopup>());
+		Press("OkButton");
+		Assert.NotNull(Object.FindObjectOfType<LevelUpPopup>());
+		Assert.Equal(1, PlayerPersistantData.instance.data.level);
+		Press("OkButton");
+		Assert.True(EngineHost.StepUntil(() => EngineHost.loadedScenes.Contains("CharacterInfo"), 60));
+		Assert.Equal(score, PlayerPrefs.GetInt("player_data.high_score"));
+		Assert.Equal(mango + 100, PlayerPrefs.GetInt("player_data.currency"));
+		Assert.Empty(EngineHost.errors);
+	}
+}

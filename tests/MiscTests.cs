@@ -1,0 +1,65 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Match notifications (job 23), anti-tamper (28) and the test scenes (29).</summary>
+public class MiscTests : GameTest
+{
+	readonly StringWriter m_log = new StringWriter();
+
+	void Press(string path)
+	{
+		UICamera.Click(GameObject.Find(path));
+		EngineHost.Step();
+	}
+
+	[Fact]
+	public void MatchNotificationsAreRegisteredAndCancelledThroughThePhone()
+	{
+		Boot();
+		Debug.log = m_log;
+		Press("OptionButton");
+		Press("NotificationOnButton");
+		Press("NotificationPopup(Clone)/OkButton");
+		int upcoming = MatchScheduleDb.instance.schedules.Count(s => s.dateTime > System.DateTime.UtcNow);
+		Assert.Equal(upcoming, m_log.ToString().Split("currentActivity.createNotification(").Length - 1);
+		Press("NotificationOffButton");
+		Assert.Contains("currentActivity.cancelNotification()", m_log.ToString());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void MaskedValuesReadBackAndATamperedValueQuits()
+	{
+		Boot();
+		GamePlayAttribute data = GamePlayAttribute.instance;
+		data.mango = 42;
+		Assert.Equal(42, data.mango);
+		object watched = typeof(DataValidation).GetField("m_data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(data.GetComponent<DataValidation>());
+		FieldInfo mango = watched.GetType().GetField("mango");
+		Assert.NotEqual(42, mango.GetValue(watched));
+		EngineHost.Step(5);
+		Assert.False(Application.isQuitting);
+		mango.SetValue(watched, 9999);
+		EngineHost.Step(3);
+		Assert.True(Application.isQuitting);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void TestMessengerSceneRegistersAndInvokes()
+	{
+		Boot();
+		Debug.log = m_log;
+		Application.LoadLevel("TestMessenger");
+		EngineHost.Step(2);
+		GUILayout.Press("Add 1");
+		EngineHost.Step();
+		GUILayout.Press("Invoke");
+		EngineHost.Step();
+		Assert.Contains("1 message = Hello Messenger!, duration = 0.75", m_log.ToString());
+		Assert.Empty(EngineHost.errors);
+	}
+}

@@ -1,0 +1,115 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using ZenvaVio;
+
+/// <summary>The shop scene that a run ends in: its summary, the upgrades, the achievements and the daily challenge.</summary>
+public class ShopTests : GameTest
+{
+	PlayerData player { get { return PlayerPersistantData.instance.data; } }
+
+	/// <summary>Leaves the player's data as a finished run of that distance and those bonuses does, and loads the shop.</summary>
+	void FinishRun(float distance, int dribbleBonus, int kickOffBonus, int mangoes)
+	{
+		PlayerScore score = PlayerScore.GetInstanceOrCreate("PlayerScore");
+		score.distance = distance;
+		score.dribbleBonus = dribbleBonus;
+		score.kickOffBonus = kickOffBonus;
+		score.levelBonus = CharacterLevelDb.instance.GetLevelBonus(player.level) * 0.01f;
+		score.currentScoreCopy = score.currentScore;
+		score.levelBonusScoreCopy = score.levelBonusScore;
+		score.shouldPlayLevelBonusAnimation = score.levelBonusScore > 0;
+		player.lastScore = score.currentScore;
+		player.totalScore += score.currentScore;
+		player.highScore = Mathf.Max(player.highScore, score.currentScore);
+		player.currency += mangoes;
+		PlayerPersistantData.instance.Save();
+		Application.LoadLevel("CharacterInfo");
+		EngineHost.Step(2);
+	}
+
+	static string Text(string label) { return GameObject.Find(label).GetComponent<UILabel>().text; }
+
+	static UIButton Press(string name)
+	{
+		UIButton button = Object.FindObjectsOfType<UIButton>().First(b => b.name == name && b.isEnabled);
+		UICamera.Click(button.gameObject);
+		EngineHost.Step();
+		return button;
+	}
+
+	[Fact]
+	public void ShowsTheRunAndPaysTheLevelUpItMadeDue()
+	{
+		Boot();
+		FinishRun(550f, 30, 20, 40);
+
+		Assert.True(EngineHost.StepUntil(() => Text("Level") == "2" && Text("Score") == "611" && Text("Mango") == "140", 300));
+		Assert.Equal("550", Text("Distance"));
+		Assert.Equal("30", Text("DribbleBonus"));
+		Assert.Equal("20", Text("KickOffBonus"));
+		Assert.Equal("611", Text("HighScore"));
+		EngineHost.Restart();
+		Assert.Equal(1, player.level);
+		Assert.Equal(140, player.currency);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void AnUpgradeBoughtLastsLongerInTheNextRun()
+	{
+		Boot();
+		FinishRun(100f, 0, 0, 500);
+
+		UIButton upgrade = Press("UpgradeButton_MAGNET");
+		Assert.Equal(300, player.currency);
+		Assert.Equal(2, player.itemUpgrades[1]);
+		Assert.True(GameObject.Find("Character").GetComponent<Animation>().IsPlaying("yeah"));
+		EngineHost.Step();
+		Assert.Equal("Pull in mangoes for 7 seconds.", upgrade.transform.parent.parent.Find("Description").GetComponent<UILabel>().text);
+		Assert.False(upgrade.isEnabled);
+
+		Press("PlayAgainButton");
+		Assert.Equal("StartScreen", Application.loadedLevelName);
+		EngineHost.Step(5);
+		Press("PlayButton");
+		Assert.True(EngineHost.StepUntil(() => ItemManager.instance.itemData[1].effectDuration == 7f, 30));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void AnAchievementClaimedPaysAndIsSaved()
+	{
+		Boot();
+		for (int run = 0; run < 5; ++run) Messenger.Invoke("start_game");
+		FinishRun(100f, 0, 0, 0);
+
+		Assert.True(GameObject.Find("AchievementButton").transform.Find("Alert").gameObject.activeSelf);
+		Press("AchievementButton");
+		Press("ClaimButton");
+		Assert.Equal(100, player.currency);
+		EngineHost.Restart();
+		Assert.Equal(100, player.currency);
+		Assert.Equal(Achievement.Tier.BRONZE, AchievementManager.instance.achievements.First(a => a.id == "PLAY_GAMES").tier);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void TheDailyChallengeClaimedPaysAndIsSaved()
+	{
+		Boot();
+		FinishRun(100f, 0, 0, 0);
+		Challenge challenge = ChallengeManager.instance.ActiveItem.data;
+		challenge.current = challenge.target;
+
+		Press("DailyButton");
+		Assert.Equal(challenge.target + "/" + challenge.target, Text("Progress"));
+		Press("ClaimButton");
+		Assert.Equal(challenge.reward, player.currency);
+		Assert.Equal("You now have " + challenge.reward + " mangoes.", Object.FindObjectOfType<InfoView>().transform.Find("Message").GetComponent<UILabel>().text);
+		EngineHost.Restart();
+		Assert.Equal(challenge.reward, player.currency);
+		Assert.Equal(Challenge.Status.CLAIMED, ChallengeManager.instance.ActiveItem.data.status);
+		Assert.Empty(EngineHost.errors);
+	}
+}

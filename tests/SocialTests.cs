@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 18-20: the shop's leaderboard, signing in to Facebook from the options, and the invite share.</summary>
+public class SocialTests : GameTest
+{
+	PlayerData player { get { return PlayerPersistantData.instance.data; } }
+
+	static void Saved(string fbid, string name, int score)
+	{
+		new PlayerInfo { FBID = fbid, Name = name, Score = score }.SaveAsync().Wait();
+	}
+
+	static void Press(string name)
+	{
+		UICamera.Click(EngineHost.AllObjects().First(g => g.name == name && g.GetComponent<UIButton>() != null));
+		EngineHost.Step(2);
+	}
+
+	/// <summary>Each row of the leaderboard as "rank name score".</summary>
+	static string[] Rows()
+	{
+		return Object.FindObjectOfType<LeaderboardView>().GetComponentInChildren<UIGrid>().children
+			.Select(r => string.Join(" ", new[] { "RowRank", "RowName", "RowScore" }.Select(l => r.Find(l).GetComponent<UILabel>().text))).ToArray();
+	}
+
+	void OpenShop(int rows)
+	{
+		Application.LoadLevel("CharacterInfo");
+		Assert.True(EngineHost.StepUntil(() => Object.FindObjectOfType<LeaderboardView>() != null && Rows().Length == rows, 100));
+	}
+
+	[Fact]
+	public void GlobalListRanksThePlayerAmongNeighboursAfterTheUpload()
+	{
+		Boot();
+		for (int i = 1; i <= 12; ++i) Saved("", "P" + i, 100 * (13 - i));
+		player.highScore = player.lastHighScore = 250;
+
+		OpenShop(15);
+		string[] rows = Rows();
+		Assert.Equal("01. P1 1200", rows[0]);
+		Assert.Equal("10. P10 300", rows[9]);
+		Assert.Equal(new[] { "09. P9 400", "10. P10 300", "11. " + player.name + " 250", "12. P11 200", "13. P12 100" }, rows.Skip(10));
+		Assert.Equal(250, PlayerPersistantData.instance.socialData.lastHighscoreUploaded);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void FriendsListComesFromTheSignedInProfileAfterARefusal()
+	{
+		Boot();
+		Saved("f1", "Ana", 500);
+		Saved("", "Cy", 900);
+		player.highScore = player.lastHighScore = 200;
+		Press("OptionButton");
+		Press("Facebook");
+		Assert.False(SocialManager.instance.IsConnectedToFB());
+		Assert.True(GameObject.Find("EditNameButton").GetComponent<UIButton>().isEnabled);
+
+		File.WriteAllText(Path.Combine(dataDir, "facebook_profile.json"),
+			"{\"id\":\"me\",\"name\":\"Mia\",\"friends\":[{\"id\":\"f1\",\"name\":\"Ana\"},{\"id\":\"f3\",\"name\":\"Dee\"}]}");
+		Press("Facebook");
+		Assert.Equal("Mia", player.name);
+		Assert.False(GameObject.Find("EditNameButton").GetComponent<UIButton>().isEnabled);
+
+		OpenShop(3);
+		Assert.Equal(new[] { "01. Ana 500", "02. Mia 200", "03. Dee 0" }, Rows());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void InviteRewardIsPaidOncePerPeriod()
+	{
+		Boot();
+		var log = new StringWriter();
+		Debug.log = log;
+		player.highScore = 321;
+		OpenShop(1);
+		Press("Invite");
+		Assert.Contains("currentActivity.Share(", log.ToString());
+		Assert.Contains("321", log.ToString().Split("currentActivity.Share(")[1].Split('\n')[0]);
+		SocialManager.instance.OnAndroidShareResult("true");
+		Assert.Equal(100, player.currency);
+
+		EngineHost.Restart();
+		EngineHost.Step(5);
+		Assert.Equal(100, player.currency);
+		OpenShop(1);
+		Press("Invite");
+		SocialManager.instance.OnAndroidShareResult("true");
+		Assert.Equal(100, player.currency);
+		Assert.Empty(EngineHost.errors);
+	}
+}
