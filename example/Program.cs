@@ -24,7 +24,7 @@ static class Program
 	{
 		Debug.log = Environment.GetEnvironmentVariable("GAME_LOG") == "1" ? Console.Error : null;
 		EngineHost.Boot();
-		EngineHost.Step();
+		EngineHost.Step(5);
 		Console.WriteLine("Started: " + string.Join(", ", EngineHost.loadedScenes) + ". Type 'help' for the commands.");
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -79,7 +79,7 @@ static class Program
 			case "pause": EngineHost.SendApplicationPause(true); break;
 			case "resume": EngineHost.SendApplicationPause(false); EngineHost.Step(); break;
 			case "show": Show(); break;
-			case "restart": EngineHost.Restart(); EngineHost.Step(); Console.WriteLine("Restarted: " + string.Join(", ", EngineHost.loadedScenes)); break;
+			case "restart": EngineHost.Restart(); EngineHost.Step(5); Console.WriteLine("Restarted: " + string.Join(", ", EngineHost.loadedScenes)); break;
 			case "quit": return false;
 			default: Console.WriteLine("unknown command; type 'help'"); break;
 		}
@@ -130,5 +130,14 @@ static class Program
 		var buttons = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.gameObject.activeInHierarchy && b.isEnabled && Drawn(b)).Select(b => b.name);
 		Console.WriteLine("buttons: " + string.Join(", ", buttons.Distinct()));
 		foreach (string label in GUILayout.shown) Console.WriteLine("gui button: " + label);
+		foreach (TutorialUI arrow in UnityEngine.Object.FindObjectsOfType<TutorialUI>())
+		{
+			UISprite sprite = arrow.GetComponentInChildren<UISprite>();
+			if (sprite == null || !sprite.isVisible) continue;
+			int z = Mathf.RoundToInt(sprite.transform.localEulerAngles.z) % 360;
+			Console.WriteLine("arrow: " + (z == 180 ? "right" : z == 270 ? "up" : z == 90 ? "down" : "left"));
+		}
+		if (AudioSource.played.Count > 0) Console.WriteLine("sounds since last show: " + string.Join(", ", AudioSource.played));
+		AudioSource.played.Clear();
 	}
 }

@@ -349,6 +349,18 @@ public class GameController : SingletonBehaviour<GameController>
 		}
 	}
 
+	/// <summary>
+	/// The phone sending the app to the background pauses a run in play; PausePopup resumes it.
+	/// </summary>
+	private void OnApplicationPause(bool _paused)
+	{
+		if (_paused && GamePlayAttribute.GameState.PLAY == gameData.gameState)
+		{
+			Time.timeScale = 0f;
+			gameData.gameState = GamePlayAttribute.GameState.PAUSE;
+		}
+	}
+
 	public bool Retry()
 	{
 		// Retry needs enough currency. On success the cost doubles for the next retry, for example

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class PausePopup : GamePlayPopup
 {
+	void Start()
+	{
+		gameObject.SetActive(false);
+	}
+
 	protected override void OnGameStateChange (GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)
 	{
 		switch(_next) {

@@ -74,6 +74,21 @@ public class EngineTests : GameTest
 	}
 
 	[Fact]
+	public void SceneLoadsAtFrameEndAdditiveKeepsAndSingleReplaces()
+	{
+		EngineHost.Step();
+		Assert.Equal(new[] { "StartScreen", "GamePlay" }, EngineHost.loadedScenes);
+		var kept = new GameObject("kept");
+		Object.DontDestroyOnLoad(kept);
+		Application.LoadLevel("CharacterInfo");
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		EngineHost.Step();
+		Assert.Equal(new[] { "CharacterInfo" }, EngineHost.loadedScenes);
+		Assert.True(kept != null);
+		Assert.Null(Object.FindObjectOfType<GameController>());
+	}
+
+	[Fact]
 	public void PlayerPrefsSurviveARestart()
 	{
 		PlayerPrefs.SetString("name", "Ana");

@@ -17,10 +17,11 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 	}
 
-	/// <summary>Launches the game (scene 0) and runs its first frames.</summary>
-	protected void Boot(int frames = 5)
+	/// <summary>Launches the game (scene 0) and runs its first frames; runs skip the tutorial unless asked for.</summary>
+	protected void Boot(int frames = 5, bool tutorial = false)
 	{
 		EngineHost.Boot(dataDir);
+		if (!tutorial) PlayerPrefs.SetInt("tutorial", 1);
 		EngineHost.Step(frames);
 	}
 

@@ -3,7 +3,8 @@ using static SceneKit;
 
 /// <summary>
 /// The shop, loaded by GameController at the end of a run: the run's summary with the level bar, the item upgrades,
-/// the achievements, the daily challenge and the button back to the start screen. The services come from scene 0.
+/// the achievements, the daily challenge, the button back to the start screen, the music and a debug button that adds
+/// mangoes. The services come from scene 0.
 /// </summary>
 [SceneAsset(2, "CharacterInfo")]
 static class CharacterInfoScene
@@ -30,6 +31,9 @@ static class CharacterInfoScene
 		Set(ButtonOf<DailyButton>("DailyButton", ui, "OnButtonPressed", "UI_DAILY_CHALLENGE"), "m_popupPrefab", DailyPopup());
 		SocialScreens.Leaderboard(ui);
 		Set(ButtonOf<LoadLevelButton>("PlayAgainButton", ui, "OnButtonPressed", "UI_PLAY"), "m_levelName", "StartScreen");
+		Set(Add<BgmPlayer>("BgmPlayer"), "m_bgmId", Bgm.START_SCREEN);
+		// A debug tool: mangoes to try the upgrades with.
+		ButtonOf<AddMangoButton>("AddMangoButton", ui, "AddMango", null);
 	}
 
 	/// <summary>A button with its handler component on it.</summary>

@@ -15,7 +15,7 @@ static class GamePlayScene
 	static void Build()
 	{
 		GameObject systems = Go("GamePlaySystems", null, typeof(GamePlayAttribute), typeof(ScoringSystem), typeof(LevellingSystem),
-			typeof(GamePlaySpeedUp), typeof(KickOffBonusManager), typeof(DribbleBonusManager));
+			typeof(GamePlaySpeedUp), typeof(KickOffBonusManager), typeof(CoinSfxPlayer), typeof(DribbleBonusManager));
 		GamePlayAttribute attribute = systems.GetComponent<GamePlayAttribute>();
 		attribute.starterSpeed = 10f;
 		attribute.strafeSpeed = 12f;
@@ -45,6 +45,10 @@ static class GamePlayScene
 		controller.enabled = false;
 
 		UI();
+		PowerUps(systems);
+		Tutorial();
+		Sounds(controller.playerPref);
+		PauseAndDebug();
 	}
 
 	#region Characters
@@ -54,7 +58,8 @@ static class GamePlayScene
 		DODGE_RIGHT = new AnimationClip("dodge_right", 0.3f), ROLL = new AnimationClip("roll", 0.6f), DEAD = new AnimationClip("dead", 1f),
 		KICK_OFF = new AnimationClip("kick_off", 1f), REFEREE_IDLE = new AnimationClip("referee_idle", 2f, WrapMode.Loop),
 		WHISTLE = new AnimationClip("referee_whistle", 1f), ENDING = new AnimationClip("ending", 2f), RED_CARD = new AnimationClip("red_card", 1f),
-		GLIDE = new AnimationClip("glide", 1f, WrapMode.Loop), ROCKET = new AnimationClip("rocket", 1f, WrapMode.Loop);
+		GLIDE = new AnimationClip("glide", 1f, WrapMode.Loop), ROCKET = new AnimationClip("rocket", 1f, WrapMode.Loop),
+		KICK = new AnimationClip("kick", 0.5f);
 
 	static AnimationSet Anim(AnimationClip clip) { return new AnimationSet { animation = clip }; }
 
@@ -78,7 +83,7 @@ static class GamePlayScene
 
 	static Player PlayerPrefab()
 	{
-		GameObject go = Character("Player", new[] { RUN, IDLE, JUMP, JUMP_LOOP, DOUBLE_JUMP, DODGE_LEFT, DODGE_RIGHT, ROLL, DEAD, KICK_OFF, GLIDE, ROCKET });
+		GameObject go = Character("Player", new[] { RUN, IDLE, JUMP, JUMP_LOOP, DOUBLE_JUMP, DODGE_LEFT, DODGE_RIGHT, ROLL, DEAD, KICK_OFF, GLIDE, ROCKET, KICK });
 		go.tag = Global.PLAYER_TAG;
 		go.layer = Global.playeLayer;
 		go.AddComponent<Rigidbody>().isKinematic = true;
@@ -87,7 +92,7 @@ static class GamePlayScene
 		PlayerGameOverBehaviour over = go.AddComponent<PlayerGameOverBehaviour>();
 		Set(over, "m_idleAnimations", new[] { Anim(IDLE) });
 		Set(go.AddComponent<GlidingBehaviour>(), "m_glidingAnimation", Anim(GLIDE));
-		go.AddComponent<KickBehaviour>();
+		Set(go.AddComponent<KickBehaviour>(), "m_runningAnimation", Anim(KICK));
 		Set(go.AddComponent<RocketBehaviour>(), "m_rocketingAnimation", Anim(ROCKET));
 		go.AddComponent<KeyboardInputHandler>();
 		// Swipe lengths are in screen widths.
@@ -118,6 +123,7 @@ static class GamePlayScene
 		SphereCollider field = Add<SphereCollider>(name, parent);
 		field.isTrigger = true;
 		field.radius = 4f;
+		field.gameObject.AddComponent<MagnetCollisionHandler>().target = parent;
 		return field;
 	}
 
@@ -153,13 +159,27 @@ static class GamePlayScene
 		return Prefab(manager);
 	}
 
-	/// <summary>One plain pick-up a power-up type; their effects are not laid out here.</summary>
+	/// <summary>
+	/// One pick-up a power-up type, in ItemData.UpgradableTypes order, beside the behaviour of every item and booster.
+	/// The hourglass counts in real time: it slows the game clock.
+	/// </summary>
 	static ItemManager ItemManagerPrefab()
 	{
 		var items = new Item[ItemData.UpgradableTypes.Length];
 		for (int i = 0; i < items.Length; ++i)
-			items[i] = Prefab(Go(ItemData.UpgradableTypes[i].ToString(), null, typeof(BoxCollider)).AddComponent<Item>());
-		ItemManager manager = Add<ItemManager>("ItemManager");
+		{
+			Item item = Go(ItemData.UpgradableTypes[i].ToString(), null, typeof(BoxCollider)).AddComponent<Item>();
+			items[i] = Prefab(Set(item, "m_itemData", new ItemData { itemType = ItemData.UpgradableTypes[i] }));
+		}
+		GameObject go = Go("ItemManager", null, typeof(ItemAttribute), typeof(FirecrackerDisabler), typeof(GliderItemBehaviour),
+			typeof(ShoesItemBehaviour), typeof(SocksItemBehaviour), typeof(Mango2XItemBehaviour), typeof(FirecrackerItemBehaviour),
+			typeof(RocketItemBehaviour), typeof(ExtraTimeItemBehaviour));
+		Set(go.AddComponent<MagnetItemBehaviour>(), "m_magnetRunningAnimation", Anim(RUN));
+		Set(go.AddComponent<VestItemBehaviour>(), "m_vestTexture", new Texture2D(1, 1));
+		HourglassItemBehaviour hourglass = go.AddComponent<HourglassItemBehaviour>();
+		hourglass.ignoreTimeScale = true;
+		Set(Set(hourglass, "m_cameraTweenPosition", new Vector3(0f, 1.5f, -3f)), "m_cameraTweenRotation", new Vector3(10f, 0f, 0f));
+		ItemManager manager = go.AddComponent<ItemManager>();
 		Set(manager, "m_itemPrefabs", items);
 		return Prefab(manager);
 	}
@@ -233,6 +253,154 @@ static class GamePlayScene
 		// Four easy floors, six normal ones, then hard to the end.
 		Set(manager, "m_numDifficultyRepeatitions", new[] { 4, 6, -1 });
 		return Prefab(manager);
+	}
+	#endregion
+
+	#region Power-ups, boosters and kick-off balls
+	/// <summary>The HUD of items and boosters, the kick-off ball and the sounds of a mango combo.</summary>
+	static void PowerUps(GameObject systems)
+	{
+		Transform ui = GameObject.Find("GamePlayUI").transform;
+		Meter(ui);
+		Boosters(ui);
+		FriendAvatar avatar = Add<FriendAvatar>("FriendAvatar", ui);
+		Transform t = avatar.transform;
+		Set(avatar, "m_defaultAvatar", Add<UISprite>("DefaultAvatar", t));
+		Set(avatar, "m_avatarTexture", Add<UITexture>("Avatar", t));
+		Set(avatar, "m_friendScore", Label("RivalGap", t));
+		Set(avatar, "m_throphy", Add<UISprite>("Trophy", t));
+
+		GameObject ball = Go("KickOffBall", null, typeof(SphereCollider), typeof(ObjectBouncing));
+		MeshRenderer picture = Add<MeshRenderer>("Picture", ball.transform);
+		picture.material = new Material(Shader.Find("Diffuse"));
+		KickOffBall kickOffBall = Set(ball.AddComponent<KickOffBall>(), "m_isSolidObject", false);
+		Set(kickOffBall, "m_fbPicture", picture);
+		Set(kickOffBall, "m_distanceText", Add<TextMesh>("Distance", ball.transform));
+		Set(kickOffBall, "m_kickSfx", SoundFx.KICK);
+		KickOffBonusManager kickOff = systems.GetComponent<KickOffBonusManager>();
+		Set(kickOff, "m_ballPrefab", Prefab(kickOffBall));
+		Set(kickOff, "m_defaultTexture", new Texture2D(1, 1));
+
+		// Told of a mango before the dribble count is, so a combo's first mango plays the first sound.
+		Set(systems.GetComponent<CoinSfxPlayer>(), "m_sfxList", new[] { "PC_COIN_1", "PC_COIN_2", "PC_COIN_3" });
+	}
+
+	/// <summary>The meter of the running effect; its icon blinks and a count shows the last seconds.</summary>
+	static void Meter(Transform ui)
+	{
+		PowerMeter meter = Add<PowerMeter>("PowerMeter", ui);
+		Transform t = meter.transform;
+		Set(meter, "m_meter", Add<UISprite>("Meter", t));
+		UISprite icon = Add<UISprite>("PowerIcon", t);
+		Set(meter, "m_icon", icon);
+		TweenAlpha blink = icon.gameObject.AddComponent<TweenAlpha>();
+		blink.from = 1f;
+		blink.to = 0.2f;
+		blink.duration = 0.25f;
+		blink.style = UITweener.Style.PingPong;
+		blink.enabled = false;
+		Set(meter, "m_iconTween", blink);
+		CountDownUI countDown = Add<CountDownUI>("PowerCountDown", t);
+		Set(countDown, "m_counter", Label("PowerCount", countDown.transform));
+		Set(meter, "m_countDown", countDown);
+	}
+
+	/// <summary>Two offers at the start of a run, each a button; which booster each offers is drawn then.</summary>
+	static void Boosters(Transform ui)
+	{
+		BoosterUI boosters = Add<BoosterUI>("BoosterUI", ui);
+		for (int i = 1; i <= 2; ++i)
+		{
+			UIButton button = Button("BuyBooster" + i + "Button", boosters.transform, null, null);
+			BoosterWidget widget = button.gameObject.AddComponent<BoosterWidget>();
+			button.onClick.Add(new EventDelegate(widget, "OnButtonPressed"));
+			Transform t = widget.transform;
+			Set(widget, "m_icon", Add<UISprite>("Icon", t));
+			Set(widget, "m_name", Label("Booster" + i + "Name", t).gameObject.AddComponent<UILocalize>());
+			Set(widget, "m_price", Label("Booster" + i + "Price", t));
+			Set(widget, "m_desc", Label("Booster" + i + "Description", t));
+		}
+		// Shown where a bought extra time waits for the end of the run.
+		Go("ExtraTimeFlag", ui, typeof(ExtraTimeFlag)).GetComponent<UISprite>().enabled = false;
+	}
+	#endregion
+
+	#region Tutorial, sound and pause
+	/// <summary>
+	/// The tutorial track of a first run, one configuration a floor (the start screen's camera, 6 m along the first floor,
+	/// clears what lies behind it), its triggers across the three lanes: the runner's own input goes off, notices tell
+	/// the moves, the game freezes with an arrow until the prompted move (dodge a wall, jump the barriers, roll), the
+	/// power-up ahead runs shorter, then the input comes back and the tutorial is stored as played.
+	/// </summary>
+	static void Tutorial()
+	{
+		Obstacle barrier = ObstaclePrefab("TutorialBarrier", new Vector3(1.8f, 0.6f, 0.4f)), wall = ObstaclePrefab("TutorialWall", new Vector3(1.6f, 2.5f, 1f));
+		const float L = -2f, C = 0f, R = 2f;
+		ObjectConfiguration item = Config("TutorialItem", new[] { "...ggggg", "...ggggg", "...ggggg" },
+			Set(Trigger<TutorialItemTrigger>("ItemNotice", "TUTORIAL_ITEM"), "m_effectDuration", 3f), C, 3f,
+			Trigger<InputEnableTrigger>("InputOn", null), C, 20f, Trigger<TutorialEndTrigger>("EndNotice", "TUTORIAL_END"), C, 24f);
+		Item magnet = Set(Go("TutorialMagnet", null, typeof(BoxCollider)).AddComponent<Item>(), "m_itemData", new ItemData { itemType = ItemData.ItemType.MAGNET });
+		System.Array.Resize(ref item.m_obstacles, item.m_obstacles.Length + 1);
+		item.m_obstacles[^1] = new ObjectConfiguration.ObstacleLocation { m_prefab = Prefab(magnet), m_position = new Vector3(C, 0.5f, 10f), m_rotation = Quaternion.identity };
+
+		TutorialManager manager = Add<TutorialManager>("TutorialManager");
+		Set(manager, "m_tutorialConfigs", new[] {
+			Config("TutorialDodge", new[] { "....gg..", "gg......", "........" },
+				Set(Trigger<InputEnableTrigger>("InputOff", "TUTORIAL_SWIPE"), "m_enableInputOncollide", false), C, 7f,
+				Control(InputHandler.InputDirection.LEFT), C, 10f, wall, C, 17f,
+				Trigger<TutorialTrigger>("SwipeNotice", "TUTORIAL_SWIPE"), C, 19f, Control(InputHandler.InputDirection.RIGHT), C, 21f, wall, L, 27f),
+			Config("TutorialJumpRoll", new[] { "........", "gg....gg", "........" },
+				Trigger<TutorialTrigger>("JumpNotice", "TUTORIAL_JUMP"), C, 2f, Control(InputHandler.InputDirection.UP), C, 8f,
+				barrier, L, 12f, barrier, C, 12f, barrier, R, 12f,
+				Trigger<TutorialTrigger>("RollNotice", "TUTORIAL_ROLL"), C, 18f, Control(InputHandler.InputDirection.DOWN), C, 22f),
+			item });
+		TutorialUI arrow = Add<TutorialUI>("TutorialUI");
+		arrow.transform.position = UI_POSITION;
+		Set(arrow, "m_arrowSprite", Add<UISprite>("Arrow", arrow.transform));
+		Set(manager, "m_tutorialUIPrefab", Prefab(arrow));
+	}
+
+	/// <summary>A tutorial trigger that the runner passes through, across the three lanes, with the notice it shows.</summary>
+	static T Trigger<T>(string name, string noticeKey) where T : TutorialTrigger
+	{
+		BoxCollider box = Add<BoxCollider>(name);
+		box.size = new Vector3(6f, 3f, 0.5f);
+		box.center = new Vector3(0f, 1.5f, 0f);
+		T trigger = Set(box.gameObject.AddComponent<T>(), "m_isSolidObject", false);
+		if (noticeKey != null) Set(trigger, "m_notificationMessage", noticeKey);
+		return Prefab(trigger);
+	}
+
+	static ControlTrigger Control(InputHandler.InputDirection direction)
+	{
+		return Set(Trigger<ControlTrigger>("Control" + direction, null), "m_inputDirection", direction);
+	}
+
+	/// <summary>The run's music, the players of its effects and the sounds of the runner's moves.</summary>
+	static void Sounds(Player player)
+	{
+		Add<GamePlayMusic>("GamePlayMusic");
+		Set(Add<ObstacleSfxPlayer>("ObstacleSfxPlayer"), "m_playerGrazeSound", "PC_GRAZE");
+		Add<ItemSfxPlayer>("ItemSfxPlayer");
+		Set(player.GetComponent<JumpBehaviour>(), "m_soundFx", SoundFx.JUMP);
+		Set(player.GetComponent<DodgeBehaviour>(), "m_soundFx", SoundFx.SWITCH_GROUND);
+		Set(player.GetComponent<RollBehaviour>(), "m_soundFx", "PC_ROLL");
+	}
+
+	/// <summary>
+	/// The pause popup, shown while a run is paused (the phone sent the app to the background), which resumes it when
+	/// closed; the end of a run reporting the achievements; the debug labels of the runner's state.
+	/// </summary>
+	static void PauseAndDebug()
+	{
+		Transform ui = GameObject.Find("GamePlayUI").transform;
+		PausePopup pause = Add<PausePopup>("PausePopup", ui);
+		Label("Title", pause.transform, "", "UI_PAUSED");
+		Button("ResumeButton", pause.transform, pause, "OnOkButtonPressed", "UI_RESUME");
+		Add<UpdateAchievementProgress>("UpdateAchievementProgress");
+		GamePlayDebugInfo debug = Add<GamePlayDebugInfo>("GamePlayDebugInfo", ui);
+		Set(debug, "m_playerState", Label("PlayerState", debug.transform));
+		Set(debug, "m_canDodge", Label("CanDodge", debug.transform));
 	}
 	#endregion
 

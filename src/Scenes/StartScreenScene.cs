@@ -3,8 +3,8 @@ using static SceneKit;
 
 /// <summary>
 /// The start screen, scene 0: SytemInit with the prefab of each shared service, StartScreen with the spots where the
-/// gameplay scene's runner, referee and camera wait, and the menu: play, options, edit name and the exit popup that
-/// the back button opens.
+/// gameplay scene's runner, referee and camera wait, the music, and the menu: play, options, edit name, the tutorial page
+/// of beginners, the exit popup that the back button opens and the notice of an update.
 /// </summary>
 [SceneAsset(0, "StartScreen")]
 static class StartScreenScene
@@ -48,6 +48,15 @@ static class StartScreenScene
 		Button("OkButton", exit.transform, exit, "OnOkButtonPressed", "UI_OK");
 		Button("CancelButton", exit.transform, exit, "OnCancelButtonPressed", "UI_CANCEL");
 		Set(screen, "m_exitPopup", exit);
+
+		Set(Add<BgmPlayer>("BgmPlayer"), "m_bgmId", Bgm.START_SCREEN);
+		Set(ButtonOf<TutorialButton>("TutorialButton", ui, "UI_TUTORIAL"), "m_levelName", "Tutorial");
+		// Over the menu when the saved data is of an older version.
+		UpdateNotificationPopup update = Go("UpdateNotificationPopup", ui, typeof(UIPanel)).AddComponent<UpdateNotificationPopup>();
+		update.GetComponent<UIPanel>().depth = 30;
+		Set(update, "m_background", Add<UISprite>("Background", update.transform));
+		Label("Message", update.transform, "", "UI_UPDATE_NOTICE");
+		Button("OkButton", update.transform, update, "OnOkButtonPressed", "UI_OK");
 	}
 
 	/// <summary>The prefab of each service that SytemInit asks for; Option makes the Localization it reads.</summary>
@@ -72,7 +81,10 @@ static class StartScreenScene
 		Localization localization = Prefab(Add<Localization>("Localization"));
 		Set(init, "m_localizationPrefab", localization);
 		Set(init, "m_optionPrefab", Prefab(Set(Add<Option>("Option"), "m_localisationPrefab", localization)));
-		Set(init, "m_soundManagerPrefab", Prefab(Add<SoundManager>("SoundManager")));
+		SoundManager sound = Add<SoundManager>("SoundManager");
+		// Mango, move and whistle effects overlap: 2 channels drop most of them.
+		sound.numSfxChanel = 8;
+		Set(init, "m_soundManagerPrefab", Prefab(sound));
 		Set(init, "m_renderSettingsPrefab", Prefab(Add<RenderSettingManager>("RenderSettingManager")));
 		Set(init, "m_chartBoostManagerPrefab", Prefab(Add<ChartboostManager>("ChartboostManager")));
 		Set(init, "m_socialManagerPrefab", Prefab(Add<SocialManager>("SocialManager")));

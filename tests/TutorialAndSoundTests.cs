@@ -1,0 +1,139 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using State = GamePlayAttribute.GameState;
+
+/// <summary>Tutorial (job 21), in-game notices (22), sound (24), the back button in a run (25), pause and the update notice (26).</summary>
+public class TutorialAndSoundTests : GameTest
+{
+	static GamePlayAttribute game { get { return GamePlayAttribute.instance; } }
+	static Player player { get { return GameController.instance.player; } }
+
+	static void Press(string path)
+	{
+		UICamera.Click(GameObject.Find(path));
+		EngineHost.Step();
+	}
+
+	static void Key(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		EngineHost.Step();
+		Input.SetKey(key, false);
+		EngineHost.Step();
+	}
+
+	void StartRun(bool tutorial = false)
+	{
+		Boot(tutorial: tutorial);
+		Press("PlayButton");
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.PLAY && player.enabled, 300));
+	}
+
+	[Fact]
+	public void FirstRunPlaysTheTutorialWithArrowsThenNeverAgain()
+	{
+		StartRun(true);
+		// Each prompt freezes the game with the arrow until its move: dodge left and back, jump the barriers, roll.
+		foreach (KeyCode key in new[] { KeyCode.A, KeyCode.D, KeyCode.W, KeyCode.S })
+		{
+			Assert.True(EngineHost.StepUntil(() => Time.timeScale == 0f, 300));
+			Assert.True(Object.FindObjectOfType<TutorialUI>());
+			Key(key);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(Object.FindObjectOfType<TutorialUI>());
+		}
+		Assert.True(EngineHost.StepUntil(() => PlayerPrefs.GetInt("tutorial") == 1, 300));
+		Assert.False(player.isDead);
+		EngineHost.Restart();
+		EngineHost.Step(5);
+		Assert.False(Object.FindObjectOfType<TutorialManager>());
+		Press("TutorialButton");
+		Assert.Equal("Tutorial", EngineHost.loadedScenes.Single());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void ANoticeShowsForItsSeconds()
+	{
+		StartRun(true);
+		UILabel notice = NotificationMessage.instance.GetComponentInChildren<UILabel>();
+		Assert.True(EngineHost.StepUntil(() => notice.isVisible, 300));
+		Assert.Equal("Swipe left or right to change lanes", notice.text);
+		EngineHost.Step(85);
+		Assert.True(notice.isVisible);
+		EngineHost.Step(10);
+		Assert.False(notice.isVisible);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void MusicAndEffectsPlayAsTheOptionsSay()
+	{
+		Boot();
+		Assert.Contains("bgm_ui", AudioSource.played);
+		Press("OptionButton");
+		Press("MusicOffButton");
+		Press("CloseButton");
+		Press("PlayButton");
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.PLAY && player.enabled, 300));
+		Key(KeyCode.W);
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
+		Assert.Contains("pc_jump", AudioSource.played);
+		Assert.Contains("ui_whistle_continue", AudioSource.played);
+		Assert.DoesNotContain("bgm_game", AudioSource.played);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void EscapeClosesTheGameplayPopupOnTop()
+	{
+		StartRun();
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
+		Key(KeyCode.Escape);
+		Assert.False(GameObject.Find("ContinuePopup"));
+		Assert.Equal(State.RESULT, game.gameState);
+		Key(KeyCode.Escape);
+		Assert.False(Object.FindObjectOfType<ResultPopup>());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void PausingTheAppPausesTheRunUntilThePopupResumesIt()
+	{
+		StartRun();
+		EngineHost.SendApplicationPause(true);
+		EngineHost.Step();
+		Assert.Equal(State.PAUSE, game.gameState);
+		float z = player.transform.position.z;
+		EngineHost.SendApplicationPause(false);
+		EngineHost.Step(30);
+		Assert.Equal(z, player.transform.position.z);
+		Assert.True(GameObject.Find("GamePlayUI/PausePopup/Title").GetComponent<UILabel>().isVisible);
+		Press("ResumeButton");
+		Assert.Equal(State.PLAY, game.gameState);
+		EngineHost.Step(10);
+		Assert.True(player.transform.position.z > z + 2f);
+		// The back button closes it too.
+		EngineHost.SendApplicationPause(true);
+		Key(KeyCode.Escape);
+		Assert.Equal(State.PLAY, game.gameState);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void DataOfAnOlderVersionShowsTheUpdateNotice()
+	{
+		File.WriteAllText(Path.Combine(dataDir, "playerprefs.json"), "{\"PlayerPersistantData\":1}");
+		Boot();
+		Assert.True(GameObject.Find("UI Root/UpdateNotificationPopup/Message").GetComponent<UILabel>().isVisible);
+		Press("UI Root/UpdateNotificationPopup/OkButton");
+		EngineHost.Step();
+		Assert.False(Object.FindObjectOfType<UpdateNotificationPopup>());
+		EngineHost.Restart();
+		EngineHost.Step(5);
+		Assert.False(Object.FindObjectOfType<UpdateNotificationPopup>());
+		Assert.Empty(EngineHost.errors);
+	}
+}
