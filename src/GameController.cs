@@ -158,6 +158,9 @@ public class GameController : SingletonBehaviour<GameController>
 		
 		Debug.Log(PlayerScore.instance);
 
+		// Banked here, once the run is really over: an extra time bought at the retry goes back to PLAY before this runs.
+		SaveMango(gameData.mango);
+
 		// Setting NONE clears the handler, so the game-over work runs once and not every frame.
 		gameData.gameState = GamePlayAttribute.GameState.NONE;
 		if (null != ScreenFader.instance)
@@ -327,14 +330,6 @@ public class GameController : SingletonBehaviour<GameController>
 			}
 			break;
 
-			case GamePlayAttribute.GameState.OVER:
-			{
-				if (null != gameData)
-				{
-					SaveMango(gameData.mango);
-				}
-			}
-			break;
 		}
 
 		// NONE and MAX have no handler slot, so they must not index m_stateHandlers.
