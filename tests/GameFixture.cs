@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,35 @@ public abstract class GameTest : IDisposable
 		EngineHost.Boot(dataDir);
 		if (!tutorial) PlayerPrefs.SetInt("tutorial", 1);
 		EngineHost.Step(frames);
+	}
+
+	protected static GamePlayAttribute game { get { return GamePlayAttribute.instance; } }
+	protected static Player player { get { return GameController.instance.player; } }
+
+	/// <summary>Taps a button as the example's press does: by its GameObject's name, or by its path from a root.</summary>
+	protected static void Press(string name, int frames = 1)
+	{
+		UICamera.Click(name.Contains("/") ? GameObject.Find(name)
+			: EngineHost.AllObjects().First(g => g.name == name && g.GetComponent<UIButton>() != null));
+		EngineHost.Step(frames);
+	}
+
+	protected static void Key(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		EngineHost.Step();
+		Input.SetKey(key, false);
+		EngineHost.Step();
+	}
+
+	protected static string Text(string label) { return GameObject.Find(label).GetComponent<UILabel>().text; }
+
+	/// <summary>Presses play on the start screen and runs until the runner takes the keys.</summary>
+	protected static void PressPlay()
+	{
+		Press("PlayButton");
+		Assert.True(EngineHost.StepUntil(() => game.gameState == GamePlayAttribute.GameState.PLAY && player.enabled
+			&& player.GetComponent<KeyboardInputHandler>().enabled, 300));
 	}
 
 	public void Dispose()

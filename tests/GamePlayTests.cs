@@ -6,29 +6,11 @@ using State = GamePlayAttribute.GameState;
 /// <summary>The run, from the start screen's play button to the shop.</summary>
 public class GamePlayTests : GameTest
 {
-	static GamePlayAttribute game { get { return GamePlayAttribute.instance; } }
-	static Player player { get { return GameController.instance.player; } }
-
-	static void Press(string button)
-	{
-		UICamera.Click(EngineHost.AllObjects().First(g => g.name == button && g.GetComponent<UIButton>() != null));
-		EngineHost.Step();
-	}
-
-	static void Key(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		EngineHost.Step();
-		Input.SetKey(key, false);
-		EngineHost.Step();
-	}
-
 	/// <summary>Boots, presses play and runs until the runner takes the keys.</summary>
 	void StartRun()
 	{
 		Boot();
-		Press("PlayButton");
-		Assert.True(EngineHost.StepUntil(() => game.gameState == State.PLAY && player.enabled && player.GetComponent<KeyboardInputHandler>().enabled, 300));
+		PressPlay();
 		EngineHost.Step();
 	}
 
@@ -39,7 +21,7 @@ public class GamePlayTests : GameTest
 		Floor first = Object.FindObjectsOfType<Floor>().OrderBy(f => f.transform.position.z).First();
 		EngineHost.Step(15);
 		Assert.True(PlayerScore.instance.currentScore > 3);
-		Assert.Equal(PlayerScore.instance.currentScore.ToString(), GameObject.Find("DistanceCounter").GetComponent<UILabel>().text);
+		Assert.Equal(PlayerScore.instance.currentScore.ToString(), Text("DistanceCounter"));
 		Assert.Equal(1f, game.timeScale);
 		// Obstacles pass through the runner as they would with a power-up on.
 		player.isInvincible = true;
@@ -83,7 +65,7 @@ public class GamePlayTests : GameTest
 		StartRun();
 		Assert.True(EngineHost.StepUntil(() => game.mango >= 2, 60));
 		EngineHost.Step();
-		Assert.Equal(game.mango.ToString(), GameObject.Find("MangoCounter").GetComponent<UILabel>().text);
+		Assert.Equal(game.mango.ToString(), Text("MangoCounter"));
 		Assert.Empty(EngineHost.errors);
 	}
 
@@ -94,7 +76,7 @@ public class GamePlayTests : GameTest
 		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
 		Assert.True(player.isDead);
 		Assert.True(GameObject.Find("ContinuePopup").activeInHierarchy);
-		Assert.Equal("50", GameObject.Find("Cost").GetComponent<UILabel>().text);
+		Assert.Equal("50", Text("Cost"));
 		Assert.True(EngineHost.StepUntil(() => game.gameState != State.RETRY, 330));
 		Assert.NotNull(Object.FindObjectOfType<ResultPopup>());
 		Assert.Empty(EngineHost.errors);

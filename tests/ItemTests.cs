@@ -8,17 +8,7 @@ using State = GamePlayAttribute.GameState;
 /// <summary>Power-ups, boosters and kick-off balls, in a run started from the start screen.</summary>
 public class ItemTests : GameTest
 {
-	static GamePlayAttribute game { get { return GamePlayAttribute.instance; } }
-	static Player player { get { return GameController.instance.player; } }
 	static PlayerData saved { get { return PlayerPersistantData.instance.data; } }
-
-	static void Press(string button)
-	{
-		UICamera.Click(EngineHost.AllObjects().First(g => g.name == button && g.GetComponent<UIButton>() != null));
-		EngineHost.Step();
-	}
-
-	static string Text(string label) { return GameObject.Find(label).GetComponent<UILabel>().text; }
 
 	/// <summary>Launches again on changed saved data, presses play and runs until the runner takes the keys.</summary>
 	void StartRun(Action<PlayerData> data)
@@ -28,8 +18,7 @@ public class ItemTests : GameTest
 		PlayerPersistantData.instance.Save();
 		EngineHost.Restart();
 		EngineHost.Step(5);
-		Press("PlayButton");
-		Assert.True(EngineHost.StepUntil(() => game.gameState == State.PLAY && player.enabled && player.GetComponent<KeyboardInputHandler>().enabled, 300));
+		PressPlay();
 	}
 
 	/// <summary>Dodges into the lane of x.</summary>

@@ -28,8 +28,6 @@ public class ShopTests : GameTest
 		EngineHost.Step(2);
 	}
 
-	static string Text(string label) { return GameObject.Find(label).GetComponent<UILabel>().text; }
-
 	static UIButton Press(string name)
 	{
 		UIButton button = Object.FindObjectsOfType<UIButton>().First(b => b.name == name && b.isEnabled);

@@ -6,17 +6,11 @@ using Xunit;
 /// <summary>Jobs 18-20: the shop's leaderboard, signing in to Facebook from the options, and the invite share.</summary>
 public class SocialTests : GameTest
 {
-	PlayerData player { get { return PlayerPersistantData.instance.data; } }
+	PlayerData saved { get { return PlayerPersistantData.instance.data; } }
 
 	static void Saved(string fbid, string name, int score)
 	{
 		new PlayerInfo { FBID = fbid, Name = name, Score = score }.SaveAsync().Wait();
-	}
-
-	static void Press(string name)
-	{
-		UICamera.Click(EngineHost.AllObjects().First(g => g.name == name && g.GetComponent<UIButton>() != null));
-		EngineHost.Step(2);
 	}
 
 	/// <summary>Each row of the leaderboard as "rank name score".</summary>
@@ -37,13 +31,13 @@ public class SocialTests : GameTest
 	{
 		Boot();
 		for (int i = 1; i <= 12; ++i) Saved("", "P" + i, 100 * (13 - i));
-		player.highScore = player.lastHighScore = 250;
+		saved.highScore = saved.lastHighScore = 250;
 
 		OpenShop(15);
 		string[] rows = Rows();
 		Assert.Equal("01. P1 1200", rows[0]);
 		Assert.Equal("10. P10 300", rows[9]);
-		Assert.Equal(new[] { "09. P9 400", "10. P10 300", "11. " + player.name + " 250", "12. P11 200", "13. P12 100" }, rows.Skip(10));
+		Assert.Equal(new[] { "09. P9 400", "10. P10 300", "11. " + saved.name + " 250", "12. P11 200", "13. P12 100" }, rows.Skip(10));
 		Assert.Equal(250, PlayerPersistantData.instance.socialData.lastHighscoreUploaded);
 		Assert.Empty(EngineHost.errors);
 	}
@@ -54,16 +48,16 @@ public class SocialTests : GameTest
 		Boot();
 		Saved("f1", "Ana", 500);
 		Saved("", "Cy", 900);
-		player.highScore = player.lastHighScore = 200;
-		Press("OptionButton");
-		Press("Facebook");
+		saved.highScore = saved.lastHighScore = 200;
+		Press("OptionButton", 2);
+		Press("Facebook", 2);
 		Assert.False(SocialManager.instance.IsConnectedToFB());
 		Assert.True(GameObject.Find("EditNameButton").GetComponent<UIButton>().isEnabled);
 
 		File.WriteAllText(Path.Combine(dataDir, "facebook_profile.json"),
 			"{\"id\":\"me\",\"name\":\"Mia\",\"friends\":[{\"id\":\"f1\",\"name\":\"Ana\"},{\"id\":\"f3\",\"name\":\"Dee\"}]}");
-		Press("Facebook");
-		Assert.Equal("Mia", player.name);
+		Press("Facebook", 2);
+		Assert.Equal("Mia", saved.name);
 		Assert.False(GameObject.Find("EditNameButton").GetComponent<UIButton>().isEnabled);
 
 		OpenShop(3);
@@ -77,21 +71,21 @@ public class SocialTests : GameTest
 		Boot();
 		var log = new StringWriter();
 		Debug.log = log;
-		player.highScore = 321;
+		saved.highScore = 321;
 		OpenShop(1);
-		Press("Invite");
+		Press("Invite", 2);
 		Assert.Contains("currentActivity.Share(", log.ToString());
 		Assert.Contains("321", log.ToString().Split("currentActivity.Share(")[1].Split('\n')[0]);
 		SocialManager.instance.OnAndroidShareResult("true");
-		Assert.Equal(100, player.currency);
+		Assert.Equal(100, saved.currency);
 
 		EngineHost.Restart();
 		EngineHost.Step(5);
-		Assert.Equal(100, player.currency);
+		Assert.Equal(100, saved.currency);
 		OpenShop(1);
-		Press("Invite");
+		Press("Invite", 2);
 		SocialManager.instance.OnAndroidShareResult("true");
-		Assert.Equal(100, player.currency);
+		Assert.Equal(100, saved.currency);
 		Assert.Empty(EngineHost.errors);
 	}
 }

@@ -7,12 +7,6 @@ public class StartScreenTests : GameTest
 {
 	static PlayerPersistantData saved { get { return PlayerPersistantData.instance; } }
 
-	static void Press(string name)
-	{
-		UICamera.Click(EngineHost.AllObjects().First(g => g.name == name && g.GetComponent<UIButton>() != null));
-		EngineHost.Step();
-	}
-
 	static void Relaunch()
 	{
 		EngineHost.Restart();

@@ -7,23 +7,6 @@ using State = GamePlayAttribute.GameState;
 /// <summary>Tutorial (job 21), in-game notices (22), sound (24), the back button in a run (25), pause and the update notice (26).</summary>
 public class TutorialAndSoundTests : GameTest
 {
-	static GamePlayAttribute game { get { return GamePlayAttribute.instance; } }
-	static Player player { get { return GameController.instance.player; } }
-
-	static void Press(string path)
-	{
-		UICamera.Click(GameObject.Find(path));
-		EngineHost.Step();
-	}
-
-	static void Key(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		EngineHost.Step();
-		Input.SetKey(key, false);
-		EngineHost.Step();
-	}
-
 	void StartRun(bool tutorial = false)
 	{
 		Boot(tutorial: tutorial);
