@@ -4,16 +4,10 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Match notifications (job 23), anti-tamper (28) and the test scenes (29).</summary>
+/// <summary>Match notifications (job 23), ads and analytics (27), anti-tamper (28) and the test scenes (29).</summary>
 public class MiscTests : GameTest
 {
 	readonly StringWriter m_log = new StringWriter();
-
-	void Press(string path)
-	{
-		UICamera.Click(GameObject.Find(path));
-		EngineHost.Step();
-	}
 
 	[Fact]
 	public void MatchNotificationsAreRegisteredAndCancelledThroughThePhone()
@@ -27,6 +21,24 @@ public class MiscTests : GameTest
 		Assert.Equal(upcoming, m_log.ToString().Split("currentActivity.createNotification(").Length - 1);
 		Press("NotificationOffButton");
 		Assert.Contains("currentActivity.cancelNotification()", m_log.ToString());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void AdsAndAnalyticsAreAskedAtLaunchPauseAndResume()
+	{
+		Debug.log = m_log;
+		EngineHost.Boot(dataDir);
+		EngineHost.Step(3);
+		Assert.Contains("GoogleAnalytics: StartSession", m_log.ToString());
+		Assert.Contains("Chartboost: init", m_log.ToString());
+		PlayerPersistantData.instance.data.totalScore = 1000;
+		m_log.GetStringBuilder().Clear();
+		EngineHost.SendApplicationPause(true);
+		Assert.Contains("GoogleAnalytics: EndSession", m_log.ToString());
+		EngineHost.SendApplicationPause(false);
+		Assert.Contains("GoogleAnalytics: StartSession", m_log.ToString());
+		Assert.Contains("Chartboost: cacheInterstitial", m_log.ToString());
 		Assert.Empty(EngineHost.errors);
 	}
 

@@ -82,6 +82,7 @@ namespace UnityEngine
 				if (t.ContainsGenericParameters) continue;
 				for (Type b = t; b != null && b.Assembly == t.Assembly; b = b.BaseType) if (!b.ContainsGenericParameters) types.Add(b);
 			}
+			types.Remove(typeof(Debug)); // where the log goes is the host's choice, kept across launches
 			foreach (Type t in types)
 			{
 				if (t.IsGenericType && t.GetGenericTypeDefinition().Name.StartsWith("Singleton`")) continue;
