@@ -15,7 +15,7 @@ static class Program
   type NAME TEXT      type TEXT into the input field NAME and submit it
   gui LABEL           press the OnGUI button labelled LABEL (test scenes)
   load SCENE          load a scene by name (test scenes)
-  phone share true|false     the phone answers the share sheet
+  phone share|wechat true|false   the phone answers the share sheet / the WeChat plugin its share
   pause | resume      the phone sends the app to the background / brings it back
   show                print the loaded scenes, the game state and what the screen shows
   restart | quit      end the program (and start it again)";
@@ -71,9 +71,12 @@ static class Program
 			case "gui": GUILayout.Press(string.Join(" ", w.Skip(1))); EngineHost.Step(); break;
 			case "load": Application.LoadLevel(w[1]); EngineHost.Step(3); break;
 			case "phone":
-				// The phone answers a share sheet by UnitySendMessage to the SocialManager object.
+				// The phone answers a share sheet, or the WeChat plugin its share, by UnitySendMessage to the service's object.
+				string[] answer = (w.Length > 2 ? w[1] + " " + w[2] : "").Split(' ');
 				SocialManager social = UnityEngine.Object.FindObjectOfType<SocialManager>();
-				if (social != null && w.Length > 2 && w[1] == "share") social.gameObject.SendMessage("OnAndroidShareResult", w[2]);
+				WechatManager wechat = UnityEngine.Object.FindObjectOfType<WechatManager>();
+				if (social != null && answer[0] == "share") social.gameObject.SendMessage("OnAndroidShareResult", answer[1]);
+				if (wechat != null && answer[0] == "wechat") wechat.gameObject.SendMessage("OnCallbackFromPlugin", answer[1]);
 				EngineHost.Step();
 				break;
 			case "pause": EngineHost.SendApplicationPause(true); break;

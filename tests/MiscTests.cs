@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Match notifications (job 23), ads and analytics (27), anti-tamper (28) and the test scenes (29).</summary>
+/// <summary>Match notifications (job 23), ads and analytics (27), anti-tamper (28), the test scenes (29) and WeChat (30).</summary>
 public class MiscTests : GameTest
 {
 	readonly StringWriter m_log = new StringWriter();
@@ -72,6 +72,19 @@ public class MiscTests : GameTest
 		GUILayout.Press("Invoke");
 		EngineHost.Step();
 		Assert.Contains("1 message = Hello Messenger!, duration = 0.75", m_log.ToString());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void WechatShareAnswerReachesItsListeners()
+	{
+		Boot();
+		WechatManager wechat = WechatManager.instance;
+		Assert.False(wechat.Share("hello"));
+		bool? answer = null;
+		wechat.OnShareCallback += result => answer = result;
+		wechat.gameObject.SendMessage("OnCallbackFromPlugin", "True");
+		Assert.True(answer);
 		Assert.Empty(EngineHost.errors);
 	}
 }

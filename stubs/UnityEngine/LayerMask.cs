@@ -8,7 +8,7 @@ namespace UnityEngine
 		/// The project's layers by index: Unity's built-ins, then the game's own from 8.
 		private static readonly string[] s_names = {
 			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-			"Player", "Obstacle", "Roll", "Wall", "Popup", "Stopper",
+			"Player", "Obstacle", "Roll", "Wall", "Popup", "Stopper", "Fader",
 		};
 
 		public int value;
