@@ -23,6 +23,8 @@ static class Program
 	static void Main(string[] args)
 	{
 		Debug.log = Environment.GetEnvironmentVariable("GAME_LOG") == "1" ? Console.Error : null;
+		// No network here: the game's connectivity check (LeaderboardView) is pointed at a closed port of this machine.
+		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:9");
 		EngineHost.Boot();
 		EngineHost.Step(5);
 		Console.WriteLine("Started: " + string.Join(", ", EngineHost.loadedScenes) + ". Type 'help' for the commands.");

@@ -14,6 +14,8 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Debug.log = null;
+		// No network here: the game's connectivity check (LeaderboardView) is pointed at a closed port of this machine.
+		System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:9");
 		Directory.CreateDirectory(dataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 	}
