@@ -380,7 +380,7 @@ static class GamePlayScene
 	static void Sounds(Player player)
 	{
 		Add<GamePlayMusic>("GamePlayMusic");
-		Set(Add<ObstacleSfxPlayer>("ObstacleSfxPlayer"), "m_playerGrazeSound", "PC_GRAZE");
+		Add<ObstacleSfxPlayer>("ObstacleSfxPlayer");
 		Add<ItemSfxPlayer>("ItemSfxPlayer");
 		Set(player.GetComponent<JumpBehaviour>(), "m_soundFx", SoundFx.JUMP);
 		Set(player.GetComponent<DodgeBehaviour>(), "m_soundFx", SoundFx.SWITCH_GROUND);
