@@ -11,7 +11,7 @@ static class Program
   key K               press and release key K (A, D, W, S, Escape...) over two frames
   hold K | release K  keep key K down / let it go
   swipe left|right|up|down   a finger swipe across the screen
-  press NAME          tap the UI button whose GameObject is called NAME
+  press NAME          tap the UI button whose GameObject is called NAME (or ends the path NAME, e.g. ITEM_MAGNET_NAME/Upgrade/UpgradeButton)
   type NAME TEXT      type TEXT into the input field NAME and submit it
   gui LABEL           press the OnGUI button labelled LABEL (test scenes)
   load SCENE          load a scene by name (test scenes)
@@ -95,10 +95,12 @@ static class Program
 
 	static GameObject Find(string name)
 	{
-		GameObject[] named = EngineHost.AllObjects().Where(g => g.name == name).ToArray();
+		GameObject[] named = EngineHost.AllObjects().Where(g => ("/" + Path(g)).EndsWith("/" + name)).ToArray();
 		return named.FirstOrDefault(g => g.GetComponent<UIButton>() != null && g.GetComponent<UIButton>().isEnabled)
 			?? named.FirstOrDefault(g => g.GetComponent<UIButton>() != null) ?? named.FirstOrDefault();
 	}
+
+	static string Path(GameObject g) { return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name; }
 
 	static void Swipe(string direction)
 	{

@@ -34,7 +34,6 @@ public class ShopUpgradeUI : ZenvaVio.CustomBehaviour
 			
 			itemUI.gameObject.name = item.itemNname;
 			itemUI.itemData = item;
-			itemUI.GetComponentInChildren<UIButton>().name = "UpgradeButton_" + item.itemType;
 			itemUI.upgradeButtonCallback += itemManager.MakePurchase;
 			
 			itemUI.transform.parent = m_itemRoot.transform;

@@ -33,7 +33,6 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 	Vector3 m_tweenDiff = Vector3.zero;
 	
 	bool m_updateTween = false;
-	bool m_ready = false;
 	ZenvaVio.Timer m_timer = null;
 	
 	void Awake()
@@ -110,7 +109,6 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 			
 		// start game
 		Time.timeScale = 1f;
-		m_ready = true;
 		
 		// give share reward if any
 		if (null != PlayerPersistantData.instance && null != SocialManager.instance && true == PlayerPersistantData.instance.socialData.didShareSNS)
@@ -150,8 +148,6 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 	
 	public void BeginPlay()
 	{
-		// Pressed before Start has found the gameplay scene: tried again next frame.
-		if (!m_ready) { Invoke("BeginPlay", 0f); return; }
 		ChartboostManager.instance.DoNotShowInterstitial();
 		if (null != m_exitPopup)
 		{

@@ -31,12 +31,22 @@ public abstract class GameTest : IDisposable
 	protected static GamePlayAttribute game { get { return GamePlayAttribute.instance; } }
 	protected static Player player { get { return GameController.instance.player; } }
 
-	/// <summary>Taps a button as the example's press does: by its GameObject's name, or by its path from a root.</summary>
-	protected static void Press(string name, int frames = 1)
+	/// <summary>The button the example's press finds: by its GameObject's name or the end of its path, an enabled one first.</summary>
+	protected static UIButton Button(string path)
 	{
-		UICamera.Click(name.Contains("/") ? GameObject.Find(name)
-			: EngineHost.AllObjects().First(g => g.name == name && g.GetComponent<UIButton>() != null));
+		UIButton[] named = EngineHost.AllObjects().Where(g => ("/" + PathOf(g)).EndsWith("/" + path))
+			.Select(g => g.GetComponent<UIButton>()).Where(b => b != null).ToArray();
+		return named.FirstOrDefault(b => b.isEnabled) ?? named.First();
+	}
+
+	static string PathOf(GameObject g) { return g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name; }
+
+	protected static UIButton Press(string path, int frames = 1)
+	{
+		UIButton button = Button(path);
+		UICamera.Click(button.gameObject);
 		EngineHost.Step(frames);
+		return button;
 	}
 
 	protected static void Key(KeyCode key)

@@ -28,14 +28,6 @@ public class ShopTests : GameTest
 		EngineHost.Step(2);
 	}
 
-	static UIButton Press(string name)
-	{
-		UIButton button = Object.FindObjectsOfType<UIButton>().First(b => b.name == name && b.isEnabled);
-		UICamera.Click(button.gameObject);
-		EngineHost.Step();
-		return button;
-	}
-
 	[Fact]
 	public void ShowsTheRunAndPaysTheLevelUpItMadeDue()
 	{
@@ -59,7 +51,7 @@ public class ShopTests : GameTest
 		Boot();
 		FinishRun(100f, 0, 0, 500);
 
-		UIButton upgrade = Press("UpgradeButton_MAGNET");
+		UIButton upgrade = Press("ITEM_MAGNET_NAME/Upgrade/UpgradeButton");
 		Assert.Equal(300, player.currency);
 		Assert.Equal(2, player.itemUpgrades[1]);
 		Assert.True(GameObject.Find("Character").GetComponent<Animation>().IsPlaying("yeah"));
