@@ -61,6 +61,7 @@ namespace UnityEngine
 			Vector3 start = transform.position;
 			var flags = CollisionFlags.None;
 			var hits = new List<ControllerColliderHit>();
+			Collider[] solids = Physics.Solids(this).ToArray();
 			foreach (int axis in new[] { 0, 2, 1 })
 			{
 				float d = motion[axis];
@@ -68,7 +69,7 @@ namespace UnityEngine
 				Bounds me = bounds;
 				float travel = Mathf.Abs(d), sign = Mathf.Sign(d);
 				Collider blocker = null;
-				foreach (Collider c in Physics.Solids(this))
+				foreach (Collider c in solids)
 				{
 					Bounds other = c.bounds;
 					if (!Physics.Overlap(me, other, axis)) continue;
@@ -169,16 +170,16 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			Collider[] all = All().ToArray();
+			var moving = new HashSet<Collider>(all.Where(c => c is CharacterController || c.attachedRigidbody != null));
+			Dictionary<Collider, Bounds> bounds = all.ToDictionary(c => c, c => c.bounds);
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
-			foreach (Collider a in all)
+			foreach (Collider a in moving)
 			{
-				if (!(a is CharacterController) && a.attachedRigidbody == null) continue;
-				Bounds ab = a.bounds;
 				foreach (Collider b in all)
 				{
 					if (a == b || (!a.isTrigger && !b.isTrigger) || b.transform.IsChildOf(a.transform) || a.transform.IsChildOf(b.transform)) continue;
-					if (((b is CharacterController) || b.attachedRigidbody != null) && b.GetInstanceID() < a.GetInstanceID()) continue;
-					if (Overlap(ab, b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					if (moving.Contains(b) && b.GetInstanceID() < a.GetInstanceID()) continue;
+					if (Overlap(bounds[a], bounds[b])) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
 			}
 			foreach (var pair in now) Notify(pair, s_touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");

@@ -39,13 +39,13 @@ namespace UnityEngine
 		internal static bool inFixedUpdate;
 		static List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static List<Coroutine> s_endOfFrame = new List<Coroutine>();
-		static Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static Action<bool> pendingLoad;
 		internal static float fixedAccumulator;
 
 		internal static MethodInfo Method(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			var key = (type, name);
 			MethodInfo m;
 			lock (s_methods)
 			{
