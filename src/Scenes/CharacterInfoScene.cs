@@ -33,16 +33,7 @@ static class CharacterInfoScene
 		Set(ButtonOf<LoadLevelButton>("PlayAgainButton", ui, "OnButtonPressed", "UI_PLAY"), "m_levelName", "StartScreen");
 		Set(Add<BgmPlayer>("BgmPlayer"), "m_bgmId", Bgm.START_SCREEN);
 		// A debug tool: mangoes to try the upgrades with.
-		ButtonOf<AddMangoButton>("AddMangoButton", ui, "AddMango", null);
-	}
-
-	/// <summary>A button with its handler component on it.</summary>
-	static T ButtonOf<T>(string name, Transform parent, string method, string localizeKey) where T : MonoBehaviour
-	{
-		UIButton button = Button(name, parent, null, null, localizeKey);
-		T handler = button.gameObject.AddComponent<T>();
-		button.onClick.Add(new EventDelegate(handler, method));
-		return handler;
+		ButtonOf<AddMangoButton>("AddMangoButton", ui, "AddMango");
 	}
 
 	/// <summary>The run's score and bonuses, the high score, the mangoes and the level with its XP bar.</summary>

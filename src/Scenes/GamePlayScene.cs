@@ -11,6 +11,8 @@ static class GamePlayScene
 {
 	/// <summary>Where the UI roots sit, away from the track, so the buttons' colliders never stop a runner.</summary>
 	static readonly Vector3 UI_POSITION = new Vector3(0f, 1000f, 0f);
+	/// <summary>The x of the left, centre and right lanes.</summary>
+	const float L = -Lane.WIDTH, C = 0f, R = Lane.WIDTH;
 
 	static void Build()
 	{
@@ -28,10 +30,12 @@ static class GamePlayScene
 		ground.size = new Vector3(10f, 1f, 40f);
 		ground.center = new Vector3(0f, -0.5f, -20f);
 
+		// A low barrier to jump and a tall wall to dodge, laid by the level and by the tutorial.
+		Obstacle barrier = ObstaclePrefab("Barrier", new Vector3(1.8f, 0.6f, 0.4f)), wall = ObstaclePrefab("Wall", new Vector3(1.6f, 2.5f, 1f));
 		GamePlayInit init = Add<GamePlayInit>("GamePlayInit");
 		Set(init, "m_coinManagerPrefab", CoinManagerPrefab());
 		Set(init, "m_itemManagerPrefab", ItemManagerPrefab());
-		Set(init, "m_levelManagerPrefab", LevelManagerPrefab());
+		Set(init, "m_levelManagerPrefab", LevelManagerPrefab(barrier, wall));
 		Set(init, "m_obstacleManagerPrefab", Prefab(Add<ObstacleManager>("ObstacleManager")));
 
 		GameController controller = Add<GameController>("GameController");
@@ -44,11 +48,11 @@ static class GamePlayScene
 		Set(controller, "m_distanceMarkers", new[] { 500, 1000, 2000, 5000 });
 		controller.enabled = false;
 
-		UI();
-		PowerUps(systems);
-		Tutorial();
+		Transform ui = UI();
+		PowerUps(systems, ui);
+		Tutorial(barrier, wall);
 		Sounds(controller.playerPref);
-		PauseAndDebug();
+		PauseAndDebug(ui);
 	}
 
 	#region Characters
@@ -227,10 +231,8 @@ static class GamePlayScene
 		return config;
 	}
 
-	static LevelManager LevelManagerPrefab()
+	static LevelManager LevelManagerPrefab(Obstacle barrier, Obstacle wall)
 	{
-		Obstacle barrier = ObstaclePrefab("Barrier", new Vector3(1.8f, 0.6f, 0.4f)), wall = ObstaclePrefab("Wall", new Vector3(1.6f, 2.5f, 1f));
-		const float L = -2f, C = 0f, R = 2f;
 		LevelManager manager = Add<LevelManager>("LevelManager");
 		Set(manager, "m_floorPrefabs", new[] { FloorPrefab("Floor", 30f) });
 		Set(manager, "m_connectorPrefabs", new[] { FloorPrefab("Connector", 10f) });
@@ -258,9 +260,8 @@ static class GamePlayScene
 
 	#region Power-ups, boosters and kick-off balls
 	/// <summary>The HUD of items and boosters, the kick-off ball and the sounds of a mango combo.</summary>
-	static void PowerUps(GameObject systems)
+	static void PowerUps(GameObject systems, Transform ui)
 	{
-		Transform ui = GameObject.Find("GamePlayUI").transform;
 		Meter(ui);
 		Boosters(ui);
 		FriendAvatar avatar = Add<FriendAvatar>("FriendAvatar", ui);
@@ -311,9 +312,7 @@ static class GamePlayScene
 		BoosterUI boosters = Add<BoosterUI>("BoosterUI", ui);
 		for (int i = 1; i <= 2; ++i)
 		{
-			UIButton button = Button("BuyBooster" + i + "Button", boosters.transform, null, null);
-			BoosterWidget widget = button.gameObject.AddComponent<BoosterWidget>();
-			button.onClick.Add(new EventDelegate(widget, "OnButtonPressed"));
+			BoosterWidget widget = ButtonOf<BoosterWidget>("BuyBooster" + i + "Button", boosters.transform, "OnButtonPressed");
 			Transform t = widget.transform;
 			Set(widget, "m_icon", Add<UISprite>("Icon", t));
 			Set(widget, "m_name", Label("Booster" + i + "Name", t).gameObject.AddComponent<UILocalize>());
@@ -332,10 +331,8 @@ static class GamePlayScene
 	/// the moves, the game freezes with an arrow until the prompted move (dodge a wall, jump the barriers, roll), the
 	/// power-up ahead runs shorter, then the input comes back and the tutorial is stored as played.
 	/// </summary>
-	static void Tutorial()
+	static void Tutorial(Obstacle barrier, Obstacle wall)
 	{
-		Obstacle barrier = ObstaclePrefab("TutorialBarrier", new Vector3(1.8f, 0.6f, 0.4f)), wall = ObstaclePrefab("TutorialWall", new Vector3(1.6f, 2.5f, 1f));
-		const float L = -2f, C = 0f, R = 2f;
 		ObjectConfiguration item = Config("TutorialItem", new[] { "...ggggg", "...ggggg", "...ggggg" },
 			Set(Trigger<TutorialItemTrigger>("ItemNotice", "TUTORIAL_ITEM"), "m_effectDuration", 3f), C, 3f,
 			Trigger<InputEnableTrigger>("InputOn", null), C, 20f, Trigger<TutorialEndTrigger>("EndNotice", "TUTORIAL_END"), C, 24f);
@@ -391,9 +388,8 @@ static class GamePlayScene
 	/// The pause popup, shown while a run is paused (the phone sent the app to the background), which resumes it when
 	/// closed; the end of a run reporting the achievements; the debug labels of the runner's state.
 	/// </summary>
-	static void PauseAndDebug()
+	static void PauseAndDebug(Transform ui)
 	{
-		Transform ui = GameObject.Find("GamePlayUI").transform;
 		PausePopup pause = Add<PausePopup>("PausePopup", ui);
 		Label("Title", pause.transform, "", "UI_PAUSED");
 		Button("ResumeButton", pause.transform, pause, "OnOkButtonPressed", "UI_RESUME");
@@ -405,7 +401,7 @@ static class GamePlayScene
 	#endregion
 
 	#region UI
-	static void UI()
+	static Transform UI()
 	{
 		GameObject root = Go("GamePlayUI", null, typeof(UIRoot), typeof(UIPanel), typeof(BoxCollider));
 		root.transform.position = UI_POSITION;
@@ -441,6 +437,7 @@ static class GamePlayScene
 		Set(levelUp, "m_rewardLabel", Label("Reward", levelUp.transform));
 		Set(levelUp, "m_bonusLabel", Label("Bonus", levelUp.transform, "", "UI_LEVEL_BONUS").GetComponent<UILocalize>());
 		Set(end, "m_levelUpPopupPrefab", levelUp);
+		return ui;
 	}
 
 	/// <summary>A HUD counter beside the label it writes.</summary>

@@ -35,13 +35,13 @@ static class StartScreenScene
 		Go("UICamera", ui, typeof(UICamera));
 		Set(screen, "m_uiRoot", ui.gameObject);
 		Button("PlayButton", ui, screen, "BeginPlay", "UI_PLAY");
-		Set(ButtonOf<OptionButton>("OptionButton", ui, "UI_OPTIONS"), "m_optionPopupPrefab", OptionPopup());
+		Set(ButtonOf<OptionButton>("OptionButton", ui, "OnButtonPressed", "UI_OPTIONS"), "m_optionPopupPrefab", OptionPopup());
 
 		UIInput input = Go("NameInput", ui, typeof(UIInput)).GetComponent<UIInput>();
 		input.label = Label("NameLabel", input.transform);
 		EditPlayerName editName = input.gameObject.AddComponent<EditPlayerName>();
 		input.onSubmit.Add(new EventDelegate(editName, "Submit"));
-		Set(ButtonOf<EditNameButton>("EditNameButton", ui, "UI_EDIT_NAME"), "m_inputField", editName);
+		Set(ButtonOf<EditNameButton>("EditNameButton", ui, "OnButtonPressed", "UI_EDIT_NAME"), "m_inputField", editName);
 
 		ExitPopup exit = Add<ExitPopup>("ExitPopup", ui);
 		Label("Message", exit.transform, "", "UI_EXIT_CONFIRM");
@@ -50,7 +50,7 @@ static class StartScreenScene
 		Set(screen, "m_exitPopup", exit);
 
 		Set(Add<BgmPlayer>("BgmPlayer"), "m_bgmId", Bgm.START_SCREEN);
-		Set(ButtonOf<TutorialButton>("TutorialButton", ui, "UI_TUTORIAL"), "m_levelName", "Tutorial");
+		Set(ButtonOf<TutorialButton>("TutorialButton", ui, "OnButtonPressed", "UI_TUTORIAL"), "m_levelName", "Tutorial");
 		// Over the menu when the saved data is of an older version.
 		UpdateNotificationPopup update = Go("UpdateNotificationPopup", ui, typeof(UIPanel)).AddComponent<UpdateNotificationPopup>();
 		update.GetComponent<UIPanel>().depth = 30;
@@ -111,15 +111,6 @@ static class StartScreenScene
 	static AnimationSet Clip(string name, WrapMode wrapMode)
 	{
 		return new AnimationSet { animation = new AnimationClip(name, 1f, wrapMode) };
-	}
-
-	/// <summary>A button with its handler component on it, pressed through OnButtonPressed.</summary>
-	static T ButtonOf<T>(string name, Transform parent, string localizeKey) where T : MonoBehaviour
-	{
-		UIButton button = Button(name, parent, null, null, localizeKey);
-		T handler = button.gameObject.AddComponent<T>();
-		button.onClick.Add(new EventDelegate(handler, "OnButtonPressed"));
-		return handler;
 	}
 
 	/// <summary>

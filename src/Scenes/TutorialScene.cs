@@ -19,9 +19,6 @@ static class TutorialScene
 		Set(picture.gameObject.AddComponent<TutorialTexture>(), "m_popupCamera", camera);
 		foreach (string key in new[] { "TUTORIAL_SWIPE", "TUTORIAL_JUMP", "TUTORIAL_ROLL", "TUTORIAL_ITEM" })
 			Label(key, ui, "", key);
-		UIButton back = Button("BackButton", ui, null, null, "UI_CLOSE");
-		LoadLevelButton load = back.gameObject.AddComponent<LoadLevelButton>();
-		Set(load, "m_levelName", "StartScreen");
-		back.onClick.Add(new EventDelegate(load, "OnButtonPressed"));
+		Set(ButtonOf<LoadLevelButton>("BackButton", ui, "OnButtonPressed", "UI_CLOSE"), "m_levelName", "StartScreen");
 	}
 }
