@@ -82,6 +82,21 @@ public class ChallengeLogic : MonoBehaviour
 		return true;
 	}
 
+	/// <summary>
+	/// Only today's challenge counts, until it completes: ChallengeManager keeps the others turned off.
+	/// </summary>
+	protected void IncreaseProgress( int _progression )
+	{
+		if ( ! enabled || null == m_data ) {
+			return;
+		}
+
+		m_data.current += _progression;
+		if ( m_data.HasCompleted() ) {
+			OnCompleted();
+		}
+	}
+
 	protected void OnCompleted() 
 	{
 		Debug.Log("OnCompleted. enabled: " + enabled);

@@ -4,8 +4,8 @@ using ZenvaVio;
 
 /// <summary>
 /// Picks the day's challenge among the ChallengeLogic components on this object, the same one all
-/// day. Its progress and claim are kept in PlayerPrefs and start over on a new day. The reward is
-/// paid by the view that claims it (DailyView).
+/// day. Its progress (saved at the end of each run) and claim are kept in PlayerPrefs and start over
+/// on a new day. The reward is paid by the view that claims it (DailyView).
 /// </summary>
 public class ChallengeManager : SingletonBehaviour<ChallengeManager>
 {
@@ -30,8 +30,11 @@ public class ChallengeManager : SingletonBehaviour<ChallengeManager>
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+		// Picked now, so that only today's challenge counts from the first run on.
+		PickChallenge();
 		Messenger<Challenge>.Register(ChallengeLogic.COMPLETED, OnChallengeChanged);
 		Messenger<Challenge>.Register(ChallengeLogic.CLAIMED, OnChallengeChanged);
+		Messenger.Register(GameController.END_GAME, Save);
 	}
 
 	void OnDestroy()
@@ -39,6 +42,7 @@ public class ChallengeManager : SingletonBehaviour<ChallengeManager>
 		Save();
 		Messenger<Challenge>.Unregister(ChallengeLogic.COMPLETED, OnChallengeChanged);
 		Messenger<Challenge>.Unregister(ChallengeLogic.CLAIMED, OnChallengeChanged);
+		Messenger.Unregister(GameController.END_GAME, Save);
 	}
 
 	static int Today()

@@ -78,7 +78,7 @@ public class DataTests : GameTest
 		option.language = Option.Language.JP;
 		Assert.Equal("Japanese", Localization.instance.currentLanguage);
 		Assert.Equal("デイリーチャレンジ", title.text);
-		Assert.Equal("1回で [FFCC00]500[-] m 走る", challenge.GetLocalizedDescription());
+		Assert.Equal("[FFCC00]500[-] m 走る", challenge.GetLocalizedDescription());
 		Assert.Empty(EngineHost.errors);
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using ZenvaVio;
 
-/// <summary>Issue 5: popups closing, the shop's purchases, the daily challenge's claim, timed notices.</summary>
+/// <summary>Issue 5: popups closing, the shop's purchases, timed notices.</summary>
 public class PopupAndServicesTests : GameTest
 {
 	/// <summary>A popup that opens a child, as ContinuePopup does, and notes what its children tell it.</summary>
@@ -85,34 +85,6 @@ public class PopupAndServicesTests : GameTest
 		EngineHost.Restart();
 		Assert.Equal(50, Player().currency);
 		Assert.Equal((2, 400, 7f), (Magnet().tier, Magnet().price, Magnet().duration));
-	}
-
-	static ChallengeLogic TodaysChallenge()
-	{
-		return TestWorld.Service<ChallengeManager>(m => m.gameObject.AddComponent<ChallengeLogic>().data =
-			new Challenge("RUN_500") { description = "CHALLENGE_RUN_DISTANCE", target = 500, reward = 50 }).ActiveItem;
-	}
-
-	[Fact]
-	public void ClaimingTheDaysChallengePaysOnceAndIsKept()
-	{
-		TestWorld.Service<Localization>();
-		PlayerData player = Player();
-		ChallengeLogic challenge = TodaysChallenge();
-		challenge.data.current = challenge.data.target;
-		DailyView view = SceneKit.Add<DailyView>("Daily");
-		UIButton claim = SceneKit.Button("Claim", view.transform, view, "OnClaimButtonPressed");
-		SceneKit.Set(view, "m_claimButton", claim);
-		EngineHost.Step();
-
-		Assert.True(claim.isEnabled);
-		UICamera.Click(claim.gameObject);
-		UICamera.Click(claim.gameObject);
-		Assert.Equal(challenge.data.reward, player.currency);
-		Assert.False(claim.isEnabled);
-		EngineHost.Restart();
-		Assert.Equal(Challenge.Status.CLAIMED, TodaysChallenge().data.status);
-		Assert.Empty(EngineHost.errors);
 	}
 
 	[Fact]

@@ -85,20 +85,28 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void TheDailyChallengeClaimedPaysAndIsSaved()
+	public void TheDailyChallengeCountsInPlayAndClaimedPaysOnceAndIsSaved()
 	{
 		Boot();
-		FinishRun(100f, 0, 0, 0);
+		// Today's challenge, whichever it is, is reached by one run that collects a mango.
 		Challenge challenge = ChallengeManager.instance.ActiveItem.data;
-		challenge.current = challenge.target;
+		challenge.target = 1;
+		PressPlay();
+		Assert.True(EngineHost.StepUntil(() => game.gameState == GamePlayAttribute.GameState.RETRY, 900));
+		Press("GiveUpButton");
+		Press("OkButton");
+		Assert.True(EngineHost.StepUntil(() => EngineHost.loadedScenes.Contains("CharacterInfo"), 60));
+		Assert.Equal(1, PlayerPrefs.GetInt("challenge.current"));
 
+		int currency = player.currency;
 		Press("DailyButton");
-		Assert.Equal(challenge.target + "/" + challenge.target, Text("Progress"));
+		Assert.Equal("1/1", Text("Progress"));
 		Press("ClaimButton");
-		Assert.Equal(challenge.reward, player.currency);
-		Assert.Equal("You now have " + challenge.reward + " mangoes.", Object.FindObjectOfType<InfoView>().transform.Find("Message").GetComponent<UILabel>().text);
+		Assert.False(Press("ClaimButton").isEnabled);
+		Assert.Equal(currency + challenge.reward, player.currency);
+		Assert.Equal("You now have " + player.currency + " mangoes.", Object.FindObjectOfType<InfoView>().transform.Find("Message").GetComponent<UILabel>().text);
 		EngineHost.Restart();
-		Assert.Equal(challenge.reward, player.currency);
+		Assert.Equal(currency + challenge.reward, player.currency);
 		Assert.Equal(Challenge.Status.CLAIMED, ChallengeManager.instance.ActiveItem.data.status);
 		Assert.Empty(EngineHost.errors);
 	}

@@ -73,9 +73,9 @@ static class StartScreenScene
 		Set(init, "m_achievementManagerPrefab", Prefab(achievements.GetComponent<AchievementManager>()));
 
 		GameObject challenges = Go("ChallengeManager", null, typeof(ChallengeManager));
-		AddChallenge(challenges, "RUN_DISTANCE", 1000, 100);
-		AddChallenge(challenges, "COLLECT_MANGO", 100, 100);
-		AddChallenge(challenges, "PLAY_GAMES", 3, 150);
+		AddChallenge<RunningChallenge>(challenges, "RUN_DISTANCE", 1000, 100);
+		AddChallenge<MangoCollectingChallenge>(challenges, "COLLECT_MANGO", 100, 100);
+		AddChallenge<RunXTimeChallenge>(challenges, "PLAY_GAMES", 3, 150);
 		Set(init, "m_challengeManagerPrefab", Prefab(challenges.GetComponent<ChallengeManager>()));
 
 		Localization localization = Prefab(Add<Localization>("Localization"));
@@ -102,10 +102,10 @@ static class StartScreenScene
 		return Set(logic, "m_achievementData", new Achievement { id = id });
 	}
 
-	static void AddChallenge(GameObject manager, string id, int target, int reward)
+	static void AddChallenge<T>(GameObject manager, string id, int target, int reward) where T : ChallengeLogic
 	{
 		Challenge data = new Challenge(id) { description = "CHALLENGE_" + id, target = target, reward = reward };
-		Set(manager.AddComponent<ChallengeLogic>(), "m_data", data);
+		Set(manager.AddComponent<T>(), "m_data", data);
 	}
 
 	static AnimationSet Clip(string name, WrapMode wrapMode)

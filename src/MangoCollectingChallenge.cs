@@ -1,0 +1,22 @@
+using ZenvaVio;
+
+/// <summary>
+/// Adds one point for every "mango_collected" message while it is today's challenge.
+/// </summary>
+public class MangoCollectingChallenge : ChallengeLogic
+{
+	void Awake()
+	{
+		Messenger.Register( Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin );
+	}
+
+	void OnDestroy()
+	{
+		Messenger.Unregister( Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin );
+	}
+
+	void OnPlayerCollectCoin()
+	{
+		IncreaseProgress(1);
+	}
+}
