@@ -53,7 +53,9 @@ public class FBLikeAchievement : AchievementLogic
 
 	void OnDisable()
 	{
-		if ( (achievementData != null) ) {
+		// Update disables the component on unlocking, so the delegate stays until the claim has
+		// opened the page and moved the tier to GOLD.
+		if ( (achievementData != null) && (achievementData.tier.CompareTo(Achievement.Tier.GOLD) >= 0) ) {
 			//remove event delegate
 			achievementData.onClaimed -= OnClaimed;
 		}

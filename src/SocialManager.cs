@@ -274,12 +274,13 @@ public class SocialManager : SingletonBehaviour<SocialManager>
 	}
 
 	/// <summary>
-	/// Uploads the player's row when the high score beats the last upload; "user_created" follows
-	/// the first upload and "highscore_updated" every upload.
+	/// Uploads the player's row when the high score beats the last upload or the row has unsaved
+	/// changes (as the option to hide from the global ranking); "user_created" follows the first
+	/// upload and "highscore_updated" every upload.
 	/// </summary>
 	public void TryUploadPlayerInfo()
 	{
-		if (playerData.highScore > socialData.lastHighscoreUploaded)
+		if (playerData.highScore > socialData.lastHighscoreUploaded || socialData.player.IsDirty)
 		{
 			StartCoroutine(UploadPlayerInfo());
 		}

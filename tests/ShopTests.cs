@@ -71,15 +71,20 @@ public class ShopTests : GameTest
 	public void AnAchievementClaimedPaysAndIsSaved()
 	{
 		Boot();
+		var log = new System.IO.StringWriter();
+		Debug.log = log;
 		for (int run = 0; run < 5; ++run) Messenger.Invoke("start_game");
+		player.highScore = 2000; // unlocks the Facebook like, whose claim opens the page
 		FinishRun(100f, 0, 0, 0);
 
 		Assert.True(GameObject.Find("AchievementButton").transform.Find("Alert").gameObject.activeSelf);
 		Press("AchievementButton");
 		Press("ClaimButton");
-		Assert.Equal(100, player.currency);
+		Press("ClaimButton");
+		Assert.Equal(600, player.currency);
+		Assert.Contains("Application.OpenURL: " + SocialManager.FB_PAGE_URL, log.ToString());
 		EngineHost.Restart();
-		Assert.Equal(100, player.currency);
+		Assert.Equal(600, player.currency);
 		Assert.Equal(Achievement.Tier.BRONZE, AchievementManager.instance.achievements.First(a => a.id == "PLAY_GAMES").tier);
 		Assert.Empty(EngineHost.errors);
 	}

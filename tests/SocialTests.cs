@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Parse;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +40,16 @@ public class SocialTests : GameTest
 		Assert.Equal("10. P10 300", rows[9]);
 		Assert.Equal(new[] { "09. P9 400", "10. P10 300", "11. " + saved.name + " 250", "12. P11 200", "13. P12 100" }, rows.Skip(10));
 		Assert.Equal(250, PlayerPersistantData.instance.socialData.lastHighscoreUploaded);
+
+		// Hidden from the world ranking in the options: the row is sent without a new high score and labelled.
+		Application.LoadLevel("StartScreen");
+		EngineHost.Step(3);
+		Press("OptionButton");
+		Press("RankingOffButton");
+		Press("CloseButton");
+		OpenShop(15);
+		Assert.True(new ParseQuery<PlayerInfo>().WhereEqualTo("hide_opt", true).FirstAsync().Result.HasSameId(PlayerPersistantData.instance.socialData.player));
+		Assert.Equal(new[] { "Hidden from world ranking" }, Object.FindObjectsOfType<UILabel>().Where(l => l.name == "RowHidden" && l.enabled).Select(l => l.text));
 		Assert.Empty(EngineHost.errors);
 	}
 
@@ -78,6 +89,8 @@ public class SocialTests : GameTest
 		Assert.Contains("321", log.ToString().Split("currentActivity.Share(")[1].Split('\n')[0]);
 		SocialManager.instance.OnAndroidShareResult("true");
 		Assert.Equal(100, saved.currency);
+		Press("Invite", 2);
+		Assert.Equal(3, log.ToString().Split("currentActivity.Share(").Length);
 
 		EngineHost.Restart();
 		EngineHost.Step(5);

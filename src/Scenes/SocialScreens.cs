@@ -44,7 +44,10 @@ public static class SocialScreens
 		return view;
 	}
 
-	/// <summary>A row: rank, medal, picture, name and score over a background tinted by rank or for the player.</summary>
+	/// <summary>
+	/// A row: rank, medal, picture, name and score over a background tinted by rank or for the player, and the label
+	/// that a player hidden from the world ranking shows.
+	/// </summary>
 	static LeaderboardItem Row()
 	{
 		GameObject row = SceneKit.Go("Row", null, typeof(UISprite), typeof(LeaderboardItem));
@@ -56,6 +59,7 @@ public static class SocialScreens
 		SceneKit.Set(item, "m_picture", SceneKit.Add<UITexture>("Picture", row.transform));
 		SceneKit.Set(item, "m_name", SceneKit.Label("RowName", row.transform));
 		SceneKit.Set(item, "m_score", SceneKit.Label("RowScore", row.transform));
+		SceneKit.Set(item, "m_hiddenLabel", SceneKit.Label("RowHidden", row.transform, "", "UI_HIDDEN")).IsHidden = false;
 		SceneKit.Set(item, "m_normalColor", Color.white);
 		SceneKit.Set(item, "m_playerColor", new Color(0.5f, 1f, 0.5f, 1f));
 		SceneKit.Set(item, "m_rankColors", new[] { new Color(1f, 0.85f, 0.3f, 1f), new Color(0.8f, 0.8f, 0.8f, 1f), new Color(0.8f, 0.55f, 0.3f, 1f) });
@@ -74,14 +78,13 @@ public static class SocialScreens
 	}
 
 	/// <summary>
-	/// The invite button and the share popup it shows: the popup asks the phone to share at once (its own panel stays
-	/// hidden) and closes itself on the phone's answer.
+	/// The invite button and the share popup it opens anew on each press, as the daily button does: the popup asks the
+	/// phone to share at once (its own panel stays hidden), closes itself on the phone's answer and is then destroyed.
 	/// </summary>
 	public static ShareSNS ShareSNS(Transform parent)
 	{
-		GameObject popup = SceneKit.Go("SharePopup", parent, typeof(UIPanel), typeof(Popup), typeof(ShareSNS));
-		popup.SetActive(false);
-		SceneKit.Button("Invite", parent, popup.GetComponent<Popup>(), "Show", "UI_INVITE");
+		GameObject popup = SceneKit.Go("SharePopup", null, typeof(UIPanel), typeof(Popup), typeof(ShareSNS));
+		SceneKit.Set(SceneKit.ButtonOf<DailyButton>("Invite", parent, "OnButtonPressed", "UI_INVITE"), "m_popupPrefab", SceneKit.Prefab(popup.GetComponent<Popup>()));
 		return SceneKit.Set(popup.GetComponent<ShareSNS>(), "m_rewardPopupPrefab", RewardPopup());
 	}
 
