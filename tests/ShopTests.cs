@@ -106,6 +106,7 @@ public class ShopTests : GameTest
 		int currency = player.currency;
 		Press("DailyButton");
 		Assert.Equal("1/1", Text("Progress"));
+		Assert.Contains("env_freekick_cheer", AudioSource.played);
 		Press("ClaimButton");
 		Assert.False(Press("ClaimButton").isEnabled);
 		Assert.Equal(currency + challenge.reward, player.currency);

@@ -52,7 +52,7 @@ public class TutorialAndSoundTests : GameTest
 	}
 
 	[Fact]
-	public void MusicAndEffectsPlayAsTheOptionsSay()
+	public void MusicAndEffectsPlayAsTheOptionsSayInPlayAndInTheShop()
 	{
 		Boot();
 		Assert.Contains("bgm_ui", AudioSource.played);
@@ -62,10 +62,40 @@ public class TutorialAndSoundTests : GameTest
 		Press("PlayButton");
 		Assert.True(EngineHost.StepUntil(() => game.gameState == State.PLAY && player.enabled, 300));
 		Key(KeyCode.W);
+		// Far enough for a level-up; the first run is a new high score too.
+		player.isInvincible = true;
+		Assert.True(EngineHost.StepUntil(() => PlayerScore.instance.distance > 520, 2000));
+		player.isInvincible = false;
 		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
 		Assert.Contains("pc_jump", AudioSource.played);
 		Assert.Contains("ui_whistle_continue", AudioSource.played);
 		Assert.DoesNotContain("bgm_game", AudioSource.played);
+		Press("GiveUpButton");
+		Assert.True(EngineHost.StepUntil(() => AudioSource.played.Contains("ui_top_score"), 200));
+		Assert.Contains("ui_running_score", AudioSource.played);
+		Press("OkButton");
+		Assert.Contains("ui_level_up", AudioSource.played);
+		Press("OkButton");
+		Assert.True(EngineHost.StepUntil(() => EngineHost.loadedScenes.Contains("CharacterInfo"), 60));
+		AudioSource.played.Clear();
+		EngineHost.Step(2);
+		Assert.DoesNotContain("bgm_ui", AudioSource.played);
+
+		// Music on, and the shop again after the start screen and a run: its music, and one of each service.
+		Press("PlayAgainButton", 5);
+		Press("OptionButton");
+		Press("MusicOnButton");
+		Press("CloseButton");
+		PressPlay();
+		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));
+		Press("GiveUpButton");
+		AudioSource.played.Clear();
+		Assert.True(EngineHost.StepUntil(() => EngineHost.loadedScenes.Contains("CharacterInfo"), 200));
+		EngineHost.Step(2);
+		Assert.Contains("bgm_ui", AudioSource.played);
+		foreach (System.Type service in new[] { typeof(SoundManager), typeof(Option), typeof(Localization), typeof(ChallengeManager),
+			typeof(AchievementManager), typeof(SocialManager), typeof(RenderSettingManager), typeof(AppLiftNativeAd) })
+			Assert.Single(Object.FindObjectsOfType(service));
 		Assert.Empty(EngineHost.errors);
 	}
 

@@ -4,13 +4,14 @@ using static SceneKit;
 /// <summary>
 /// The shop, loaded by GameController at the end of a run: the run's summary with the level bar, the item upgrades,
 /// the achievements, the daily challenge, the button back to the start screen, the music and a debug button that adds
-/// mangoes. The services come from scene 0.
+/// mangoes. SytemInit, with scene 0's prefabs, keeps the services that outlive a scene and makes the others again.
 /// </summary>
 [SceneAsset(2, "CharacterInfo")]
 static class CharacterInfoScene
 {
 	static void Build()
 	{
+		StartScreenScene.Services(Add<SytemInit>("SytemInit"));
 		// Popups are sorted for the back button by the depth of the camera that draws them.
 		Go("UICamera", null, typeof(UICamera));
 		// Pays the level-ups that the run made due.

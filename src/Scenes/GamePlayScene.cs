@@ -431,9 +431,12 @@ static class GamePlayScene
 		EndGameUIController end = Add<EndGameUIController>("EndGameUIController", ui);
 		ResultPopup result = PopupPrefab<ResultPopup>("ResultPopup", "UI_NEW_HIGH_SCORE");
 		Set(result, "m_scoreLabel", Label("Score", result.transform));
+		Set(result, "m_scoreRunningSound", SoundFx.RUNNING_SCORE);
+		Set(result, "m_topScoreSound", SoundFx.TOP_SCORE);
 		Set(end, "m_resultPopupPrefab", result);
 		LevelUpPopup levelUp = PopupPrefab<LevelUpPopup>("LevelUpPopup", "UI_LEVEL_UP");
 		Set(levelUp, "m_playerLevel", Label("Level", levelUp.transform));
+		Set(levelUp, "m_levelUpSoundFx", SoundFx.LEVEL_UP);
 		Set(levelUp, "m_rewardLabel", Label("Reward", levelUp.transform));
 		Set(levelUp, "m_bonusLabel", Label("Bonus", levelUp.transform, "", "UI_LEVEL_BONUS").GetComponent<UILocalize>());
 		Set(end, "m_levelUpPopupPrefab", levelUp);

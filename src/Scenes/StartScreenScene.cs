@@ -59,8 +59,11 @@ static class StartScreenScene
 		Button("OkButton", update.transform, update, "OnOkButtonPressed", "UI_OK");
 	}
 
-	/// <summary>The prefab of each service that SytemInit asks for; Option makes the Localization it reads.</summary>
-	static void Services(SytemInit init)
+	/// <summary>
+	/// The prefab of each service that SytemInit asks for; Option makes the Localization it reads. The shop has its
+	/// SytemInit too, for the services that don't outlive a scene.
+	/// </summary>
+	internal static void Services(SytemInit init)
 	{
 		GameObject achievements = Go("AchievementManager", null, typeof(AchievementManager));
 		Logic(achievements.AddComponent<RunningAchievement>(), "RUN_DISTANCE");

@@ -136,6 +136,8 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		/// <summary>What was played, newest last: the sound a listener would have heard.</summary>
 		public static readonly List<string> played = new List<string>();
+		/// <summary>The sounds started in this frame, with the source that plays each.</summary>
+		static readonly List<KeyValuePair<AudioSource, string>> s_started = new List<KeyValuePair<AudioSource, string>>();
 
 		void Awake() { if (playOnAwake && clip != null) Play(); }
 		public void Play()
@@ -143,9 +145,17 @@ namespace UnityEngine
 			if (clip == null) return;
 			isPlaying = true;
 			time = 0f;
-			if (!mute) played.Add(clip.name);
+			s_started.Add(new KeyValuePair<AudioSource, string>(this, clip.name));
 		}
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null && !mute) played.Add(clip.name); }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) s_started.Add(new KeyValuePair<AudioSource, string>(this, clip.name)); }
+
+		/// <summary>The frame's sound is mixed at its end: a sound started in it is heard unless its source is muted or gone by then.</summary>
+		internal static void Mix()
+		{
+			foreach (KeyValuePair<AudioSource, string> started in s_started)
+				if (started.Key && !started.Key.mute) played.Add(started.Value);
+			s_started.Clear();
+		}
 		public void Stop() { isPlaying = false; time = 0f; }
 		public void Pause() { isPlaying = false; }
 

@@ -225,6 +225,7 @@ namespace UnityEngine
 			GUILayout.BeginFrame();
 			SendAll("OnGUI");
 			ResumeCoroutines(true);
+			AudioSource.Mix();
 			foreach (var pair in s_destroyQueue.ToArray())
 				if (pair.Value <= Time.time) { s_destroyQueue.Remove(pair); DestroyNow(pair.Key); }
 			if (pendingLoad != null)
