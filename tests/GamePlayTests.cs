@@ -31,6 +31,11 @@ public class GamePlayTests : GameTest
 		Assert.Contains(Object.FindObjectsOfType<Obstacle>(), o => o.transform.position.z > player.transform.position.z);
 		Assert.Equal(1.1f, game.timeScale, 3);
 		Assert.InRange(GamePlayCamera.instance.transform.position.z, player.transform.position.z - 7f, player.transform.position.z);
+		// Some obstacles ride a platform that runs toward the runner once it is 30 m ahead of the camera.
+		Transform moving = Object.FindObjectsOfType<MovingObject>().OrderBy(m => m.transform.position.z).Last().GetComponentInChildren<Obstacle>().transform;
+		float z = moving.position.z;
+		Assert.True(EngineHost.StepUntil(() => moving.position.z < z, 600));
+		Assert.True(moving.position.z > player.transform.position.z + 20f);
 		Assert.Empty(EngineHost.errors);
 	}
 
@@ -60,12 +65,15 @@ public class GamePlayTests : GameTest
 	}
 
 	[Fact]
-	public void MangoesCollectedRaiseTheCounter()
+	public void MangoesCollectedRaiseTheCounterAndALongRowPaysTheDribbleBonus()
 	{
 		StartRun();
 		Assert.True(EngineHost.StepUntil(() => game.mango >= 2, 60));
 		EngineHost.Step();
 		Assert.Equal(game.mango.ToString(), Text("MangoCounter"));
+		// Easy floors lay their mangoes in the centre lane, where the runner keeps.
+		player.isInvincible = true;
+		Assert.True(EngineHost.StepUntil(() => PlayerScore.instance.dribbleBonus == 5, 600));
 		Assert.Empty(EngineHost.errors);
 	}
 

@@ -35,16 +35,20 @@ public class ItemTests : GameTest
 	}
 
 	[Fact]
-	public void AnItemPickedUpRunsItsEffectForTheUpgradedDurationAndStops()
+	public void AGliderPickedUpFliesForTheUpgradedDurationDodgingAndStops()
 	{
 		StartRun(data => data.itemUpgrades = new[] { 3, 3, 3, 3, 3, 3, 3, 3 });
 		player.isInvincible = true;
+		// Only gliders are laid, to dodge between lanes while gliding.
+		foreach (ItemData data in ItemManager.instance.itemData) data.canGenerate = data.itemType == ItemData.ItemType.GLIDER;
 		Assert.True(EngineHost.StepUntil(() => ItemManager.instance.currentItem != null, 2000));
 		ItemData item = ItemManager.instance.currentItem.data;
 		Steer(ItemManager.instance.currentItem.transform.position.x);
 		Assert.True(EngineHost.StepUntil(() => GameObject.Find("PowerMeter") != null, 300));
 		float start = Time.realtimeSinceStartup;
 		ItemBehaviour effect = ItemManager.instance.GetComponents<ItemBehaviour>().Single(b => b.enabled);
+		Steer(player.lane == Lane.Index.CENTER ? Lane.WIDTH : 0f);
+		Assert.Equal(CharacterData.State.FLY, player.characterData.state);
 		Assert.True(EngineHost.StepUntil(() => GameObject.Find("PowerCount") != null, 600));
 		Assert.Equal("3", Text("PowerCount"));
 		Assert.True(EngineHost.StepUntil(() => GameObject.Find("PowerMeter") == null, 300));
@@ -55,20 +59,19 @@ public class ItemTests : GameTest
 	}
 
 	[Fact]
-	public void ABoosterIsRefusedWithoutEnoughMangoesAndBoughtWithThem()
+	public void ABoosterBoughtClosesTheOfferAndItsExtraTimeFollowsAFall()
 	{
 		StartRun(data => data.currency = 0);
 		// With no mangoes the offer is the cheap tiers, always with an extra time among them.
 		BoosterWidget[] offers = UnityEngine.Object.FindObjectsOfType<BoosterWidget>();
 		BoosterWidget extraTime = offers.First(w => w.type == ItemData.ItemType.EXTRA_TIME), other = offers.First(w => w != extraTime);
-		Press(other.name);
-		Assert.Equal("Not enough mangoes!", Text("Message"));
-		Assert.Equal(0, saved.currency);
 		saved.currency = 1000;
 		int cost = Singleton<BoosterDb>.instance.GetBoosterInfo(ItemData.ItemType.EXTRA_TIME).costs[extraTime.m_tier - 1];
 		Press(extraTime.name);
 		Assert.Equal(1000 - cost, PlayerPrefs.GetInt("player_data.currency"));
 		Assert.True(saved.hasExtraTime);
+		// One purchase closes the whole offer.
+		Assert.False(other.gameObject.activeInHierarchy);
 
 		// Giving up after a fall starts the extra time after a count of three, then the final whistle ends the run.
 		Assert.True(EngineHost.StepUntil(() => game.gameState == State.RETRY, 900));

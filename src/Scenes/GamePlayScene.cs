@@ -95,7 +95,8 @@ static class GamePlayScene
 		Set(go.AddComponent<DeadBehaviour>(), "m_deadAnimation", Anim(DEAD));
 		PlayerGameOverBehaviour over = go.AddComponent<PlayerGameOverBehaviour>();
 		Set(over, "m_idleAnimations", new[] { Anim(IDLE) });
-		Set(go.AddComponent<GlidingBehaviour>(), "m_glidingAnimation", Anim(GLIDE));
+		GlidingBehaviour gliding = Set(go.AddComponent<GlidingBehaviour>(), "m_glidingAnimation", Anim(GLIDE));
+		Set(Set(gliding, "m_dodgeLeftAnimation", Anim(DODGE_LEFT)), "m_dodgeRightAnimation", Anim(DODGE_RIGHT));
 		Set(go.AddComponent<KickBehaviour>(), "m_runningAnimation", Anim(KICK));
 		Set(go.AddComponent<RocketBehaviour>(), "m_rocketingAnimation", Anim(ROCKET));
 		go.AddComponent<KeyboardInputHandler>();
@@ -231,24 +232,40 @@ static class GamePlayScene
 		return config;
 	}
 
+	/// <summary>
+	/// Puts obstacle i of a layout on a platform of its own, with the mangoes of its lane, that runs toward the runner at
+	/// speed once it is 30 m ahead of the camera.
+	/// </summary>
+	static ObjectConfiguration Moving(ObjectConfiguration config, int i, float speed)
+	{
+		ObjectConfiguration.ObstacleLocation obstacle = config.m_obstacles[i];
+		config.m_movingObjects = new[] { new ObjectConfiguration.MovingObjectLocation { m_name = "Moving" + obstacle.m_prefab.name,
+			m_position = obstacle.m_position, m_rotation = Quaternion.identity, m_speed = speed, m_startDistance = 30f } };
+		System.Array.Fill(config.m_coinLanes[(int)Lane.GetLane(obstacle.m_position.x) - 1].m_movingIndices, 0);
+		obstacle.m_position = Vector3.zero;
+		obstacle.m_movingParentIndex = 0;
+		return config;
+	}
+
 	static LevelManager LevelManagerPrefab(Obstacle barrier, Obstacle wall)
 	{
 		LevelManager manager = Add<LevelManager>("LevelManager");
 		Set(manager, "m_floorPrefabs", new[] { FloorPrefab("Floor", 30f) });
 		Set(manager, "m_connectorPrefabs", new[] { FloorPrefab("Connector", 10f) });
-		// Easy floors start with mangoes in the centre lane, where the run begins, and keep their first 20 m clear.
+		// Easy floors start with mangoes in the centre lane, where the run begins, and keep their first 20 m clear; one lays
+		// a row long and dense enough for the dribble bonus (20 ground mangoes, each within 0.4 s of the last).
 		Set(manager, "m_easyLevelConfigurations", new[] {
 			Config("EasyBarrier", new[] { "........", "ggggjjjj", "........" }, barrier, C, 22f),
-			Config("EasyWallLeft", new[] { "........", "gggggggg", "........" }, wall, L, 22f),
+			Config("EasyWallLeft", new[] { "........................", "gggggggggggggggggggggggg", "........................" }, wall, L, 22f),
 			Config("EasyWallRight", new[] { "......gg", "gggggg..", "........" }, wall, R, 20f, barrier, L, 26f) });
 		Set(manager, "m_normalLevelConfigurations", new[] {
 			Config("NormalWallCentre", new[] { "........", "gg......", "gggggggg" }, wall, C, 12f, barrier, L, 22f),
-			Config("NormalBarrierCentre", new[] { "....gggg", "ggjjjj..", "........" }, barrier, C, 10f, wall, R, 20f),
+			Moving(Config("NormalBarrierCentre", new[] { "....gggg", "ggjjjj..", "........" }, barrier, C, 10f, wall, R, 20f), 0, 5f),
 			Config("NormalTwoWalls", new[] { "........", "........", "gggggggg" }, wall, L, 8f, wall, C, 20f) });
 		Set(manager, "m_hardLevelConfigurations", new[] {
 			Config("HardZigZag", new[] { "....gggg", "ggg.....", "........" }, wall, L, 8f, wall, C, 16f, wall, R, 24f),
 			Config("HardBarrierRow", new[] { "..jjjj..", "..jjjj..", "..jjjj.." }, barrier, L, 14f, barrier, C, 14f, barrier, R, 14f, wall, C, 24f),
-			Config("HardLeftOnly", new[] { "gggg....", "........", "........" }, wall, C, 8f, wall, R, 8f, barrier, L, 20f) });
+			Moving(Config("HardLeftOnly", new[] { "gggg....", "........", "........" }, wall, C, 8f, wall, R, 8f, barrier, L, 20f), 2, 7f) });
 		Set(manager, "m_flyingCoinConfigurations", new[] {
 			Config("FlyCentre", new[] { "........", "ffffffff", "........" }),
 			Config("FlySides", new[] { "ffffffff", "........", "ffffffff" }) });
@@ -313,6 +330,8 @@ static class GamePlayScene
 		for (int i = 1; i <= 2; ++i)
 		{
 			BoosterWidget widget = ButtonOf<BoosterWidget>("BuyBooster" + i + "Button", boosters.transform, "OnButtonPressed");
+			// The widget buys its booster, then the whole offer closes.
+			widget.GetComponent<UIButton>().onClick.Add(new EventDelegate(boosters, "OnButtonPressed"));
 			Transform t = widget.transform;
 			Set(widget, "m_icon", Add<UISprite>("Icon", t));
 			Set(widget, "m_name", Label("Booster" + i + "Name", t).gameObject.AddComponent<UILocalize>());
