@@ -59,6 +59,17 @@ public class ItemTests : GameTest
 	}
 
 	[Fact]
+	public void ABoosterIsRefusedWithoutEnoughMangoes()
+	{
+		StartRun(data => data.currency = 0);
+		Press(UnityEngine.Object.FindObjectsOfType<BoosterWidget>().First().name);
+		Assert.Equal("Not enough mangoes!", Text("Message"));
+		Assert.Equal(0, saved.currency);
+		Assert.False(saved.hasExtraTime);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
 	public void ABoosterBoughtClosesTheOfferAndItsExtraTimeFollowsAFall()
 	{
 		StartRun(data => data.currency = 0);
