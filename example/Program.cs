@@ -144,6 +144,16 @@ static class Program
 			int z = Mathf.RoundToInt(sprite.transform.localEulerAngles.z) % 360;
 			Console.WriteLine("arrow: " + (z == 180 ? "right" : z == 270 ? "up" : z == 90 ? "down" : "left"));
 		}
+		// The track as the runner sees it: the obstacles up to 60 m ahead, in their lanes, and whether they move.
+		Player runner = UnityEngine.Object.FindObjectOfType<Player>();
+		if (attribute != null && attribute.gameState == GamePlayAttribute.GameState.PLAY && runner != null)
+		{
+			var ahead = UnityEngine.Object.FindObjectsOfType<Obstacle>().Where(o => !(o is TutorialTrigger))
+				.Select(o => new { o, d = o.transform.position.z - runner.transform.position.z }).Where(x => x.d > 0f && x.d < 60f).OrderBy(x => x.d)
+				.Select(x => Mathf.RoundToInt(x.d) + " m " + Lane.GetLane(x.o.transform.position.x) + " " + x.o.name.Replace("(Clone)", "")
+					+ (x.o.GetComponentInParent<MovingObject>() != null ? " (moving)" : ""));
+			Console.WriteLine("obstacles ahead: " + string.Join(", ", ahead));
+		}
 		if (AudioSource.played.Count > 0) Console.WriteLine("sounds since last show: " + string.Join(", ", AudioSource.played));
 		AudioSource.played.Clear();
 	}
