@@ -243,8 +243,6 @@ public class ItemManager : LevelObjectManager<ItemManager>
     /// </summary>
     protected override void OnCameraPass(LevelObject _object)
     {
-        base.OnCameraPass(_object);
-
         /// Re-randomise only when pass camera. Picking up item shouldn't trigger re-randomise.
         if (_object == m_currentItem)
         {
@@ -252,6 +250,8 @@ public class ItemManager : LevelObjectManager<ItemManager>
             // passed.
             RandomItemPosition(_object.cachedTransform.position.z);
         }
+
+        base.OnCameraPass(_object);
     }
 
     public override void Stash(LevelObject _object)

@@ -49,7 +49,11 @@ public class ItemTests : GameTest
 		ItemBehaviour effect = ItemManager.instance.GetComponents<ItemBehaviour>().Single(b => b.enabled);
 		Steer(player.lane == Lane.Index.CENTER ? Lane.WIDTH : 0f);
 		Assert.Equal(CharacterData.State.FLY, player.characterData.state);
+		// Up at its height, the flyer collects the flying mangoes laid ahead of it.
+		Assert.True(EngineHost.StepUntil(() => player.transform.position.y >= game.ascendHeight, 300));
+		int mangoes = game.mango;
 		Assert.True(EngineHost.StepUntil(() => GameObject.Find("PowerCount") != null, 600));
+		Assert.True(game.mango > mangoes);
 		Assert.Equal("3", Text("PowerCount"));
 		Assert.True(EngineHost.StepUntil(() => GameObject.Find("PowerMeter") == null, 300));
 		float duration = Singleton<UpgradeDb>.instance.GetUpgradeInfo(item.itemType).durations[2];

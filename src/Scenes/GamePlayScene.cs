@@ -24,6 +24,8 @@ static class GamePlayScene
 		attribute.bounceSpeed = 5f;
 		attribute.gravity = 30f;
 		attribute.jumpSpeed = 10f;
+		// The flyer's body, centred 1 m above its feet, meets the flying mangoes.
+		attribute.ascendHeight = ObjectConfiguration.FLY_HEIGHT - 1f;
 		Go("ScreenFader", null, typeof(ScreenFader));
 		// The ground the player and the referee stand on before the first floor.
 		BoxCollider ground = Add<BoxCollider>("StartGround");
