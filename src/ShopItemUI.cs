@@ -30,6 +30,7 @@ public class ShopItemUI : ZenvaVio.CustomBehaviour
 	private float m_horizontalAnchor;
 	
 	private ShopItem m_itemData = null;
+	private bool m_upgradeEnabled = true;
 
 	private UIWidget m_thisWidget;
 	private UIAnchor m_anchor;
@@ -114,7 +115,7 @@ public class ShopItemUI : ZenvaVio.CustomBehaviour
 		var playerInfo = PlayerPersistantData.GetInstanceOrCreate("PlayerInfo");
 		if (null != playerInfo && null != m_upgradeButton) {
 			// Overrides the buttons set above: price affordability also decides the state.
-			m_upgradeButton.isEnabled = !itemData.fullUpgrade && !(playerInfo.data.currency < _item.price);
+			m_upgradeButton.isEnabled = m_upgradeEnabled && !itemData.fullUpgrade && !(playerInfo.data.currency < _item.price);
 		}
 		
 	}
@@ -134,6 +135,7 @@ public class ShopItemUI : ZenvaVio.CustomBehaviour
 	/// A fully upgraded item stays disabled whatever is passed.
 	/// </summary>
 	public void EnableUpgradeButton(bool _enable) {
+		m_upgradeEnabled = _enable;
 		if (null != m_upgradeButton) {
 			m_upgradeButton.isEnabled = !itemData.fullUpgrade && _enable;
 		}

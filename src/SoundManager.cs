@@ -160,16 +160,18 @@ public class SoundManager : SingletonBehaviour<SoundManager>
 		for (int i = 0; i < numSfxChanel; ++i)
 		{
 			m_sfxPlayers[i] = gameObject.AddComponent<AudioSource>();
+			m_sfxPlayers[i].mute = m_sfxMute;
 		}
 		
 		for (int i = 0; i < numBgmChanel; ++i)
 		{
 			m_bgmPlayers[i] = gameObject.AddComponent<AudioSource>();
+			m_bgmPlayers[i].mute = m_bgmMute;
 		}
 	}
 
     /// <summary>
-    /// Matches by clip reference, not by id: it returns the first enabled channel holding this
+    /// Matches by clip reference, not by id: it returns the first enabled channel playing this
     /// clip. Two ids that share a clip find the same channel.
     /// </summary>
     private AudioSource GetPlayer(string _soundId, AudioSource[] _players)
@@ -184,7 +186,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
         {
 			if (_players[i].enabled)
 			{
-                if (_players[i].clip == clip)
+                if (_players[i].clip == clip && _players[i].isPlaying)
                 {
                     return _players[i];
                 }
@@ -231,7 +233,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
 
         if (null != player)
         {
-            player.volume = _soundData.volume;
+            player.volume = (_players == m_bgmPlayers ? m_bgmVolume : m_sfxVolume) * _soundData.volume;
             player.clip = _soundData.clip;
             player.loop = _soundData.loop;
             player.Play();

@@ -219,13 +219,15 @@ public class StartScreen : ZenvaVio.CustomBehaviour
 	/// </summary>
 	void OnTweenEnd()
 	{
-		m_gamePlayCamera.translationInterpolationSpeed = m_defaultCameraTween;
+		if (null != m_gamePlayCamera)
+			m_gamePlayCamera.translationInterpolationSpeed = m_defaultCameraTween;
 		Destroy(gameObject);
 	}
 	
 	void UpdateTween()
 	{
-		m_gamePlayCamera.translationInterpolationSpeed += m_tweenDiff * Time.deltaTime;
+		if (null != m_gamePlayCamera)
+			m_gamePlayCamera.translationInterpolationSpeed += m_tweenDiff * Time.deltaTime;
 	}
 		
 	void UpdateGameStart()

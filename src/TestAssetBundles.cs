@@ -25,6 +25,7 @@ public class TestAssetBundles : MonoBehaviour {
 
 		foreach (string bundleName in bundles) {
 			string bundlePath = BundleURL + bundleName;
+			float time = Time.realtimeSinceStartup;
 
 			using(www = WWW.LoadFromCacheOrDownload(bundlePath, 0)) {
 				yield return www;
@@ -35,7 +36,6 @@ public class TestAssetBundles : MonoBehaviour {
 
 				AssetBundle bundle = www.assetBundle;
 
-				float time = Time.realtimeSinceStartup;
 				Debug.Log("Loading Time: " + (Time.realtimeSinceStartup - time));
 
 				time = Time.realtimeSinceStartup;

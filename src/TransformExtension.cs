@@ -199,9 +199,9 @@ public static class TransformExtension
 		}
 
 		Transform current = p_current;
-		// The loop stops before testing the root, since a transform without a parent exits the
-		// loop; p_current itself is checked once before it.
-		while(current != null && current.parent != null) {
+		// The loop tests every transform up to and including the root; p_current itself is
+		// checked once before it.
+		while(current != null) {
 			if(p_function(current, p_param)) {
 				return current;
 			}

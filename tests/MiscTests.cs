@@ -87,4 +87,13 @@ public class MiscTests : GameTest
 		Assert.True(answer);
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact]
+	public void FindAncestorFindsTheRootByName()
+	{
+		Boot();
+		GameObject root = new GameObject("Root"), child = new GameObject("Child");
+		child.transform.parent = root.transform;
+		Assert.Same(root.transform, child.transform.FindAncestor("Root"));
+	}
 }

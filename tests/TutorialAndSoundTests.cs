@@ -149,4 +149,22 @@ public class TutorialAndSoundTests : GameTest
 		Assert.False(Object.FindObjectOfType<UpdateNotificationPopup>());
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact]
+	public void NewSoundsPlayAtTheMasterVolumeAndAFinishedEffectIsNoLongerPlaying()
+	{
+		Boot();
+		SoundManager sound = SoundManager.instance;
+		sound.sfxVolume = 0.5f;
+		sound.bgmVolume = 0.25f;
+		sound.PlaySfx("UI_LEVEL_UP");
+		sound.PlayBgm("BGM_GAME");
+		AudioSource effect = sound.GetComponents<AudioSource>().Single(a => a.isPlaying && a.clip.name == "ui_level_up");
+		Assert.Equal(0.5f, effect.volume);
+		Assert.Equal(0.15f, sound.GetComponents<AudioSource>().Single(a => a.isPlaying && a.clip.name == "bgm_game").volume, 4);
+		Assert.True(sound.IsSfxPlaying("UI_LEVEL_UP"));
+		Assert.True(EngineHost.StepUntil(() => !effect.isPlaying, 60));
+		Assert.False(sound.IsSfxPlaying("UI_LEVEL_UP"));
+		Assert.Empty(EngineHost.errors);
+	}
 }
