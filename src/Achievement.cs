@@ -53,24 +53,24 @@ public class Achievement
 		}
 		set
 		{
-			// Counts the targets strictly exceeded before and after. Targets {10,50,100}, going
-			// from 5 to 60 gives from -1 and to 1.
+			// Counts the targets reached before and after. Targets {10,50,100}, going from 5 to
+			// 60 gives from -1 and to 1.
 			int fromIndex = -1;
 			int toIndex = -1;
 			for ( int i = 0; i < 3; i ++ ) {
-				if ( m_progress > targets[i] ) {
+				if ( m_progress >= targets[i] ) {
 					fromIndex++;
 				}
-				if ( value > targets[i] ) {
+				if ( value >= targets[i] ) {
 					toIndex++;
 				}
 			}
 
+			m_progress = value;
 			if ( (toIndex > fromIndex) && (null != onProgressionComplete) ) {
 				// The tiers passed are given as target indexes, not the claimed tier.
 				onProgressionComplete(this, (Tier)fromIndex, (Tier)toIndex);
 			}
-			m_progress = value;
 		}
 	}
 	/// <summary>

@@ -13,7 +13,7 @@ public class AchievementButton : ZenvaVio.CustomBehaviour
 	/// <summary>
 	/// The manager may already be gone during shutdown, so the unsubscribe is skipped then.
 	/// </summary>
-	void OnDisable()
+	void OnDestroy()
 	{
 		if (null == AchievementManager.instance)
 		{

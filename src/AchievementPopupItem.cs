@@ -210,7 +210,7 @@ public class AchievementPopupItem : CustomBehaviour
 		//update progress...
 		UpdateProgression();
 
-		var buttonAnimation = gameObject.GetComponent<TweenScale>();
+		var buttonAnimation = (null != m_claimButton) ? m_claimButton.gameObject.GetComponent<TweenScale>() : null;
 		if ( null != buttonAnimation ) {
 			buttonAnimation.onFinished.Remove(m_onClaimButtonFinishAnimate);
 		}

@@ -35,6 +35,10 @@ public class EndGameUIController : CustomBehaviour
 	{
 		Messenger.Unregister("extra_time_purchased", OnExtraTimePurchased);
 		Messenger.Unregister("extra_time_started", OnExtraTimeStarted);
+		if (null != m_gameData)
+		{
+			m_gameData.onStateChange -= OnGameStateChange;
+		}
 	}
 
 	private void OnExtraTimePurchased()
@@ -76,7 +80,7 @@ public class EndGameUIController : CustomBehaviour
 	{
 		bool popupInstantiated = false;
 
-		if (!enabled || null == this)
+		if (null == this || !enabled)
 		{
 			return;
 		}

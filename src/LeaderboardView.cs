@@ -210,8 +210,8 @@ public class LeaderboardView : MonoBehaviour
 
             m_playingOvertakeAnimation = false;
             // Stopping the coroutines cuts off any half-built list, scroll or overtake. Their own
-            // flag resets never run, so both flags are cleared here. Nothing else in this class
-            // clears m_playingOvertakeAnimation.
+            // flag resets never run, so both flags are cleared here. Otherwise only an overtake
+            // that runs to its end clears m_playingOvertakeAnimation.
             StopAllCoroutines();
 
             m_loadingView = false;
@@ -309,14 +309,14 @@ public class LeaderboardView : MonoBehaviour
 
         PlayerInfo me = new PlayerInfo();
         me.Score = playerSavedData.data.lastHighScore;
-        // The ~ turns BinarySearch's negative result into the row a score would take. This relies
-        // on socialData.friends already being in descending score order. Example: friends at 900,
-        // 500, 100 with lastHighScore 300 gives 2, and highScore 700 gives 1, so curr < prev
+        // LowerBound gives the row a score would take, ahead of any friend with an equal score. This
+        // relies on socialData.friends already being in descending score order. Example: friends at
+        // 900, 500, 100 with lastHighScore 300 gives 2, and highScore 700 gives 1, so curr < prev
         // reports an overtake.
-        int prevIndex = ~friends.BinarySearch(me, s_playerComparer);
+        int prevIndex = friends.LowerBound(me, s_playerComparer);
 
         me.Score = playerSavedData.data.highScore;
-        int currIndex = ~friends.BinarySearch(me, s_playerComparer);
+        int currIndex = friends.LowerBound(me, s_playerComparer);
 
         prev = prevIndex;
         curr = currIndex;
@@ -365,6 +365,8 @@ public class LeaderboardView : MonoBehaviour
         }
 
         yield return new WaitForSeconds(1.0f);
+
+        m_playingOvertakeAnimation = false;
     }
 
     void CheckSNSPanel()
@@ -585,7 +587,7 @@ public class LeaderboardView : MonoBehaviour
         if (overtake)
         {
             myPlayer.Score = playerSavedData.data.lastHighScore;
-            int prevRankIndex = ~m_friends.BinarySearch(myPlayer, s_playerComparer);
+            int prevRankIndex = m_friends.LowerBound(myPlayer, s_playerComparer);
 
             // The player's row is moved from its new rank back to where the previous high score
             // ranked it, so the animation starts from the old place. Setting lastHighScore to
@@ -775,9 +777,10 @@ public class LeaderboardView : MonoBehaviour
 
         // This centres the target cell in the clip region. Example: clip 500 and cellHeight 100
         // give 5 rows per page, and cellIndex 7 scrolls to row 5 so that 7 sits in the middle. The
-        // clamp keeps the last page from scrolling past the final row.
+        // clamp keeps the last page from scrolling past the final row, and a list shorter than a
+        // page at the top.
         int scrollIndex = cellIndex - (numItemPerPage - 1) / 2;
-        scrollIndex = Mathf.Clamp(scrollIndex, 0, m_itemRoot.children.Length - numItemPerPage);
+        scrollIndex = Mathf.Clamp(scrollIndex, 0, Mathf.Max(0, m_itemRoot.children.Length - numItemPerPage));
 
         Vector3 targetPos = Vector3.up * (m_itemRoot.cellHeight * scrollIndex) + m_scrollViewDefaultPos;
 

@@ -154,6 +154,11 @@ public class OptionPopup : Popup
 
 	private void EnableGlobalRanking(bool _enable)
 	{
+		// Without a social player there is no record to keep the choice in.
+		if (null == playerSavedData || null == playerSavedData.socialData.player)
+		{
+			return;
+		}
 		playerSavedData.socialData.player.HideFromGlobal = !_enable;
 		ToggleButtons(m_rankingOnButton, m_rankingOffButton, !playerSavedData.socialData.player.HideFromGlobal);
 	}

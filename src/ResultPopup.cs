@@ -64,6 +64,7 @@ public class ResultPopup : GamePlayPopup
 				} else {
 					// Without a score there is nothing to count, so the result is shown at once.
 					phase = Phase.SHOW_RESULT;
+					return;
 				}
 				break;
 			case Phase.SHOW_RESULT:

@@ -374,7 +374,7 @@ public class SocialData
 			SaveInfo(PLAYER_KEY, player);
 		}
 
-		if (null != friends && 0 < friends.Count)
+		if (null != friends)
 		{
 			int	fNum = friends.Count;
 			PlayerPrefs.SetInt(FRIEND_NUM, fNum);
@@ -385,7 +385,7 @@ public class SocialData
 			}
 		}
 
-		if (null != neighbors && 0 < neighbors.Count)
+		if (null != neighbors)
 		{
 			int	fNumNeighbors = neighbors.Count;	
 			PlayerPrefs.SetInt(NEIGHBOR_NUM, fNumNeighbors);
@@ -396,7 +396,7 @@ public class SocialData
 			}
 		}
 
-		if (null != leaders && 0 < leaders.Count)
+		if (null != leaders)
 		{
 			int	fLeaderNeighbors = leaders.Count;	
 			PlayerPrefs.SetInt(LEADER_NUM, fLeaderNeighbors);

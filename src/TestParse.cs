@@ -131,9 +131,8 @@ public class TestParse : MonoBehaviour
         // The continuation runs on a task thread, not the Unity main thread.
         query.FirstAsync().ContinueWith(t =>
         {
-            // A faulted query would throw on Result here, so only a null result reaches the error
-            // log.
-            if (t.Result != null)
+            // A query that matches no row faults, and reaches the error log as a null result does.
+            if (!t.IsFaulted && t.Result != null)
             {
                 var pInfo = t.Result;
                 pInfo.Score += 1000;

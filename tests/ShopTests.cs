@@ -116,4 +116,19 @@ public class ShopTests : GameTest
 		Assert.Equal(Challenge.Status.CLAIMED, ChallengeManager.instance.ActiveItem.data.status);
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact]
+	public void AnAchievementUnlocksWhenItsProgressReachesTheTarget()
+	{
+		Boot();
+		var unlocks = new System.Collections.Generic.List<string>();
+		AchievementManager.instance.achievementUnlockCallback += (a, prev, next) => unlocks.Add(a.id + " " + a.progress + " " + AchievementManager.instance.unclaimedCount);
+		for (int run = 0; run < 5; ++run) Messenger.Invoke("start_game"); // the 5th run reaches the bronze target of 5
+		EngineHost.Step();
+
+		Assert.Equal(new[] { "PLAY_GAMES 5 1" }, unlocks);
+		Assert.Equal(5, PlayerPrefs.GetInt("achievement_PLAY_GAMES_progress"));
+		Assert.Contains("pc_achievement", AudioSource.played);
+		Assert.Empty(EngineHost.errors);
+	}
 }

@@ -101,4 +101,46 @@ public class SocialTests : GameTest
 		Assert.Equal(100, saved.currency);
 		Assert.Empty(EngineHost.errors);
 	}
+
+	/// <summary>Ana (500) and Bo (400) in the store, the player signed in from the options as Mia, their friend.</summary>
+	void SignInWithTwoFriends()
+	{
+		Saved("f1", "Ana", 500);
+		Saved("f2", "Bo", 400);
+		File.WriteAllText(Path.Combine(dataDir, "facebook_profile.json"),
+			"{\"id\":\"me\",\"name\":\"Mia\",\"friends\":[{\"id\":\"f1\",\"name\":\"Ana\"},{\"id\":\"f2\",\"name\":\"Bo\"}]}");
+		Press("OptionButton", 2);
+		Press("Facebook", 2);
+	}
+
+	[Fact]
+	public void AHighScoreThatTiesAFriendOvertakesThemAndLaterScoresStillShow()
+	{
+		Boot();
+		saved.lastHighScore = 300;
+		saved.highScore = 500;
+		SignInWithTwoFriends();
+		OpenShop(3);
+		EngineHost.Step(150); // the overtake plays out
+
+		saved.highScore = 700;
+		SocialManager.instance.TryUploadPlayerInfo();
+		Assert.True(EngineHost.StepUntil(() => Rows()[0] == "01. Mia 700", 30));
+		Assert.Equal(new[] { "01. Mia 700", "02. Ana 500", "03. Bo 400" }, Rows());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void AFriendsListShorterThanAPageStaysAtTheTop()
+	{
+		Boot();
+		saved.highScore = saved.lastHighScore = 200;
+		SignInWithTwoFriends();
+		OpenShop(3);
+		Vector3 top = GameObject.Find("ScrollView").transform.localPosition;
+		EngineHost.Step(30);
+		Assert.Equal(new[] { "01. Ana 500", "02. Bo 400", "03. Mia 200" }, Rows());
+		Assert.Equal(top, GameObject.Find("ScrollView").transform.localPosition);
+		Assert.Empty(EngineHost.errors);
+	}
 }
