@@ -57,10 +57,10 @@ public class Blink : MonoBehaviour {
 
 	private void UpdateFrequency() {
 		float period = 0f;
-		if (m_time > 0f && m_time < totalPlayTime) {
+		if (m_time > 0f && m_time <= totalPlayTime) {
 			// This equals m_time / totalPlayTime, and squaring it shrinks the period faster near
-			// the end. Outside (0, totalPlayTime) the period is 0, so the first step after Begin
-			// uses m_minPeriod.
+			// the end. Begin, at m_time = totalPlayTime, gets the base period; at or below 0 the
+			// period is 0, so m_minPeriod is used.
 			float inverseLerp = 1f - ((totalPlayTime - m_time) / totalPlayTime);
 			inverseLerp *= inverseLerp;
 			period = m_period * inverseLerp;

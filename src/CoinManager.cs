@@ -174,8 +174,9 @@ public class CoinManager : LevelObjectManager<CoinManager>
         if (null != coinPos.movingObject)
         {
             _coin.cachedTransform.parent = coinPos.movingObject.transform;
-            // The position is stored local to the moving object so the coin moves with it.
-            _coin.cachedTransform.localPosition = coinPos.pos;
+            // The world position is turned into the moving object's local space so the coin moves
+            // with it.
+            _coin.cachedTransform.localPosition = coinPos.movingObject.cachedTransform.InverseTransformPoint(coinPos.pos);
         }
         else
         {
@@ -251,6 +252,9 @@ public class CoinManager : LevelObjectManager<CoinManager>
         coinPlaceCallback = null;
         foreach (LevelObject levelObj in objectInstances)
         {
+            // Coins riding a moving object go back under the coin root, so that the obstacle
+            // manager's Clear, which destroys the moving objects, leaves them in the pool.
+            levelObj.cachedTransform.parent = m_coinRoot.transform;
             m_coinPool.Enqueue(levelObj as Coin);
         }
     }
@@ -280,10 +284,9 @@ public class CoinManager : LevelObjectManager<CoinManager>
             coinPos.movingObject = null;
             if( 0 <= iter.MovingObjectIndex ) 
             {
-                // A non-negative index selects the moving object this coin rides on, and its world
-                // position is turned into that object's local space.
+                // A non-negative index selects the moving object this coin rides on. The position
+                // stays in world space, as the queue's z is compared with the player's.
                 coinPos.movingObject = movingObjects[iter.MovingObjectIndex];
-                coinPos.pos = coinPos.movingObject.cachedTransform.InverseTransformPoint(coinPos.pos);
             }
             m_coinPositions.Enqueue(coinPos);
         }

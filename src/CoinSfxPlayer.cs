@@ -26,14 +26,14 @@ public class CoinSfxPlayer : MonoBehaviour
             return;
         }
 
-        if (null == m_sfxList)
+        if (null == m_sfxList || 0 == m_sfxList.Length)
         {
-            Debug.LogWarning("m_sfxList is null.");
+            Debug.LogWarning("m_sfxList is null or empty.");
             return;
         }
 
         // The sound index follows the combo count, clamped to the last entry, e.g. with 3 sounds
-        // combos of 2 and above all use index 2. An empty list gives index -1.
+        // combos of 2 and above all use index 2.
         int sfxIndex = Mathf.Min(DribbleBonusManager.instance.currentCombo, m_sfxList.Length - 1);
 
         SoundPlayer.PlaySfx(m_sfxList[sfxIndex]);

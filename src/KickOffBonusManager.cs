@@ -277,6 +277,12 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
         {
             m_ball.gameObject.SetActive(false);
             
+            // A kicked ball is no longer kinematic; OnPlayerKickBall has already cleared its reward.
+            if (!m_ball.rigidbody.isKinematic)
+            {
+                return;
+            }
+            
             if (m_ball.distance == 0)
             {
                 numOvertakenTarget -= 1;

@@ -41,8 +41,8 @@ public static class Lane
 
 	public static float GetRandomPosition()
 	{
-		// Unity's int Random.Range excludes the upper bound, so index is 1 or 2, giving -2 or 0.
-		int index = Random.Range(1, 3);
+		// Unity's int Random.Range excludes the upper bound, so index is 1, 2 or 3, giving -2, 0 or 2.
+		int index = Random.Range(1, 4);
 		return POSITIONS[index];
 	}
 

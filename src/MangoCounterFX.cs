@@ -64,6 +64,7 @@ public class MangoCounterFX : MonoBehaviour
 			// Particles start at the top-left corner; x runs from 0 to width, y from -height/2 to
 			// height/2.
 			m_particles[i].go.transform.localPosition = new Vector3(0.0f, m_container.height * 0.5f, -0.5f);
+			m_particles[i].dir = Dir.Up;
 			yield return new WaitForSeconds(m_delay);
 		}
 	}

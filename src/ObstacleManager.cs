@@ -178,7 +178,7 @@ public class ObstacleManager : LevelObjectManager<ObstacleManager>
             Stash(instance as Obstacle);
         }
 
-        MovingObject[] movingObjects = GetComponentsInChildren<MovingObject>();
+        MovingObject[] movingObjects = m_objectRoot.GetComponentsInChildren<MovingObject>();
 
         foreach (MovingObject instance in movingObjects)
         {

@@ -20,8 +20,8 @@ public class PersistentParticle : MonoBehaviour {
 		if (Time.deltaTime == 0f) {
 			float timeInterval = Time.realtimeSinceStartup - (float)m_lastTime;
 			m_particle.Simulate(timeInterval, true, false);
-			
-			m_lastTime = Time.realtimeSinceStartup;
 		}
+		// Taken every frame, so the first paused frame advances only by the time since the last one.
+		m_lastTime = Time.realtimeSinceStartup;
 	}
 }

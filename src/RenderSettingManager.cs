@@ -16,6 +16,7 @@ public class RenderSettingManager : ZenvaVio.SingletonBehaviour<RenderSettingMan
 		RenderSettings.fog = fogEnable;
 		RenderSettings.fogMode = fogMode;
 		RenderSettings.fogColor = fogColor;
+		RenderSettings.fogDensity = fogDensity;
 		RenderSettings.fogStartDistance = linearFogStart;
 		RenderSettings.fogEndDistance = linearFogEnd;
 

@@ -47,7 +47,7 @@ public class TutorialManager : SingletonBehaviour<TutorialManager>
 		bool tutorialIsPlayed = PlayerPrefs.GetInt(TUTORIAL_KEY) > 0;
 		bool playTutorial = false;
 
-		if(tutorialIsPlayed)
+		if(tutorialIsPlayed && !alwaysPlayTutorial)
 		{
 			playTutorial = alwaysPlayTutorial;
 		}

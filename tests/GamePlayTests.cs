@@ -131,4 +131,27 @@ public class GamePlayTests : GameTest
 		Assert.Equal(mango + 100, PlayerPrefs.GetInt("player_data.currency"));
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact]
+	public void MangoesOnAMovingPlatformAreLaidOnlyOnceWithin80mOfTheRunner()
+	{
+		StartRun();
+		player.isInvincible = true;
+		float ahead = 0f;
+		Assert.True(EngineHost.StepUntil(() => {
+			foreach (Coin coin in Object.FindObjectsOfType<Coin>())
+				if (coin.GetComponentInParent<MovingObject>() != null)
+					ahead = Mathf.Max(ahead, coin.transform.position.z - player.transform.position.z);
+			return PlayerScore.instance.distance > 300 && ahead > 0f;
+		}, 1500));
+		Assert.InRange(ahead, 1f, 80f);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void RandomLanePositionsReachTheThreeInnerLanes()
+	{
+		float[] drawn = Enumerable.Range(0, 200).Select(i => Lane.GetRandomPosition()).Distinct().OrderBy(x => x).ToArray();
+		Assert.Equal(new[] { -Lane.WIDTH, 0f, Lane.WIDTH }, drawn);
+	}
 }

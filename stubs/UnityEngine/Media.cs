@@ -268,6 +268,7 @@ namespace UnityEngine
 		public static FogMode fogMode = FogMode.Linear;
 		public static Color fogColor;
 		public static float fogStartDistance, fogEndDistance = 300f;
+		public static float fogDensity = 0.01f;
 		public static Material skybox;
 	}
 }
