@@ -277,8 +277,9 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
         {
             m_ball.gameObject.SetActive(false);
             
-            // A kicked ball is no longer kinematic; OnPlayerKickBall has already cleared its reward.
-            if (!m_ball.rigidbody.isKinematic)
+            // A kicked ball's collider stays off until the ball is placed again; OnPlayerKickBall
+            // has already cleared its reward.
+            if (!m_ball.collider.enabled)
             {
                 return;
             }
