@@ -11,7 +11,7 @@ public class HomableObject : CustomBehaviour
 		m_homingScript = gameObject.GetComponent<Homing>();
 		if( null != m_homingScript ) 
 		{
-			// Homing starts off and is turned off again when the player's trigger is entered.
+			// Homing starts off and is turned on toward the player when the player's trigger is entered.
 			m_homingScript.enabled = false;
 		}
 	}
@@ -24,7 +24,8 @@ public class HomableObject : CustomBehaviour
 		
 		if( _other.gameObject.tag == "Player" ) 
 		{
-			m_homingScript.enabled = false;
+			m_homingScript.target = _other.transform;
+			m_homingScript.enabled = true;
 		}
 	}
 }

@@ -78,8 +78,6 @@ public abstract class InputHandler : CustomBehaviour {
 			m_inputQueue.Add(input);
 		}
 
-		if(null == inputRecieverCallback) { return; }
-
 		float deltaTime = Time.deltaTime;
 
 		/** Distribute the inputs */
@@ -89,7 +87,7 @@ public abstract class InputHandler : CustomBehaviour {
 			// before expiring.
 			input.lifeTime -= deltaTime;
 
-			if(inputRecieverCallback(m_inputQueue[i].direction)) {
+			if(null != inputRecieverCallback && inputRecieverCallback(m_inputQueue[i].direction)) {
 				m_inputQueue.RemoveAt(i);
 			}
 			else if(input.lifeTime < 0) {

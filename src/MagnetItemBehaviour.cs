@@ -46,12 +46,14 @@ public class MagnetItemBehaviour : ItemBehaviour {
     protected override void OnDisable() {
         base.OnDisable();
 
-        // The running animation is restored only when magnet parts exist, while on enable it was
-        // swapped regardless.
         if(null!=m_player && null!=m_player.magnet && null!=m_player.magnetCollision) {
             m_player.magnet.enabled = false;
             m_player.magnetCollision.enabled = false;
+        }
 
+        // The running animation is restored whether or not the magnet parts exist, as on enable it
+        // was swapped regardless.
+        if(null!=m_player) {
             RunningBehaviour runningBehaviour = m_player.gameObject.GetComponent<RunningBehaviour>();
             if(null!=runningBehaviour) {
                 runningBehaviour.runningAnimation = m_defaultRunningAnimation;

@@ -26,7 +26,7 @@ public class Mango2XItemBehaviour : ItemBehaviour {
 
             m_fx.transform.parent = m_player.cachedTransform;
             m_fx.transform.localPosition = t_localPosition;
-            m_fx.transform.rotation = t_localRotation;
+            m_fx.transform.localRotation = t_localRotation;
         }
     }
 

@@ -20,7 +20,7 @@ public class PlayerCollisionHandler : CustomBehaviour {
 		// Center and half-length are read once at Awake, so later changes to the collider are not
 		// seen.
 		Bounds bounds = collider.bounds;
-		m_center = bounds.center;
+		m_center = bounds.center - transform.position;
 		m_boundHalfLength = bounds.extents.z;
 	}
 
@@ -41,8 +41,8 @@ public class PlayerCollisionHandler : CustomBehaviour {
  */
 	private void Update() {
 
-		// The ray starts from the rigidbody position plus the center taken at Awake, and looks
-		// straight ahead.
+		// The ray starts from the rigidbody position plus the center offset taken at Awake, and
+		// looks straight ahead.
 		m_ray.origin = rigidbody.position + m_center;
 		m_ray.direction = Vector3.forward;
 

@@ -25,10 +25,10 @@ public abstract class PointerInputHandler : InputHandler
 
 	#region Property
 	[SerializeField]
-	private float m_swipeDistance = 20f;
+	private float m_swipeDistance = 0.05f;
 	
 	[SerializeField]
-	private float m_maxSwipeDistance = 50f;
+	private float m_maxSwipeDistance = 0.15f;
 
 	[SerializeField]
 	private float m_minPointerMoveDistance = 3f;
@@ -209,6 +209,7 @@ public abstract class PointerInputHandler : InputHandler
 		for (int _i = 0; _i < m_numPointer; _i++)
 		{
 			Vector2 _pointerPos = GetPointerPosition(_i);
+			InputDirection _pointerDir = InputDirection.NONE;
 			
 			// Only an already-held pointer counts as down, so a press is recorded one frame late
 			// and the first held frame only stores the start position.
@@ -220,14 +221,14 @@ public abstract class PointerInputHandler : InputHandler
 				}
 				else
 				{
-					inputDir = OnPointerMove(_i, _pointerPos);	
+					_pointerDir = OnPointerMove(_i, _pointerPos);	
 				}
 			}
 			else
 			{
 				if (m_pointerDown[_i])
 				{
-					inputDir = OnPointerUp(_i, _pointerPos);
+					_pointerDir = OnPointerUp(_i, _pointerPos);
 				}
 
 				// A released or absent pointer is reset every frame, so it is ready for its next
@@ -236,6 +237,12 @@ public abstract class PointerInputHandler : InputHandler
 				m_stationaryTimes[_i] = 0f;
 				m_pointerDown[_i] = false;
 				m_gestureReady[_i] = true;
+			}
+
+			// A pointer without a swipe keeps the direction of a lower one.
+			if (_pointerDir != InputDirection.NONE)
+			{
+				inputDir = _pointerDir;
 			}
 		}
 

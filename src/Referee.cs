@@ -136,6 +136,7 @@ public class Referee : GameCharacter {
 
 	private void OnDestroy() {
 		Obstacle.collisionResultCallback -= OnPlayerCollide;
+		player = null;
 	}
 
 	protected override void InitBehaviour() {

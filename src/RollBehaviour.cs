@@ -57,7 +57,6 @@ public class RollBehaviour : CharacterBehaviour {
 		if (null != rollableCharacter) { 
 			rollableCharacter.isRolling = false;
 		}
-		PlaySoundFx();
 	}
 
 	/*! 

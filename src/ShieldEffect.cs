@@ -13,11 +13,11 @@ public class ShieldEffect : ZenvaVio.CustomBehaviour {
 	private void Awake() {
 		// Clips are registered by name so Play(name) works even when the Animation component lacks
 		// them.
-		if (null == animation[m_enlargeAnim.name]) {
+		if (null != m_enlargeAnim && null == animation[m_enlargeAnim.name]) {
 			animation.AddClip(m_enlargeAnim, m_enlargeAnim.name);
 		}
 
-		if (null == animation[m_shrinkAnim.name]) {
+		if (null != m_shrinkAnim && null == animation[m_shrinkAnim.name]) {
 			animation.AddClip(m_shrinkAnim, m_shrinkAnim.name);
 		}
 	}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -129,6 +130,66 @@ public class GamePlayTests : GameTest
 		Assert.True(EngineHost.StepUntil(() => EngineHost.loadedScenes.Contains("CharacterInfo"), 60));
 		Assert.Equal(score, PlayerPrefs.GetInt("player_data.high_score"));
 		Assert.Equal(mango + 100, PlayerPrefs.GetInt("player_data.currency"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void AKeyPressedWhileTheTutorialHoldsTheInputIsNotPlayedWhenItComesBack()
+	{
+		Boot(tutorial: true);
+		Press("PlayButton");
+		foreach (KeyCode key in new[] { KeyCode.A, KeyCode.D, KeyCode.W, KeyCode.S })
+		{
+			Assert.True(EngineHost.StepUntil(() => Time.timeScale == 0f, 300));
+			Key(key);
+		}
+		// A left key after the roll prompt, while the runner's own input is off, is gone when the input comes back.
+		EngineHost.Step(10);
+		Key(KeyCode.A);
+		Assert.True(EngineHost.StepUntil(() => PlayerPrefs.GetInt("tutorial") == 1, 300));
+		Assert.Equal(Lane.Index.CENTER, player.lane);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void SwipesAreReadWithTheDefaultDistancesAndBesideARestingFinger()
+	{
+		Boot();
+		// Touch handlers as the inspector adds them, one with a second finger.
+		var read = new List<InputHandler.InputDirection>[] { new List<InputHandler.InputDirection>(), new List<InputHandler.InputDirection>() };
+		GameObject go = new GameObject("Touch");
+		go.SetActive(false);
+		TouchInputHandler[] handlers = { go.AddComponent<TouchInputHandler>(), SceneKit.Set(go.AddComponent<TouchInputHandler>(), "m_numPointer", 2) };
+		go.SetActive(true);
+		for (int i = 0; i < 2; i++) { var list = read[i]; handlers[i].inputRecieverCallback += d => { list.Add(d); return true; }; }
+		// Finger 0 swipes 200 pixels left while finger 1 rests.
+		var rest = new Touch { fingerId = 1, position = new Vector2(100f, 100f), phase = TouchPhase.Stationary };
+		Input.SetTouches(new Touch { position = new Vector2(360f, 640f), phase = TouchPhase.Began }, rest);
+		EngineHost.Step();
+		for (int i = 1; i <= 3; i++)
+		{
+			Input.SetTouches(new Touch { position = new Vector2(360f - 200f * i / 3f, 640f), phase = TouchPhase.Moved }, rest);
+			EngineHost.Step();
+		}
+		Input.SetTouches(new Touch { position = new Vector2(160f, 640f), phase = TouchPhase.Ended }, rest);
+		EngineHost.Step();
+		Assert.Equal(new[] { InputHandler.InputDirection.LEFT }, read[0]);
+		Assert.Equal(new[] { InputHandler.InputDirection.LEFT }, read[1]);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void AHomableObjectHomesToTheRunnerThatEntersIt()
+	{
+		StartRun();
+		player.isInvincible = true;
+		GameObject go = new GameObject("Homable", typeof(BoxCollider), typeof(Homing), typeof(HomableObject));
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.GetComponent<Homing>().speed = 50f;
+		go.transform.position = player.transform.position + new Vector3(0f, 1f, 10f);
+		Assert.True(EngineHost.StepUntil(() => go.GetComponent<Homing>().enabled, 90));
+		Assert.True(EngineHost.StepUntil(() => !go.GetComponent<Homing>().enabled, 30));
+		Assert.InRange((go.transform.position - player.transform.position).magnitude, 0f, 1f);
 		Assert.Empty(EngineHost.errors);
 	}
 }

@@ -117,4 +117,21 @@ public class ItemTests : GameTest
 		Assert.Equal(CharacterData.State.KICK, player.characterData.state);
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact]
+	public void AVestShieldLaidOutWithoutAShrinkClipComesAndGoesWithTheVest()
+	{
+		StartRun(data => { });
+		// The vest's shield as the inspector allows it: an enlarge clip and no shrink clip.
+		ShieldEffect shield = SceneKit.Prefab(new GameObject("Shield")).AddComponent<ShieldEffect>();
+		SceneKit.Set(shield, "m_enlargeAnim", new AnimationClip("enlarge", 0.5f));
+		SceneKit.Set(ItemManager.instance.GetComponent<VestItemBehaviour>(), "m_shieldEffectPrefab", shield);
+		player.isInvincible = true;
+		foreach (ItemData data in ItemManager.instance.itemData) data.canGenerate = data.itemType == ItemData.ItemType.VEST;
+		Assert.True(EngineHost.StepUntil(() => ItemManager.instance.currentItem != null, 2000));
+		Steer(ItemManager.instance.currentItem.transform.position.x);
+		Assert.True(EngineHost.StepUntil(() => UnityEngine.Object.FindObjectOfType<ShieldEffect>() != null, 300));
+		Assert.True(EngineHost.StepUntil(() => UnityEngine.Object.FindObjectOfType<ShieldEffect>() == null, 900));
+		Assert.Empty(EngineHost.errors);
+	}
 }
