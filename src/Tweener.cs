@@ -12,7 +12,7 @@ public abstract class Tweener<T> : MonoBehaviour
     public VoidCallback onTweenEnd;
     public TweenCallback onTweenUpdate;
 
-    public T intermidiateValue
+    public T intermediateValue
     {
         get
         {
@@ -94,7 +94,7 @@ public abstract class Tweener<T> : MonoBehaviour
         m_time += deltaTime;
         // The ratio can pass 1 on the last frame. For example, a 0.5 s tween at 0.52 s gives 1.04,
         // which the Lerp overrides here clamp.
-        intermidiateValue = Lerp(m_from, m_to, m_time / m_tweenTime);
+        intermediateValue = Lerp(m_from, m_to, m_time / m_tweenTime);
 
         // The final value is emitted before onTweenEnd runs.
         if (m_time >= m_tweenTime)
