@@ -56,7 +56,7 @@ public class MatchScheduleDb : Singleton<MatchScheduleDb> {
 			list.Add(schedule);
 		}
 
-		// GetMatchSchdules stops at the first later day, so this sort must leave schedules in date
+		// GetMatchSchedules stops at the first later day, so this sort must leave schedules in date
 		// order.
 		list.Sort();
 		schedules = list.ToArray();
@@ -89,7 +89,7 @@ public class MatchScheduleDb : Singleton<MatchScheduleDb> {
 		return MatchSchedule.Round.NONE;
 	}
 
-	public MatchSchedule[] GetMatchSchdules (DateTime _date) {
+	public MatchSchedule[] GetMatchSchedules (DateTime _date) {
 		if (null == schedules) {
 			UnityEngine.Debug.LogError("Schedules haven't been initialized yet.");
 			return null;
