@@ -6,7 +6,7 @@ public class ChartboostManager : ZenvaVio.SingletonBehaviour<ChartboostManager>
 	/// <summary>
 	/// Starting far in the past lets the first resume pass the 300-second gap check.
 	/// </summary>
-	float m_lastTimeIntersitialShown = -500.0f;
+	float m_lastTimeInterstitialShown = -500.0f;
 
 	void Awake()
 	{
@@ -68,7 +68,7 @@ public class ChartboostManager : ZenvaVio.SingletonBehaviour<ChartboostManager>
 				return;
 			}
 
-			float elapsedTime = Time.realtimeSinceStartup - m_lastTimeIntersitialShown; 
+			float elapsedTime = Time.realtimeSinceStartup - m_lastTimeInterstitialShown; 
 			Debug.Log("Time.realtimeSinceStartup: " + Time.realtimeSinceStartup);
 			Debug.Log("Elapsed Time since intersitial shown: " + elapsedTime);
 
@@ -103,6 +103,6 @@ public class ChartboostManager : ZenvaVio.SingletonBehaviour<ChartboostManager>
 	{
 		Debug.Log ("CB didShowInterstitial");
 		// Show time feeds the 300-second gap between resume ads.
-		m_lastTimeIntersitialShown = Time.realtimeSinceStartup;
+		m_lastTimeInterstitialShown = Time.realtimeSinceStartup;
 	}
 }
