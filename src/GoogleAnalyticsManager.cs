@@ -5,10 +5,9 @@ public class GoogleAnalyticsManager : ZenvaVio.SingletonBehaviour<GoogleAnalytic
 	private const String s_applicationTrackingID 	= "UA-00000000-0";
 	
 	/// <summary>
-	/// An instance field despite its prefix; it stops sessions starting or ending twice across
-	/// pause and resume.
+	/// Stops sessions starting or ending twice across pause and resume.
 	/// </summary>
-	private bool			s_sessionStarted		= false;
+	private bool			m_sessionStarted		= false;
 	
 /////////////////////////////////////////////////
 // MonoBehaviours
@@ -19,11 +18,11 @@ public class GoogleAnalyticsManager : ZenvaVio.SingletonBehaviour<GoogleAnalytic
 		
 		// Initializing the tracker (using the TrackingID)
 		GoogleAnalyticsBinding.Initialize(s_applicationTrackingID, true);
-		Debug.Log("========== sessionStarted =============: " + s_sessionStarted.ToString());
-		if (false == s_sessionStarted) {
+		Debug.Log("========== sessionStarted =============: " + m_sessionStarted.ToString());
+		if (false == m_sessionStarted) {
 			Debug.Log("========== StartSession =============");
 			GoogleAnalyticsBinding.StartSession();
-			s_sessionStarted = true;
+			m_sessionStarted = true;
 		}
 	}
 
@@ -32,18 +31,18 @@ public class GoogleAnalyticsManager : ZenvaVio.SingletonBehaviour<GoogleAnalytic
 	/// </summary>
 	void OnApplicationPause(bool paused) {
 		Debug.Log("========== Pause =============: " + paused.ToString());
-		Debug.Log("========== sessionStarted =============: " + s_sessionStarted.ToString());
+		Debug.Log("========== sessionStarted =============: " + m_sessionStarted.ToString());
 		if (true == paused) {
-			if (true == s_sessionStarted) {
+			if (true == m_sessionStarted) {
 				Debug.Log("========== EndSession =============");
 				GoogleAnalyticsBinding.EndSession();
-				s_sessionStarted = false;
+				m_sessionStarted = false;
 			}
 		} else{
-			if (false == s_sessionStarted) {
+			if (false == m_sessionStarted) {
 				Debug.Log("========== StartSession =============");
 				GoogleAnalyticsBinding.StartSession();
-				s_sessionStarted = true;
+				m_sessionStarted = true;
 			}
 		}
 	}
