@@ -39,10 +39,10 @@ public class DataValidation : MonoBehaviour
 		// call UpdateHash before that check.
 		if (m_frameCount >= SKIP_FRAME)
 		{
-			int _hash = m_data.GetHashCode();
-			if (_hash != scoreHash.hash)
+			int hash = m_data.GetHashCode();
+			if (hash != scoreHash.hash)
 			{
-				Debug.LogError(string.Format("Invalid data. Memory data might has been compromised. Expected: {0}, Current: {1}", scoreHash.hash, _hash));
+				Debug.LogError(string.Format("Invalid data. Memory data might has been compromised. Expected: {0}, Current: {1}", scoreHash.hash, hash));
 				Application.Quit();
 			}
 

@@ -81,23 +81,23 @@ public class SoundDb : Singleton<SoundDb> {
 		if (m_table != null)
 		{
 			// adding each descriptions to the list
-			foreach (string column in m_table.rows)
+			foreach (string rowId in m_table.rows)
 			{
 				// preparing the object
 				AudioData resource = new AudioData();
 				// Row ids become dictionary keys, and Add throws on a duplicate, so every row id
 				// must be unique.
-				resource.id			= column;
+				resource.id			= rowId;
 				// Any SOUND_TYPE other than "BGM", including an empty one, is treated as SFX.
-				resource.type		= m_table[column, SOUND_TYPE_COLUMN] == BGM_TYPE ? AudioData.SoundType.BGM : AudioData.SoundType.SFX;
-				resource.loop		= m_table.GetBool(column, IS_LOOP_COLUMN);
-				resource.channel	= m_table.GetInt(column, CHANNEL_COLUMN);
-				resource.volume		= m_table.GetFloat(column, VOLUME_COLUMN);
+				resource.type		= m_table[rowId, SOUND_TYPE_COLUMN] == BGM_TYPE ? AudioData.SoundType.BGM : AudioData.SoundType.SFX;
+				resource.loop		= m_table.GetBool(rowId, IS_LOOP_COLUMN);
+				resource.channel	= m_table.GetInt(rowId, CHANNEL_COLUMN);
+				resource.volume		= m_table.GetFloat(rowId, VOLUME_COLUMN);
 				
 				string soundPath	= RESOURCE_PATH;
 				// For example, a BGM row with FILE_NAME "theme" loads "Audio/BGM/theme".
 				soundPath		   += resource.type == AudioData.SoundType.BGM ? BGM_FOLDER : SFX_FOLDER;
-				soundPath		   += m_table[column, FILENAME_COLUMN];
+				soundPath		   += m_table[rowId, FILENAME_COLUMN];
 				
 				resource.clip = Resources.Load(soundPath) as AudioClip;
 				
@@ -108,7 +108,7 @@ public class SoundDb : Singleton<SoundDb> {
 				}
 
 				// caching the sound
-				m_sounds.Add(column, resource);
+				m_sounds.Add(rowId, resource);
 			}
 		}
 	}

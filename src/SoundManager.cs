@@ -260,7 +260,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
 	/// <summary>
 	/// Static entry point that logs instead of throwing when no instance exists.
 	/// </summary>
-	public static void _PlaySfx(string soundId)
+	public static void _PlaySfx(string _soundId)
 	{
 		if (null == SoundManager.instance)
 		{
@@ -268,7 +268,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
 			return;
 		}
 		
-		SoundManager.instance.PlaySfx(soundId);
+		SoundManager.instance.PlaySfx(_soundId);
 	}
     public void PlaySfx(string _soundId)
     {
@@ -312,9 +312,9 @@ public class SoundManager : SingletonBehaviour<SoundManager>
         }
     }
     
-    private void StopSound(string _sfxId, AudioSource[] _players)
+    private void StopSound(string _soundId, AudioSource[] _players)
     {
-        AudioSource player = GetPlayer(_sfxId, _players);
+        AudioSource player = GetPlayer(_soundId, _players);
         if (player != null)
         {
             player.Stop();

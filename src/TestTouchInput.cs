@@ -14,13 +14,13 @@ public class TestTouchInput : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
     {
-        PointerInputHandler _pointerInput = gameObject.GetComponent<PointerInputHandler>();
+        PointerInputHandler pointerInput = gameObject.GetComponent<PointerInputHandler>();
 
         // Subscriptions are never removed, so the handler keeps this script referenced.
-        _pointerInput.onPointerDownCallback += OnPointerDown;
-        _pointerInput.onPointerMoveCallback += OnPointerMove;
-        _pointerInput.onPointerUpCallback += OnPointerUp;
-        _pointerInput.inputRecieverCallback += OnRecieveInput;
+        pointerInput.onPointerDownCallback += OnPointerDown;
+        pointerInput.onPointerMoveCallback += OnPointerMove;
+        pointerInput.onPointerUpCallback += OnPointerUp;
+        pointerInput.inputRecieverCallback += OnRecieveInput;
 	}
 
     private void OnPointerDown(int _pointer, Vector2 _position)
