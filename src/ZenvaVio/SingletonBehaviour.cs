@@ -25,8 +25,7 @@ namespace ZenvaVio
                 {
                     return null;
                 }
-                object obj = SingletonBehaviour<T>.ms_lock;
-                lock (obj)
+                lock (SingletonBehaviour<T>.ms_lock)
                 {
                     // The search runs only while nothing is cached. If duplicates exist, an error
                     // is logged and the first one found is still used.
@@ -63,8 +62,8 @@ namespace ZenvaVio
         
         public static T GetInstanceOrCreate(string _name = "")
         {
-            bool flag = false;
-            return SingletonBehaviour<T>.GetInstanceOrCreate(_name, out flag);
+            bool wasCreated = false;
+            return SingletonBehaviour<T>.GetInstanceOrCreate(_name, out wasCreated);
         }
         
         public static T GetInstanceOrCreate(SingletonBehaviour<T> _prefab, out bool _wasCreated)
@@ -91,8 +90,8 @@ namespace ZenvaVio
         
         public static T GetInstanceOrCreate(SingletonBehaviour<T> _prefab)
         {
-            bool flag = false;
-            return SingletonBehaviour<T>.GetInstanceOrCreate(_prefab, out flag);
+            bool wasCreated = false;
+            return SingletonBehaviour<T>.GetInstanceOrCreate(_prefab, out wasCreated);
         }
         
         public virtual void OnApplicationQuit()
