@@ -41,7 +41,7 @@ public class SystemUtils
 		tempVersion.revision = PlayerPrefs.GetInt (REVISION_KEY, 0);
 		appVersion = tempVersion;
 
-		Debug.Log ("App version: " + new AppVersion(1, 2, 0));
+		Debug.Log ("App version: " + new AppVersion(VERSION_MAJOR, VERSION_MINOR, REVISION));
 		Debug.Log ("Saved data version: " + appVersion);
 	}
 #endregion
@@ -54,9 +54,9 @@ public class SystemUtils
 	public static void SaveVersion()
 	{
 		AppVersion tempVersion;
-		tempVersion.major  = 1;
-		tempVersion.minor  = 2;
-		tempVersion.revision = 0;
+		tempVersion.major  = VERSION_MAJOR;
+		tempVersion.minor  = VERSION_MINOR;
+		tempVersion.revision = REVISION;
 		PlayerPrefs.SetInt (VERSION_MAJOR_KEY, tempVersion.major);
 		PlayerPrefs.SetInt (VERSION_MINOR_KEY, tempVersion.minor);
 		PlayerPrefs.SetInt (REVISION_KEY, tempVersion.revision);
@@ -171,10 +171,10 @@ public class SystemUtils
 	{
 		string lang = string.Empty;
 		using( AndroidJavaClass javaClass = new AndroidJavaClass("java.util.Locale") ){
-			using( AndroidJavaObject local = javaClass.CallStatic<AndroidJavaObject>("getDefault") ){
+			using( AndroidJavaObject locale = javaClass.CallStatic<AndroidJavaObject>("getDefault") ){
 				// Lowercased Locale.toString, e.g. "zh_TW" becomes "zh_tw", matching the
 				// DEIVCE_LANGUAGES entries.
-				lang = local.Call<string>("toString").ToLower();
+				lang = locale.Call<string>("toString").ToLower();
 				Debug.LogWarning("current lang = " + lang);
 			}
 		}
