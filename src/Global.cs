@@ -36,7 +36,7 @@ public static class Global
 	/// <summary>
 	/// Layers are looked up by name on every access. A layer name that is not defined returns -1.
 	/// </summary>
-	public static int playeLayer
+	public static int playerLayer
 	{
 		get{ return LayerMask.NameToLayer(PLAYER_TAG); }
 	}

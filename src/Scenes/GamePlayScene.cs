@@ -91,7 +91,7 @@ static class GamePlayScene
 	{
 		GameObject go = Character("Player", new[] { RUN, IDLE, JUMP, JUMP_LOOP, DOUBLE_JUMP, DODGE_LEFT, DODGE_RIGHT, ROLL, DEAD, KICK_OFF, GLIDE, ROCKET, KICK });
 		go.tag = Global.PLAYER_TAG;
-		go.layer = Global.playeLayer;
+		go.layer = Global.playerLayer;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		Set(go.AddComponent<RollBehaviour>(), "m_rollAnimations", new[] { Anim(ROLL) });
 		Set(go.AddComponent<DeadBehaviour>(), "m_deadAnimation", Anim(DEAD));
