@@ -98,7 +98,7 @@ public class SystemUtils
 	// -1 = Error Data Connection
 	// 0 = No Connection
 	// 1 = Connected
-	public static int CheckInternetConectivityStatus(string _uri = "http://google.com")
+	public static int CheckInternetConnectivityStatus(string _uri = "http://google.com")
 	{
 		// Status comes from the first 80 characters only, so the marker must appear within them to
 		// report 1.
@@ -165,7 +165,7 @@ public class SystemUtils
     {
         return "Android";
     }
-	public readonly static string[] DEIVCE_LANGUAGES = new string[]{"en", "zh_tw", "zh_cn", "ja_jp", "th_th", "in_id"};
+	public readonly static string[] DEVICE_LANGUAGES = new string[]{"en", "zh_tw", "zh_cn", "ja_jp", "th_th", "in_id"};
 
 	public static string GetDeviceLanguage()
 	{
@@ -173,7 +173,7 @@ public class SystemUtils
 		using( AndroidJavaClass javaClass = new AndroidJavaClass("java.util.Locale") ){
 			using( AndroidJavaObject locale = javaClass.CallStatic<AndroidJavaObject>("getDefault") ){
 				// Lowercased Locale.toString, e.g. "zh_TW" becomes "zh_tw", matching the
-				// DEIVCE_LANGUAGES entries.
+				// DEVICE_LANGUAGES entries.
 				lang = locale.Call<string>("toString").ToLower();
 				Debug.LogWarning("current lang = " + lang);
 			}
