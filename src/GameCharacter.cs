@@ -366,7 +366,7 @@ public class GameCharacter : CustomBehaviour, IDodgable, IJumpable, IMovable, IR
 			// failed.
 			return false;
 		}
-		m_dodgeTarget = Lane.GetClosetLane(cachedTransform.position.x, _direction);
+		m_dodgeTarget = Lane.GetClosestLane(cachedTransform.position.x, _direction);
 		m_targetLane = Lane.GetLane(m_dodgeTarget);
 		// The lane becomes NONE until UpdateDodge arrives and sets m_targetLane.
 		lane = Lane.Index.NONE;		// Set temporary lane to NONE while dodging

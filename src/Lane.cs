@@ -53,7 +53,7 @@ public static class Lane
 		return (Lane.Index)lane;
 	}
 
-	public static float GetClosetLane(float _position, int _direction)
+	public static float GetClosestLane(float _position, int _direction)
 	{
 		// Any direction is reduced to its sign.
 		if ( Mathf.Abs(_direction) > 1) _direction /= Mathf.Abs(_direction);

@@ -178,7 +178,7 @@ public class Player : GameCharacter, IDamagable, IFlyable, IKickable {
 			lane = Lane.Index.RIGHT;
 		}
 		else if(characterData.moveVec.x == 0 && Lane.GetLane(pos.x) == Lane.Index.NONE) {
-			lane = Lane.GetLane(Lane.GetClosetLane(pos.x, 0));
+			lane = Lane.GetLane(Lane.GetClosestLane(pos.x, 0));
 		}
 	}
 
