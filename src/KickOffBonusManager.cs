@@ -57,7 +57,7 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     public System.Action<Texture> onFriendAvatarChange;
     public PlayerRankUpdateCallback onPlayerRankUpdated;
     
-    public Texture targetAvartar
+    public Texture targetAvatar
     {
         get { return m_targetAvatar; }
     }

@@ -148,8 +148,8 @@ public class Obstacle : LevelObject
         {
             // A frontal hit counts when the contact point is higher than the step offset above the
             // character or when the contact is mostly head-on (z share at least 0.8).
-            bool canDestoryOrDamage = ((deltaPos.y > _character.characterController.stepOffset || weightedNormal.z >= 0.8f) && _character is IDamagable);
-            if (canDestoryOrDamage)
+            bool canDestroyOrDamage = ((deltaPos.y > _character.characterController.stepOffset || weightedNormal.z >= 0.8f) && _character is IDamagable);
+            if (canDestroyOrDamage)
             {
                 IDamagable damagable = _character as IDamagable;
                 // An invincible character destroys the obstacle, bouncing it away if it has an
