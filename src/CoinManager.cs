@@ -201,8 +201,7 @@ public class CoinManager : LevelObjectManager<CoinManager>
     
     void OnPlayerCollectCoin(LevelObject _coin, Player _player)
     {
-        Coin coin = _coin as Coin;
-        Stash(coin);
+        Stash(_coin);
     }
 
     public override void Stash(LevelObject _object)
@@ -224,7 +223,7 @@ public class CoinManager : LevelObjectManager<CoinManager>
             {
                 // This runs over every pooled instance, including coins that were never placed,
                 // since those also sit behind the clear distance.
-                Stash(coin as LevelObject);
+                Stash(coin);
             }
         }
 

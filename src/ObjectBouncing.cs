@@ -91,7 +91,7 @@ public class ObjectBouncing : MonoBehaviour {
     /// that.
     /// </summary>
     void OnBouncingTimerFinished() {
-        if(null==this as MonoBehaviour) {
+        if(null==this) {
             Debug.LogError("BouncingTimer: this object has been destroyed.");
             return;
         }

@@ -166,7 +166,7 @@ public class ObstacleManager : LevelObjectManager<ObstacleManager>
         {
             if (instance.cachedTransform.position.z <= _playerSafeDistance)
             {
-                Stash(instance as Obstacle);
+                Stash(instance);
             }
         }
     }
@@ -175,7 +175,7 @@ public class ObstacleManager : LevelObjectManager<ObstacleManager>
     {
         foreach (LevelObject instance in objectInstances)
         {
-            Stash(instance as Obstacle);
+            Stash(instance);
         }
 
         MovingObject[] movingObjects = m_objectRoot.GetComponentsInChildren<MovingObject>();
