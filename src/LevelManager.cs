@@ -192,7 +192,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
 
         if (_randomFloorSet)
         {
-            m_currentSetPrefab = m_startFloorSetPrefabs.GetRandomItem() as Floor;
+            m_currentSetPrefab = m_startFloorSetPrefabs.GetRandomItem();
         }
 
         // Random.Range with int arguments excludes the maximum, so the repeat count is between min
@@ -218,8 +218,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
 		{
 			_prefab = m_debugFloorSet;
 		}
-        Floor _floorInstance = null;
-		_floorInstance = Instantiate(_prefab) as Floor;
+        Floor _floorInstance = Instantiate(_prefab) as Floor;
         Vector3 _pos = _floorInstance.cachedTransform.position;
         _pos.z = _startingPos;
         _floorInstance.cachedTransform.position = _pos;
@@ -244,7 +243,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
         if (null == m_currentSetPrefab)
         {
             // init the next prefab.
-            _prefab = m_floorPrefabs.GetRandomItem() as Floor;
+            _prefab = m_floorPrefabs.GetRandomItem();
             m_numSetRepeat = Random.Range(m_minFloorRepeat, m_maxFloorRepeat);
             m_setRepeatCount = 0;
             
@@ -262,7 +261,7 @@ public class LevelManager : SingletonBehaviour<LevelManager>
         // Spawn the connector after repeated floor segments.
         if (m_setRepeatCount >= m_numSetRepeat)
         {
-            _prefab = m_connectorPrefabs.GetRandomItem() as Floor;
+            _prefab = m_connectorPrefabs.GetRandomItem();
             Floor _connectorInstance = InstantiateFloor(_prefab, ref _startingPos);
             m_connectorInstances.Enqueue(_connectorInstance);
             
@@ -294,14 +293,14 @@ public class LevelManager : SingletonBehaviour<LevelManager>
         ObjectConfiguration[] _configurations = m_configurations[m_difficulty];
         if (_configurations != null && 0 < _configurations.Length)
         {
-            ObjectConfiguration _flyingCoinConfiguration = m_flyingCoinConfigurations.GetRandomItem() as ObjectConfiguration;
+            ObjectConfiguration _flyingCoinConfiguration = m_flyingCoinConfigurations.GetRandomItem();
                 
             ObjectConfiguration _configuration = null;
             // Try to prevent duplication of configurations in a row.
             int _tryCount = 0;
             do
             {
-                _configuration = _configurations.GetRandomItem() as ObjectConfiguration;
+                _configuration = _configurations.GetRandomItem();
                 ++_tryCount;
             }
             while (_tryCount < 10 && (_configurations.Length > 1 && m_prevConfigurations.Contains(_configuration)));
