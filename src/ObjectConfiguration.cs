@@ -249,7 +249,7 @@ public class ObjectConfiguration : ScriptableObject {
 			// Starts at -1 so the first MoveNext lands on lane 0 of row 0.
 			m_currentLane = -1;
 			m_curPos = Vector3.zero;
-			m_interval = length / (float)(config.CoinRowCount + 1);
+			m_interval = length / (config.CoinRowCount + 1);
 			m_startZ = startZ;
 			m_jumpFlags = 0;
 		}
@@ -328,7 +328,7 @@ public class ObjectConfiguration : ScriptableObject {
 			if (m_currentLane < m_config.m_coinLanes.Length) {
 				int line = m_config.m_coinLanes[m_currentLane].m_coins[m_currentRow];
 				// Coin lane coins sit mid-row: row 0 at startZ + 0.5 * interval.
-				pos.z = m_startZ + ((float)m_currentRow + 0.5f) * m_interval;
+				pos.z = m_startZ + (m_currentRow + 0.5f) * m_interval;
 				const float LANE_INTERVAL = 2.0f;
 				// Lanes are 2 units apart and centred on x = 0; with 3 lanes x is -2, 0, 2.
 				pos.x = (-0.5f * (m_config.m_coinLanes.Length - 1) + m_currentLane) * LANE_INTERVAL;
@@ -356,7 +356,7 @@ public class ObjectConfiguration : ScriptableObject {
 				int line = m_config.m_intermediateCoinLanes[ilane].m_coins[m_currentRow];
 				// Intermediate coins sit on row boundaries and between lanes: with 3 lanes x is -1
 				// and 1.
-				pos.z = m_startZ + ((float)m_currentRow + 1.0f) * m_interval;
+				pos.z = m_startZ + (m_currentRow + 1.0f) * m_interval;
 				const float LANE_INTERVAL = 2.0f;
 				pos.x = (-0.5f * (m_config.m_coinLanes.Length - 2) + ilane) * LANE_INTERVAL;
 				pos.y = m_config.m_coinHeight.GetHeight(line, 0);
