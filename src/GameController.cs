@@ -52,7 +52,7 @@ public class GameController : SingletonBehaviour<GameController>
 	/// Indexed by the GameState value. Only PLAY, PAUSE and OVER are filled, so other states get a
 	/// null handler and do nothing each frame.
 	/// </summary>
-	private	System.Action[]	m_stateHandlers = new System.Action[5];
+	private	System.Action[]	m_stateHandlers = new System.Action[(int)GamePlayAttribute.GameState.MAX];
 	private	ScoringSystem	m_scoreSystem;
 	#endregion
 
@@ -208,7 +208,7 @@ public class GameController : SingletonBehaviour<GameController>
 		{
 			m_player.cachedTransform.position = posStart;
 			m_player.enabled = false;
-			// numPlay is never changed in the code shown, so the name is always "Player0".
+			// numPlay is never changed, so the name is always "Player0".
 			m_player.name = "Player" + numPlay;
 		}
 
