@@ -574,7 +574,7 @@ public class GameController : SingletonBehaviour<GameController>
 	{
 		SocialManager _sm = SocialManager.instance;
 		Localization _loc = Localization.instance;
-		KickOffBonusManager _giftbox = KickOffBonusManager.instance;
+		KickOffBonusManager _kickOffBonus = KickOffBonusManager.instance;
 		PlayerScore _playerScore = PlayerScore.instance;
 
 		if (_sm == null)
@@ -589,7 +589,7 @@ public class GameController : SingletonBehaviour<GameController>
 			return;
 		}
 
-		if (_giftbox == null)
+		if (_kickOffBonus == null)
 		{
 			Debug.LogWarning("[NotificationMessage.ShowSNSNotification] Cannot find KickOffBonusManager instance.");
 			return;
@@ -601,7 +601,7 @@ public class GameController : SingletonBehaviour<GameController>
 			return;
 		}
 
-		if (_giftbox.playerRank == 0)
+		if (_kickOffBonus.playerRank == 0)
 		{
 			//
 			// You are the king.
@@ -610,7 +610,7 @@ public class GameController : SingletonBehaviour<GameController>
 			return;
 		}
 
-		PlayerInfo _nextTarget = _giftbox.nextTargetInfo;
+		PlayerInfo _nextTarget = _kickOffBonus.nextTargetInfo;
 		// Points still needed to pass the next-ranked rival. No nudge is shown if the player is
 		// already ahead.
 		int _distToGo = _nextTarget.Score - _playerScore.currentScore;

@@ -366,8 +366,8 @@ public class LevelManager : SingletonBehaviour<LevelManager>
     {
         // The y component of the upper bound is zero, so the random vertical offset is between
         // -max.y and 0.
-        Vector3 _minCurveOffset = new Vector3(m_maxCurveOffset.x, 0, m_maxCurveOffset.z);
-        m_curveOffset = RandomExtension.Range(-m_maxCurveOffset, _minCurveOffset);
+        Vector3 _upperCurveOffset = new Vector3(m_maxCurveOffset.x, 0, m_maxCurveOffset.z);
+        m_curveOffset = RandomExtension.Range(-m_maxCurveOffset, _upperCurveOffset);
         m_curveRadius = Random.Range(m_minCurveRadius, m_maxCurveRadius);
 
         if (m_enableCurve && m_gamePlayCamera != null)
