@@ -52,7 +52,7 @@ public class GameController : SingletonBehaviour<GameController>
 	/// Indexed by the GameState value. Only PLAY, PAUSE and OVER are filled, so other states get a
 	/// null handler and do nothing each frame.
 	/// </summary>
-	private	System.Action[]	m_stateHandlers = new System.Action[5];
+	private	System.Action[]	m_stateHandlers = new System.Action[(int)GamePlayAttribute.GameState.MAX];
 	private	ScoringSystem	m_scoreSystem;
 	#endregion
 
@@ -208,7 +208,7 @@ public class GameController : SingletonBehaviour<GameController>
 		{
 			m_player.cachedTransform.position = posStart;
 			m_player.enabled = false;
-			// numPlay is never changed in the code shown, so the name is always "Player0".
+			// numPlay is never changed, so the name is always "Player0".
 			m_player.name = "Player" + numPlay;
 		}
 
@@ -574,7 +574,7 @@ public class GameController : SingletonBehaviour<GameController>
 	{
 		SocialManager _sm = SocialManager.instance;
 		Localization _loc = Localization.instance;
-		KickOffBonusManager _giftbox = KickOffBonusManager.instance;
+		KickOffBonusManager _kickOffBonus = KickOffBonusManager.instance;
 		PlayerScore _playerScore = PlayerScore.instance;
 
 		if (_sm == null)
@@ -589,7 +589,7 @@ public class GameController : SingletonBehaviour<GameController>
 			return;
 		}
 
-		if (_giftbox == null)
+		if (_kickOffBonus == null)
 		{
 			Debug.LogWarning("[NotificationMessage.ShowSNSNotification] Cannot find KickOffBonusManager instance.");
 			return;
@@ -601,7 +601,7 @@ public class GameController : SingletonBehaviour<GameController>
 			return;
 		}
 
-		if (_giftbox.playerRank == 0)
+		if (_kickOffBonus.playerRank == 0)
 		{
 			//
 			// You are the king.
@@ -610,7 +610,7 @@ public class GameController : SingletonBehaviour<GameController>
 			return;
 		}
 
-		PlayerInfo _nextTarget = _giftbox.nextTargetInfo;
+		PlayerInfo _nextTarget = _kickOffBonus.nextTargetInfo;
 		// Points still needed to pass the next-ranked rival. No nudge is shown if the player is
 		// already ahead.
 		int _distToGo = _nextTarget.Score - _playerScore.currentScore;
