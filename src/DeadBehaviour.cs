@@ -30,7 +30,7 @@ public class DeadBehaviour : CharacterBehaviour {
 		if (!m_animationManager.isFinishPlaying) {
 			// Knockback is subtracted once per frame while the death animation plays, not scaled
 			// by time, and stops when the animation finishes.
-			characterData.moveVec.z -= ZenvaVio.SingletonBehaviour<GamePlayAttribute >.instance.knockbackSpeed;
+			characterData.moveVec.z -= GamePlayAttribute.instance.knockbackSpeed;
 		}
 	}
 

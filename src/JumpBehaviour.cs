@@ -40,7 +40,7 @@ public class JumpBehaviour : CharacterBehaviour {
 		// Throws if the array is left unassigned, since only the length is checked.
 		if (0 < m_jumpAnimations.Length) {
 
-			AnimationSet animationSet = m_jumpAnimations.GetRandomItem() as AnimationSet;
+			AnimationSet animationSet = m_jumpAnimations.GetRandomItem();
 			m_animationManager.Play(animationSet);
 		}
 
@@ -65,7 +65,7 @@ public class JumpBehaviour : CharacterBehaviour {
 			// A double jump is allowed once per jump, since m_doubleJump resets only in
 			// OnBehaviourStart.
 			if (false == m_doubleJump && GamePlayAttribute.instance.canDoubleJump && null != jumpableCharacter) {
-				AnimationSet animationSet = m_doubleJumpAnimations.GetRandomItem() as AnimationSet;
+				AnimationSet animationSet = m_doubleJumpAnimations.GetRandomItem();
 				m_animationManager.Play(animationSet);
 				m_doubleJump = true;
 				jumpableCharacter.DoubleJump();

@@ -29,7 +29,7 @@ public class PlayerGameOverBehaviour : CharacterBehaviour {
 
 		if (useIdleAnimation) {
 			// The dead and ending arrays are not played here.
-			m_animationManager.Play(m_idleAnimations.GetRandomItem() as AnimationSet);
+			m_animationManager.Play(m_idleAnimations.GetRandomItem());
 		}
 	}
 	#endregion [-- Behaviour --]

@@ -125,7 +125,7 @@ public class RollBehaviour : CharacterBehaviour {
 		if (false == rollableCharacter.isRolling) {
 			// Start rolling
 
-			m_playingSet = m_rollAnimations.GetRandomItem() as AnimationSet;
+			m_playingSet = m_rollAnimations.GetRandomItem();
 			m_animationManager.Play(m_playingSet);
 			rollableCharacter.isRolling = true;
 
