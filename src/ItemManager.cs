@@ -51,7 +51,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
     /// Indexed by (int)ItemType; Activate reads a behaviour at the item type's numeric value, so
     /// slots must line up with the enum.
     /// </summary>
-    private ItemBehaviour[] m_itemBehaviours = new ItemBehaviour[10];
+    private ItemBehaviour[] m_itemBehaviours = new ItemBehaviour[(int)ItemData.ItemType.MAX];
 
     private GameObject m_objectRoot;
     private Player m_player;
@@ -81,16 +81,16 @@ public class ItemManager : LevelObjectManager<ItemManager>
     #region MonoBehaviour Events
     void Awake()
     {
-        m_itemBehaviours[0] = gameObject.GetComponent<GliderItemBehaviour>();
-        m_itemBehaviours[1] = gameObject.GetComponent<MagnetItemBehaviour>();
-        m_itemBehaviours[3] = gameObject.GetComponent<SocksItemBehaviour>();
-        m_itemBehaviours[2] = gameObject.GetComponent<ShoesItemBehaviour>();
-        m_itemBehaviours[4] = gameObject.GetComponent<VestItemBehaviour>();
-        m_itemBehaviours[5] = gameObject.GetComponent<Mango2XItemBehaviour>();
-        m_itemBehaviours[6] = gameObject.GetComponent<HourglassItemBehaviour>();
-        m_itemBehaviours[7] = gameObject.GetComponent<FirecrackerItemBehaviour>();
-        m_itemBehaviours[8] = gameObject.GetComponent<RocketItemBehaviour>();
-        m_itemBehaviours[9] = gameObject.GetComponent<ExtraTimeItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.GLIDER] = gameObject.GetComponent<GliderItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.MAGNET] = gameObject.GetComponent<MagnetItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.SOCKS] = gameObject.GetComponent<SocksItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.SHOES] = gameObject.GetComponent<ShoesItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.VEST] = gameObject.GetComponent<VestItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.MANGO_2X] = gameObject.GetComponent<Mango2XItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.HOURGLASS] = gameObject.GetComponent<HourglassItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.FIRECRACKER] = gameObject.GetComponent<FirecrackerItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.ROCKET] = gameObject.GetComponent<RocketItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.EXTRA_TIME] = gameObject.GetComponent<ExtraTimeItemBehaviour>();
 
         // Each data entry only has its type set here; tier and duration arrive in Start once
         // persistent data is available.
