@@ -148,7 +148,7 @@ public class GameCharacter : CustomBehaviour, IDodgable, IJumpable, IMovable, IR
 	/// Character behaviours.
 	/// array index is Behaviour Index.
 	/// </summary>
-	protected CharacterBehaviour[] m_behaviours = new CharacterBehaviour[10];
+	protected CharacterBehaviour[] m_behaviours = new CharacterBehaviour[(int)CharacterData.State.MAX];
 	#endregion [-- Fields --]
 
 	public static bool pause = false;
@@ -408,11 +408,9 @@ public class GameCharacter : CustomBehaviour, IDodgable, IJumpable, IMovable, IR
 			m_currentBehaviour.enabled = false;
 		}
 
-		int next = (int)_next;
-
 		// NONE leaves the previous behaviour in place and starts it again.
 		if (CharacterData.State.NONE != _next) {
-			m_currentBehaviour = m_behaviours[next];
+			m_currentBehaviour = m_behaviours[(int)_next];
 		}
 
 		if (null != m_currentBehaviour) {

@@ -251,9 +251,7 @@ public abstract class PointerInputHandler : InputHandler
 
 	protected InputDirection GetSwipeResult(Vector3 _direction)
 	{
-		InputDirection swipeResult = InputDirection.NONE;
-
-		swipeResult = EvaluateSwipeDirection(_direction);
+		InputDirection swipeResult = EvaluateSwipeDirection(_direction);
 
 		Debug.Log(string.Format("[{0}] Input Evaluated: {1}", GetType().ToString(), swipeResult));
 

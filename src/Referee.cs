@@ -67,8 +67,7 @@ public class Referee : GameCharacter {
 		set {
 			// Leaving RETREAT always makes the referee visible again, since the retreat may have
 			// hidden it.
-			Phase current = m_phase;
-			switch (current) {
+			switch (m_phase) {
 			case Phase.RETREAT:
 				{
 					if (null != m_refereeMesh) {
