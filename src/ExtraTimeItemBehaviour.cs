@@ -30,11 +30,11 @@ public class ExtraTimeItemBehaviour : ItemBehaviour {
 		}
 		// The extra time begins only when a retry is declined and the game moves on to result or
 		// over.
-		bool retring = GamePlayAttribute.GameState.RETRY == prev;
+		bool retrying = GamePlayAttribute.GameState.RETRY == prev;
 		bool done = next == GamePlayAttribute.GameState.RESULT
 			|| GamePlayAttribute.GameState.OVER == next;
 
-		if(retring && done){
+		if(retrying && done){
 			SingletonBehaviour<GameController>.instance.FadeOutAndResume();
 			m_start = true;
 			Messenger.Register("countdown_end", OnCountDownEnd);

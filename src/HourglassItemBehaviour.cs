@@ -63,7 +63,7 @@ public class HourglassItemBehaviour : ItemBehaviour {
         get {
             if(null==m_cameraPositionTweener) {
                 m_cameraPositionTweener = gameObject.AddComponent<Vector3Tweener>();
-                m_cameraPositionTweener.onTweenUpdate += OnCameraPosistionUpdate;
+                m_cameraPositionTweener.onTweenUpdate += OnCameraPositionUpdate;
             }
 
             return m_cameraPositionTweener;
@@ -152,7 +152,7 @@ public class HourglassItemBehaviour : ItemBehaviour {
         }
     }
 
-    protected void OnCameraPosistionUpdate(Vector3 _value) {
+    protected void OnCameraPositionUpdate(Vector3 _value) {
         if(null!=m_player) {
             m_player.cameraRoot.localPosition = _value;
         }

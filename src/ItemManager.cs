@@ -151,12 +151,12 @@ public class ItemManager : LevelObjectManager<ItemManager>
         for (int i = 0; i < m_itemData.Length; ++i)
         {
             ItemData.ItemType itemType = ItemData.UpgradableTypes[i];
-            UpgradeInfo itemUpdgradeInfo = itemUpgradeDb.GetUpgradeInfo(itemType);
+            UpgradeInfo itemUpgradeInfo = itemUpgradeDb.GetUpgradeInfo(itemType);
 
             m_itemData[i].tier = playerInfo.data.itemUpgrades[i];
             // Tiers are 1-based, so tier 1 reads durations[0]; a tier of 0 would index out of
             // range.
-            m_itemData[i].effectDuration = itemUpdgradeInfo.durations[m_itemData[i].tier - 1];
+            m_itemData[i].effectDuration = itemUpgradeInfo.durations[m_itemData[i].tier - 1];
         }
 
         // Looked up after the wait; until then, and until a pickup assigns it, m_player can still
@@ -234,7 +234,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
     {
         m_nextItemPosition = _currentPos + UnityEngine.Random.Range(m_minItemDistance, m_maxItemDistance);
     }
-    #endregion LevelObjectManager Overriden Methods
+    #endregion Item Action Callbacks
 
     #region LevelObjectManager Overriden Methods
     /// <summary>
@@ -344,7 +344,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
         behaviour.EnableEffect(data, m_player, m_itemEffectWarningTime);
     }
 
-    #endregion Item Callback Events
+    #endregion ItemBehaviour Events
 
     #region Item Callback Events
 

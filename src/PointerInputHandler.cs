@@ -148,9 +148,9 @@ public abstract class PointerInputHandler : InputHandler
 		// The offset is measured from where the press began, because the previous position is only
 		// set on pointer down.
 		Vector2 _dir = _pos - m_prevPointerPositions[_id];
-		float _fdsqr = _dir.sqrMagnitude;
+		float _distanceSqr = _dir.sqrMagnitude;
 
-		if (_fdsqr > m_minPointerMoveDistanceSqr)
+		if (_distanceSqr > m_minPointerMoveDistanceSqr)
 		{
 			if (onPointerMoveCallback != null)
 			{
@@ -162,12 +162,12 @@ public abstract class PointerInputHandler : InputHandler
 
 		// The squared offset is divided by the squared screen width, so the swipe thresholds are
 		// measured in screen widths. This keeps them the same across resolutions.
-		float _fdsqrR = _dir.sqrMagnitude / (Screen.width * Screen.width);
+		float _screenDistanceSqr = _dir.sqrMagnitude / (Screen.width * Screen.width);
 		// A long enough drag fires at once. A shorter one that still passes swipeDistance fires
 		// only after the pointer has been down for m_maxStationaryTime.
-		if ((_fdsqrR >= m_maxSwipeDistanceSqr) ||
+		if ((_screenDistanceSqr >= m_maxSwipeDistanceSqr) ||
 			((m_stationaryTimes[_id] >= m_maxStationaryTime) &&
-			(_fdsqrR >= m_swipeDistanceSqr)))
+			(_screenDistanceSqr >= m_swipeDistanceSqr)))
 		{
 			_inputDir = GetSwipeResult(_dir);
 			m_gestureReady[_id] = false;
@@ -184,8 +184,8 @@ public abstract class PointerInputHandler : InputHandler
 		// to one direction.
 		if (m_gestureReady[_id])
 		{
-			float _sqr = _dir.sqrMagnitude / (Screen.width * Screen.width);
-			if (_sqr >= m_swipeDistanceSqr)
+			float _screenDistanceSqr = _dir.sqrMagnitude / (Screen.width * Screen.width);
+			if (_screenDistanceSqr >= m_swipeDistanceSqr)
 			{
 				_inputDir = GetSwipeResult(_dir);
 			}

@@ -173,14 +173,14 @@ public class RocketItemBehaviour : ItemBehaviour {
         m_warningTime = Mathf.Clamp(m_warningTime, 0, t_estimatedDuration);
 
         float t_startTime = Time.time;
-        float t_startWarningTIme = t_estimatedDuration - m_warningTime;
+        float t_startWarningTime = t_estimatedDuration - m_warningTime;
 
         float t_startDistance = PlayerScore.instance.distance;
         float t_finalDistance = t_startDistance + t_rocketDistance;
 
         float t;
         if(0 < m_warningTime) {
-            while(t_startTime + t_startWarningTIme > Time.time) {
+            while(t_startTime + t_startWarningTime > Time.time) {
                 t = (Time.time - t_startTime)/t_estimatedDuration;
                 PlayerScore.instance.distance = Mathf.Lerp(t_startDistance, t_finalDistance, t);
 
