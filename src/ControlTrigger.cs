@@ -43,7 +43,7 @@ public class ControlTrigger : TutorialTrigger
 			foreach(InputHandler handler in inputHandlers)
 			{
 				// The subscriptions are removed in LateUpdate once m_done is set.
-				handler.inputRecieverCallback += OnRecieveInput;
+				handler.inputReceiverCallback += OnRecieveInput;
 			}
 		}
 	}
@@ -59,7 +59,7 @@ public class ControlTrigger : TutorialTrigger
 			TutorialManager tm = TutorialManager.instance;
 			tm.HideTutorialArrow();
 			// Passes the input on so the player still makes the move that was prompted.
-			m_player.OnRecieveInput(_input);
+			m_player.OnReceiveInput(_input);
 			m_player.enabled = true;
 			m_done = true;
 		}
@@ -76,7 +76,7 @@ public class ControlTrigger : TutorialTrigger
 			InputHandler[] inputHandlers = m_player.gameObject.GetComponents<InputHandler>();
 			foreach(InputHandler handler in inputHandlers)
 			{
-				handler.inputRecieverCallback -= OnRecieveInput;
+				handler.inputReceiverCallback -= OnRecieveInput;
 			}
 		}
 	}

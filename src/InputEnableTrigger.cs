@@ -22,9 +22,9 @@ public class InputEnableTrigger : TutorialTrigger
 				// true adds the player's own input handler to every InputHandler; false removes
 				// it.
 				if(m_enableInputOncollide)
-					handler.inputRecieverCallback += player.OnRecieveInput;
+					handler.inputReceiverCallback += player.OnReceiveInput;
 				else
-					handler.inputRecieverCallback -= player.OnRecieveInput;
+					handler.inputReceiverCallback -= player.OnReceiveInput;
 			}
 		}
 	}

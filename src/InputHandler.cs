@@ -34,7 +34,7 @@ public abstract class InputHandler : CustomBehaviour {
 	private List<InputStruct>	m_inputQueue;
 	private bool				m_updated;
 
-	public InputListenerDelegate inputRecieverCallback { get; set; }
+	public InputListenerDelegate inputReceiverCallback { get; set; }
 
 	private void Awake() {
 		// The list never grows past m_queueSize; extra inputs are dropped while it is full.
@@ -87,7 +87,7 @@ public abstract class InputHandler : CustomBehaviour {
 			// before expiring.
 			input.lifeTime -= deltaTime;
 
-			if(null != inputRecieverCallback && inputRecieverCallback(m_inputQueue[i].direction)) {
+			if(null != inputReceiverCallback && inputReceiverCallback(m_inputQueue[i].direction)) {
 				m_inputQueue.RemoveAt(i);
 			}
 			else if(input.lifeTime < 0) {

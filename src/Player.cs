@@ -114,7 +114,7 @@ public class Player : GameCharacter, IDamagable, IFlyable, IKickable {
 		m_inputHandlers = gameObject.GetComponents<InputHandler>();
 
 		foreach(InputHandler handler in m_inputHandlers) {
-			handler.inputRecieverCallback += OnRecieveInput;
+			handler.inputReceiverCallback += OnReceiveInput;
 		}
 
 		// Reading material creates a per-instance copy, so texture swaps on this body do not leak
@@ -320,7 +320,7 @@ public class Player : GameCharacter, IDamagable, IFlyable, IKickable {
 	/// Returning true tells the handler to drop the input from its queue; false keeps it buffered
 	/// until its life time runs out.
 	/// </summary>
-	public bool OnRecieveInput(InputHandler.InputDirection _input) {
+	public bool OnReceiveInput(InputHandler.InputDirection _input) {
 		if(!inputEnable) { return false; }
 		if(_input == InputHandler.InputDirection.NONE) { return false; }
 		if(TryDodge(_input)) { return true; }

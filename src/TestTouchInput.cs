@@ -20,7 +20,7 @@ public class TestTouchInput : MonoBehaviour {
         _pointerInput.onPointerDownCallback += OnPointerDown;
         _pointerInput.onPointerMoveCallback += OnPointerMove;
         _pointerInput.onPointerUpCallback += OnPointerUp;
-        _pointerInput.inputRecieverCallback += OnRecieveInput;
+        _pointerInput.inputReceiverCallback += OnRecieveInput;
 	}
 
     private void OnPointerDown(int _pointer, Vector2 _position)

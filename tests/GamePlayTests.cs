@@ -161,7 +161,7 @@ public class GamePlayTests : GameTest
 		go.SetActive(false);
 		TouchInputHandler[] handlers = { go.AddComponent<TouchInputHandler>(), SceneKit.Set(go.AddComponent<TouchInputHandler>(), "m_numPointer", 2) };
 		go.SetActive(true);
-		for (int i = 0; i < 2; i++) { var list = read[i]; handlers[i].inputRecieverCallback += d => { list.Add(d); return true; }; }
+		for (int i = 0; i < 2; i++) { var list = read[i]; handlers[i].inputReceiverCallback += d => { list.Add(d); return true; }; }
 		// Finger 0 swipes 200 pixels left while finger 1 rests.
 		var rest = new Touch { fingerId = 1, position = new Vector2(100f, 100f), phase = TouchPhase.Stationary };
 		Input.SetTouches(new Touch { position = new Vector2(360f, 640f), phase = TouchPhase.Began }, rest);
