@@ -51,7 +51,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
     /// Indexed by (int)ItemType; Activate reads a behaviour at the item type's numeric value, so
     /// slots must line up with the enum.
     /// </summary>
-    private ItemBehaviour[] m_itemBehaviours = new ItemBehaviour[10];
+    private ItemBehaviour[] m_itemBehaviours = new ItemBehaviour[(int)ItemData.ItemType.MAX];
 
     private GameObject m_objectRoot;
     private Player m_player;
@@ -81,16 +81,16 @@ public class ItemManager : LevelObjectManager<ItemManager>
     #region MonoBehaviour Events
     void Awake()
     {
-        m_itemBehaviours[0] = gameObject.GetComponent<GliderItemBehaviour>();
-        m_itemBehaviours[1] = gameObject.GetComponent<MagnetItemBehaviour>();
-        m_itemBehaviours[3] = gameObject.GetComponent<SocksItemBehaviour>();
-        m_itemBehaviours[2] = gameObject.GetComponent<ShoesItemBehaviour>();
-        m_itemBehaviours[4] = gameObject.GetComponent<VestItemBehaviour>();
-        m_itemBehaviours[5] = gameObject.GetComponent<Mango2XItemBehaviour>();
-        m_itemBehaviours[6] = gameObject.GetComponent<HourglassItemBehaviour>();
-        m_itemBehaviours[7] = gameObject.GetComponent<FirecrackerItemBehaviour>();
-        m_itemBehaviours[8] = gameObject.GetComponent<RocketItemBehaviour>();
-        m_itemBehaviours[9] = gameObject.GetComponent<ExtraTimeItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.GLIDER] = gameObject.GetComponent<GliderItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.MAGNET] = gameObject.GetComponent<MagnetItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.SOCKS] = gameObject.GetComponent<SocksItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.SHOES] = gameObject.GetComponent<ShoesItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.VEST] = gameObject.GetComponent<VestItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.MANGO_2X] = gameObject.GetComponent<Mango2XItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.HOURGLASS] = gameObject.GetComponent<HourglassItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.FIRECRACKER] = gameObject.GetComponent<FirecrackerItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.ROCKET] = gameObject.GetComponent<RocketItemBehaviour>();
+        m_itemBehaviours[(int)ItemData.ItemType.EXTRA_TIME] = gameObject.GetComponent<ExtraTimeItemBehaviour>();
 
         // Each data entry only has its type set here; tier and duration arrive in Start once
         // persistent data is available.
@@ -151,12 +151,12 @@ public class ItemManager : LevelObjectManager<ItemManager>
         for (int i = 0; i < m_itemData.Length; ++i)
         {
             ItemData.ItemType itemType = ItemData.UpgradableTypes[i];
-            UpgradeInfo itemUpdgradeInfo = itemUpgradeDb.GetUpgradeInfo(itemType);
+            UpgradeInfo itemUpgradeInfo = itemUpgradeDb.GetUpgradeInfo(itemType);
 
             m_itemData[i].tier = playerInfo.data.itemUpgrades[i];
             // Tiers are 1-based, so tier 1 reads durations[0]; a tier of 0 would index out of
             // range.
-            m_itemData[i].effectDuration = itemUpdgradeInfo.durations[m_itemData[i].tier - 1];
+            m_itemData[i].effectDuration = itemUpgradeInfo.durations[m_itemData[i].tier - 1];
         }
 
         // Looked up after the wait; until then, and until a pickup assigns it, m_player can still
@@ -234,7 +234,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
     {
         m_nextItemPosition = _currentPos + UnityEngine.Random.Range(m_minItemDistance, m_maxItemDistance);
     }
-    #endregion LevelObjectManager Overriden Methods
+    #endregion Item Action Callbacks
 
     #region LevelObjectManager Overriden Methods
     /// <summary>
@@ -344,7 +344,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
         behaviour.EnableEffect(data, m_player, m_itemEffectWarningTime);
     }
 
-    #endregion Item Callback Events
+    #endregion ItemBehaviour Events
 
     #region Item Callback Events
 

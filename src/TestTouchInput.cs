@@ -20,7 +20,7 @@ public class TestTouchInput : MonoBehaviour {
         pointerInput.onPointerDownCallback += OnPointerDown;
         pointerInput.onPointerMoveCallback += OnPointerMove;
         pointerInput.onPointerUpCallback += OnPointerUp;
-        pointerInput.inputRecieverCallback += OnRecieveInput;
+        pointerInput.inputReceiverCallback += OnRecieveInput;
 	}
 
     private void OnPointerDown(int _pointer, Vector2 _position)
