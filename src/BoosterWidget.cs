@@ -110,18 +110,18 @@ public class BoosterWidget : MonoBehaviour
 				}
 			}
 
-			LocalizeDesciption(Option.instance.language);
+			LocalizeDescription(Option.instance.language);
 		}
 	}
 	
 	private void OnEnable()
 	{
-		Messenger<Option.Language>.Register("option_language_change", LocalizeDesciption);
+		Messenger<Option.Language>.Register("option_language_change", LocalizeDescription);
 	}
 
 	private void OnDisable()
 	{
-		Messenger<Option.Language>.Unregister("option_language_change", LocalizeDesciption);
+		Messenger<Option.Language>.Unregister("option_language_change", LocalizeDescription);
 	}
 
 	public void Show()
@@ -232,7 +232,7 @@ public class BoosterWidget : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 	
-	private void LocalizeDesciption(Option.Language _lang)
+	private void LocalizeDescription(Option.Language _lang)
 	{
 		// Unity's null check catches a destroyed object that the messenger still holds.
 		if (null == this)

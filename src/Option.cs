@@ -143,10 +143,10 @@ public class Option : SingletonBehaviour<Option>
 		notificationOn = PlayerPrefUtils.GetBool( NOTIFICATION_ON_KEY, notificationOn );
 		
 		// Workaround: notifications are forced off for app versions before 1.1.0
-		AppVersion notifisedFromAppVersion = new AppVersion(1,1,0);
+		AppVersion notificationsFromAppVersion = new AppVersion(1,1,0);
 		// This overrides the stored notification choice after it has been loaded, and fires the
 		// event a second time.
-		if ( SystemUtils.appVersion.CompareTo (notifisedFromAppVersion) < 0 )
+		if ( SystemUtils.appVersion.CompareTo (notificationsFromAppVersion) < 0 )
 		{
 			notificationOn = false;
 		}
@@ -154,10 +154,10 @@ public class Option : SingletonBehaviour<Option>
 		if ( null != m_localisation )
 		{
 			m_localisation.LoadPlayerPrefs();
-			List<string> localizationLanugages = new List<string>();
+			List<string> localizationLanguages = new List<string>();
 			foreach ( TextAsset t in m_localisation.languages)
 			{
-				localizationLanugages.Add(t.name);
+				localizationLanguages.Add(t.name);
 			}
 			
 			if ( !string.IsNullOrEmpty(m_localisation.currentLanguage) )
@@ -165,17 +165,17 @@ public class Option : SingletonBehaviour<Option>
 				// The stored language is mapped back by its position in the list. An unknown name
 				// gives IndexOf -1, which is NONE. This path writes the field directly, so no
 				// change event fires and Localization is not updated.
-				m_language = (Language)localizationLanugages.IndexOf(m_localisation.currentLanguage);
+				m_language = (Language)localizationLanguages.IndexOf(m_localisation.currentLanguage);
 			}
 			else
 			{
 				string language = SystemUtils.GetDeviceLanguage().ToLower();
 				Debug.Log( "Select device language." + language );
-				int selectedLanaguage;
+				int selectedLanguage;
 				// The first prefix match wins. With no match, the index ends at the array length.
-				for ( selectedLanaguage = 0 ; selectedLanaguage < SystemUtils.DEIVCE_LANGUAGES.Length; ++ selectedLanaguage )
+				for ( selectedLanguage = 0 ; selectedLanguage < SystemUtils.DEIVCE_LANGUAGES.Length; ++ selectedLanguage )
 				{
-					string l = SystemUtils.DEIVCE_LANGUAGES[selectedLanaguage];
+					string l = SystemUtils.DEIVCE_LANGUAGES[selectedLanguage];
 					if ( language.StartsWith(l) )
 					{
 						break;
@@ -183,7 +183,7 @@ public class Option : SingletonBehaviour<Option>
 				}
 				// An index at or past MAX falls back to ENG (0). This path uses the property, so
 				// Localization changes and the event fires.
-				this.language = (Language) (selectedLanaguage < (int)Language.MAX ? selectedLanaguage : 0);
+				this.language = (Language) (selectedLanguage < (int)Language.MAX ? selectedLanguage : 0);
 				Debug.Log( "Selected language: " + this.language);
 			}
 		}

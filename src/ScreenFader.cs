@@ -54,7 +54,7 @@ public class ScreenFader : ZenvaVio.SingletonBehaviour<ScreenFader> {
 		// Only objects on the Fader layer are drawn. The layer must exist in the project settings.
 		camera.cullingMask = 1 << faderLayer;
 		
-		Vector3[] verticies = new Vector3[]
+		Vector3[] vertices = new Vector3[]
 		{
 			new Vector3(-1f, 1f, 0),
 			new Vector3(-1f, -1f, 0),
@@ -70,7 +70,7 @@ public class ScreenFader : ZenvaVio.SingletonBehaviour<ScreenFader> {
 		};
 		
 		m_overlayMesh = new Mesh();
-		m_overlayMesh.vertices = verticies;
+		m_overlayMesh.vertices = vertices;
 		m_overlayMesh.triangles = triangles;
 		m_overlayMesh.RecalculateBounds();
 		

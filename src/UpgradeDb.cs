@@ -31,14 +31,14 @@ public class UpgradeDb : Singleton<UpgradeDb> {
 	/// REFERENCE_DATABASE names a table with one row per upgrade tier.
 	/// </summary>
 	public UpgradeInfo GetUpgradeInfo(ItemData.ItemType _item) {
-		string itemName		= m_table[ITEM_IDS[(int)_item], "REFERENCE_DATABASE"];
+		string tableName		= m_table[ITEM_IDS[(int)_item], "REFERENCE_DATABASE"];
 
 		// If the reference is empty or its table is missing, a default UpgradeInfo is returned and
 		// its arrays are not filled here.
 		UpgradeInfo info	= new UpgradeInfo();
 
-		if (!string.IsNullOrEmpty(itemName)) {
-			var itemTable = Database.instance[itemName];
+		if (!string.IsNullOrEmpty(tableName)) {
+			var itemTable = Database.instance[tableName];
 
 			if (null != itemTable) {
 				info = new UpgradeInfo();
@@ -50,11 +50,11 @@ public class UpgradeDb : Singleton<UpgradeDb> {
 
 				// The arrays are parallel, one entry per row in row order. For example, a
 				// three-row table gives three names, descriptions, durations and costs.
-				foreach (string rows in itemTable.rows){
-					names.Add(itemTable[rows, "NAME_KEY"]);
-					descriptions.Add(itemTable[rows, "LOCALISED_DESCRIPTION_KEY"]);
-					durations.Add(itemTable.GetFloat(rows, "UPGRADE_DURATION"));
-					costs.Add(itemTable.GetInt(rows, "COST"));
+				foreach (string row in itemTable.rows){
+					names.Add(itemTable[row, "NAME_KEY"]);
+					descriptions.Add(itemTable[row, "LOCALISED_DESCRIPTION_KEY"]);
+					durations.Add(itemTable.GetFloat(row, "UPGRADE_DURATION"));
+					costs.Add(itemTable.GetInt(row, "COST"));
 				}
 
 				info.names			= names.ToArray();
@@ -64,7 +64,7 @@ public class UpgradeDb : Singleton<UpgradeDb> {
 			}
 
 			else {
-				UnityEngine.Debug.LogWarning("Cannot load upgrade info database: " + itemName);
+				UnityEngine.Debug.LogWarning("Cannot load upgrade info database: " + tableName);
 			}
 		}
 
