@@ -251,8 +251,7 @@ public class BoosterWidget : MonoBehaviour
 			string desc = Localization.instance.Get(word);
 			float val = m_info.values[m_tier - 1];
 			// The localized description is a format string whose {0} receives the tier value.
-			string str = string.Format(desc, val);
-			m_desc.text = str;
+			m_desc.text = string.Format(desc, val);
 			m_desc.trueTypeFont = Localization.instance.currentLanguageFont;
 		}
 	}

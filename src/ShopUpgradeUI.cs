@@ -27,9 +27,7 @@ public class ShopUpgradeUI : ZenvaVio.CustomBehaviour
 			return;
 		}
 		
-		ShopItem[] localItems = itemManager.items;
-		
-		foreach (ShopItem item in localItems) {
+		foreach (ShopItem item in itemManager.items) {
 			ShopItemUI itemUI = Instantiate(m_itemUIPrefab) as ShopItemUI;
 			
 			itemUI.gameObject.name = item.itemNname;
