@@ -191,7 +191,7 @@ public class OptionPopup : Popup
 	private void ToggleLanguageButtons(Option.Language _lang)
 	{
 		// Requires at least six buttons, one per language.
-		if (m_languageButtons == null || m_languageButtons.Length < 6)
+		if (m_languageButtons == null || m_languageButtons.Length < (int)Option.Language.MAX)
 		{
 			return;
 		}

@@ -83,8 +83,8 @@ public class ShopItemUI : ZenvaVio.CustomBehaviour
 		UpdateDescription(_item);
 		
 		// Tier pips are drawn only when exactly 7 icons are assigned.
-		if (null != m_upgradeOnIcons && m_upgradeOnIcons.Length == 7) {
-			for (int i = 0; i < 7; ++i) {
+		if (null != m_upgradeOnIcons && m_upgradeOnIcons.Length == ItemData.MAX_UPGRADE_TIER) {
+			for (int i = 0; i < ItemData.MAX_UPGRADE_TIER; ++i) {
 				m_upgradeOnIcons[i].gameObject.SetActive(i < _item.tier); 
 			}
 		}
