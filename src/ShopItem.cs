@@ -24,7 +24,7 @@ public class ShopItem
 	/// </summary>
 	public int tier { get; set; }
 
-	public string itemNname { get { return m_info.names[tier - 1]; } }
+	public string itemName { get { return m_info.names[tier - 1]; } }
 
 	public string description { get { return m_info.descriptions[tier - 1]; } }
 

@@ -76,7 +76,7 @@ public class ShopItemUI : ZenvaVio.CustomBehaviour
 		}
 		
 		if (null != m_itemName) {
-			m_itemName.key = _item.itemNname;
+			m_itemName.key = _item.itemName;
 			m_itemName.Localize();
 		}
 		

@@ -30,7 +30,7 @@ public class ShopUpgradeUI : ZenvaVio.CustomBehaviour
 		foreach (ShopItem item in itemManager.items) {
 			ShopItemUI itemUI = Instantiate(m_itemUIPrefab) as ShopItemUI;
 			
-			itemUI.gameObject.name = item.itemNname;
+			itemUI.gameObject.name = item.itemName;
 			itemUI.itemData = item;
 			itemUI.upgradeButtonCallback += itemManager.MakePurchase;
 			
