@@ -8,7 +8,7 @@ public class Option : SingletonBehaviour<Option>
 	public const string LANGUAGE_CHANGE_EVENT = "option_language_change";
 	
 	/// <summary>
-	/// The order must match Localization.languages and SystemUtils.DEIVCE_LANGUAGES, since values
+	/// The order must match Localization.languages and SystemUtils.DEVICE_LANGUAGES, since values
 	/// are used as indexes into both.
 	/// </summary>
 	public enum Language
@@ -173,9 +173,9 @@ public class Option : SingletonBehaviour<Option>
 				Debug.Log( "Select device language." + language );
 				int selectedLanguage;
 				// The first prefix match wins. With no match, the index ends at the array length.
-				for ( selectedLanguage = 0 ; selectedLanguage < SystemUtils.DEIVCE_LANGUAGES.Length; ++ selectedLanguage )
+				for ( selectedLanguage = 0 ; selectedLanguage < SystemUtils.DEVICE_LANGUAGES.Length; ++ selectedLanguage )
 				{
-					string l = SystemUtils.DEIVCE_LANGUAGES[selectedLanguage];
+					string l = SystemUtils.DEVICE_LANGUAGES[selectedLanguage];
 					if ( language.StartsWith(l) )
 					{
 						break;

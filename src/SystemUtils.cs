@@ -165,7 +165,7 @@ public class SystemUtils
     {
         return "Android";
     }
-	public readonly static string[] DEIVCE_LANGUAGES = new string[]{"en", "zh_tw", "zh_cn", "ja_jp", "th_th", "in_id"};
+	public readonly static string[] DEVICE_LANGUAGES = new string[]{"en", "zh_tw", "zh_cn", "ja_jp", "th_th", "in_id"};
 
 	public static string GetDeviceLanguage()
 	{
@@ -173,7 +173,7 @@ public class SystemUtils
 		using( AndroidJavaClass javaClass = new AndroidJavaClass("java.util.Locale") ){
 			using( AndroidJavaObject local = javaClass.CallStatic<AndroidJavaObject>("getDefault") ){
 				// Lowercased Locale.toString, e.g. "zh_TW" becomes "zh_tw", matching the
-				// DEIVCE_LANGUAGES entries.
+				// DEVICE_LANGUAGES entries.
 				lang = local.Call<string>("toString").ToLower();
 				Debug.LogWarning("current lang = " + lang);
 			}
