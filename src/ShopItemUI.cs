@@ -76,15 +76,15 @@ public class ShopItemUI : ZenvaVio.CustomBehaviour
 		}
 		
 		if (null != m_itemName) {
-			m_itemName.key = _item.itemNname;
+			m_itemName.key = _item.itemName;
 			m_itemName.Localize();
 		}
 		
 		UpdateDescription(_item);
 		
 		// Tier pips are drawn only when exactly 7 icons are assigned.
-		if (null != m_upgradeOnIcons && m_upgradeOnIcons.Length == 7) {
-			for (int i = 0; i < 7; ++i) {
+		if (null != m_upgradeOnIcons && m_upgradeOnIcons.Length == ItemData.MAX_UPGRADE_TIER) {
+			for (int i = 0; i < ItemData.MAX_UPGRADE_TIER; ++i) {
 				m_upgradeOnIcons[i].gameObject.SetActive(i < _item.tier); 
 			}
 		}

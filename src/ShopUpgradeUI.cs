@@ -27,12 +27,10 @@ public class ShopUpgradeUI : ZenvaVio.CustomBehaviour
 			return;
 		}
 		
-		ShopItem[] localItems = itemManager.items;
-		
-		foreach (ShopItem item in localItems) {
+		foreach (ShopItem item in itemManager.items) {
 			ShopItemUI itemUI = Instantiate(m_itemUIPrefab) as ShopItemUI;
 			
-			itemUI.gameObject.name = item.itemNname;
+			itemUI.gameObject.name = item.itemName;
 			itemUI.itemData = item;
 			itemUI.upgradeButtonCallback += itemManager.MakePurchase;
 			
