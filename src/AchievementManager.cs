@@ -120,7 +120,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
 		achievements = achievementList.ToArray();
 	}
 
-	void SetAchivementProgress (Dictionary<string, AchievementPersistantData.Record> _savedRecords, Achievement _achievement)
+	void SetAchievementProgress (Dictionary<string, AchievementPersistantData.Record> _savedRecords, Achievement _achievement)
 	{
 		if ((_savedRecords == null) || (_achievement == null)) {
 			return;
@@ -156,7 +156,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
 		Dictionary<string, AchievementPersistantData.Record> savedRecords = saveFile.records; 
 
 		//Set the record progress with the _achievement's progress
-		SetAchivementProgress(savedRecords, _achievement);
+		SetAchievementProgress(savedRecords, _achievement);
 		saveFile.Save();
 	}
 
@@ -173,7 +173,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
 		for ( int i=0; i<achievements.Length; i++ ) 
 		{
 			Achievement achievement = achievements[i];
-			SetAchivementProgress(savedRecords, achievement);
+			SetAchievementProgress(savedRecords, achievement);
 		}
 		saveFile.Save();
 
