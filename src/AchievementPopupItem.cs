@@ -57,8 +57,7 @@ public class AchievementPopupItem : CustomBehaviour
 		{
 			if ( null == value ) { return; }
 			//AutoResizeWidget doesn't support automatic parent's container sizing, so update manually
-			AutoResizeWidget woker = gameObject.GetComponent<AutoResizeWidget>();
-			woker.UpdateAnchor(value, m_anchorWidthOffset);
+			gameObject.GetComponent<AutoResizeWidget>().UpdateAnchor(value, m_anchorWidthOffset);
 		}
 	}
 

@@ -175,8 +175,7 @@ public class Challenge
 		string localizedStr = Localization.TryGet(description);
 		// The NGUI colour tags show the target number in colour inside the localized text.
 		string targetText = "[FFCC00]" + target + "[-]";
-		string formatedStr = string.Format(localizedStr, targetText);
-		return formatedStr;
+		return string.Format(localizedStr, targetText);
 	}
 
 	public override string ToString ()

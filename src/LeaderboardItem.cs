@@ -112,8 +112,7 @@ public class LeaderboardItem : ZenvaVio.CustomBehaviour {
             }
 
             // RequireComponent ensures this component is present.
-            AutoResizeWidget resize_widget = gameObject.GetComponent<AutoResizeWidget>();
-            resize_widget.UpdateAnchor(value, m_anchorWidthOffset);
+            gameObject.GetComponent<AutoResizeWidget>().UpdateAnchor(value, m_anchorWidthOffset);
         }
     }
 }

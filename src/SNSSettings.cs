@@ -32,8 +32,8 @@ public class SNSSettings : MonoBehaviour
 		if (null != m_gameCenterButton && null != PlayerPersistantData.instance)
 		{
 			// 이전에 Game Center 연동이 끊기면 게임센터 로그인 버튼을 표시하지 않는다.
-			bool connectedGCInPast = PlayerPersistantData.instance.socialData.HasMissedOutGameCenterForever();
-			if (connectedGCInPast)
+			bool missedOutGCForever = PlayerPersistantData.instance.socialData.HasMissedOutGameCenterForever();
+			if (missedOutGCForever)
 			{
 				m_gameCenterButton.gameObject.SetActive(false);
 			}
@@ -43,12 +43,12 @@ public class SNSSettings : MonoBehaviour
 	public void Refresh()
 	{
 		// Facebook 버튼
-		bool success = null != SocialManager.instance && SocialManager.instance.IsConnectedToFB();
-		UpdateButtonState(m_facebookButton, success);
+		bool connected = null != SocialManager.instance && SocialManager.instance.IsConnectedToFB();
+		UpdateButtonState(m_facebookButton, connected);
 
 		// Game Center 버튼
-		success = Social.localUser.authenticated;
-		UpdateButtonState(m_gameCenterButton, success);
+		connected = Social.localUser.authenticated;
+		UpdateButtonState(m_gameCenterButton, connected);
 
 		// Line 버튼
 		UpdateButtonState(m_lineButton, false);
@@ -185,9 +185,9 @@ public class SNSSettings : MonoBehaviour
 			return;
 		}
 		
-		bool success = SocialManager.instance.IsConnectedToFB();
+		bool connected = SocialManager.instance.IsConnectedToFB();
 		
-		if (success)
+		if (connected)
 		{
 			Debug.Log("Logging out Facebook.");
 			

@@ -300,8 +300,7 @@ public class SocialData
 		
 		// A stored string that is not a number makes Convert.ToInt64 throw a FormatException. An
 		// absent key returns MinValue instead.
-		long lastRefreshTimeBinary = System.Convert.ToInt64(dtStr);
-		return System.DateTime.FromBinary(lastRefreshTimeBinary);
+		return System.DateTime.FromBinary(System.Convert.ToInt64(dtStr));
 	}
 
 	private void DeleteInfoKey(string key)
@@ -398,10 +397,10 @@ public class SocialData
 
 		if (null != leaders)
 		{
-			int	fLeaderNeighbors = leaders.Count;	
-			PlayerPrefs.SetInt(LEADER_NUM, fLeaderNeighbors);
+			int	fNumLeaders = leaders.Count;	
+			PlayerPrefs.SetInt(LEADER_NUM, fNumLeaders);
 			
-			for (int i = 0; fLeaderNeighbors > i; i++)
+			for (int i = 0; fNumLeaders > i; i++)
 			{
 				SaveInfo(LEADER_KEY + i, leaders[i]);
 			}
@@ -435,7 +434,7 @@ public class SocialData
 
 		int fNum = PlayerPrefs.GetInt(FRIEND_NUM, 0);
 		int fNumNeighbors = PlayerPrefs.GetInt(NEIGHBOR_NUM, 0);
-		int fLeaderNeighbors = PlayerPrefs.GetInt(LEADER_NUM, 0);
+		int fNumLeaders = PlayerPrefs.GetInt(LEADER_NUM, 0);
 
 		friends = new List<PlayerInfo>();
 		neighbors = new List<PlayerInfo>();
@@ -459,9 +458,9 @@ public class SocialData
 			}
 		}
 
-		if (0 < fLeaderNeighbors)
+		if (0 < fNumLeaders)
 		{
-			for (int i = 0; fLeaderNeighbors > i; i++)
+			for (int i = 0; fNumLeaders > i; i++)
 			{
 				PlayerInfo info = LoadInfo(LEADER_KEY + i);
 				leaders.Add(info);
