@@ -93,7 +93,7 @@ public class Achievement
 		get {
 			var percent = 0f;
 			if (currentTarget > 0) {
-				percent = ((float)currentProgress)/((float)currentTarget);
+				percent = ((float)currentProgress)/currentTarget;
 			}
 			return percent;
 		}

@@ -106,7 +106,7 @@ public class AchievementPopupItem : CustomBehaviour
 			m_descriptions.trueTypeFont = Localization.instance.currentLanguageFont;
 
 			if ( null != Option.instance ) {
-				if ( (null != m_desciptionSizes) && (m_desciptionSizes.Length == 6) ) {
+				if ( (null != m_desciptionSizes) && (m_desciptionSizes.Length == (int)Option.Language.MAX) ) {
 					// Six sizes are expected, one per language index; any other length leaves the
 					// font size alone.
 					m_descriptions.fontSize = m_desciptionSizes[(int)Option.instance.language]; 
@@ -195,7 +195,7 @@ public class AchievementPopupItem : CustomBehaviour
 
 		if (null != m_rewardCollectFxPrefab) {
 			var spawnInstance = Instantiate(m_rewardCollectFxPrefab) as SelfDestroy;
-			spawnInstance.transform.transform.parent = m_claimButton.transform;
+			spawnInstance.transform.parent = m_claimButton.transform;
 			spawnInstance.transform.localPosition = Vector3.zero;
 			spawnInstance.transform.localScale = Vector3.one;
 

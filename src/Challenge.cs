@@ -122,7 +122,7 @@ public class Challenge
 				return 0f;
 			}
 			
-			float percent = ((float)current) / ((float)target);
+			float percent = ((float)current) / target;
 			return Mathf.Clamp01(percent);
 		}
 	}
