@@ -81,7 +81,7 @@ public class AchievementPersistantData : PersistantData< AchievementPersistantDa
 		return new Record()
 		{
 			progress = PlayerPrefs.GetInt( MakeKey(_id, PROGRESS_KEY) ),
-			tier = PlayerPrefs.GetInt( MakeKey(_id, TIER_KEY), -1 ),
+			tier = PlayerPrefs.GetInt( MakeKey(_id, TIER_KEY), (int)Achievement.Tier.NONE ),
 		};
 	}
 
