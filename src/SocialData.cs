@@ -305,21 +305,14 @@ public class SocialData
 
 	private void DeleteInfoKey(string key)
 	{
-		string pidKey = key + "." + INFO_KEY_PID;
-		PlayerPrefs.DeleteKey(pidKey);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_PID);
 
-		string fbidKey = key + "." + INFO_KEY_FBID;
-		PlayerPrefs.DeleteKey(fbidKey);
-		string nameKey = key + "." + INFO_KEY_NAME;
-		PlayerPrefs.DeleteKey(nameKey);
-		string picKey = key + "." + INFO_KEY_PICURL;
-		PlayerPrefs.DeleteKey(picKey);
-		string scoreKey = key + "." + INFO_KEY_SCORE;
-		PlayerPrefs.DeleteKey(scoreKey);
-		string rankKey = key + "." + INFO_KEY_RANK;
-		PlayerPrefs.DeleteKey(rankKey);
-		string globalKey = key + "." + INFO_KEY_GLOBAL;
-		PlayerPrefs.DeleteKey(globalKey);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_FBID);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_NAME);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_PICURL);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_SCORE);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_RANK);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_GLOBAL);
 	}
 
 	private void SaveInfo(string key, PlayerInfo info)
@@ -331,21 +324,14 @@ public class SocialData
 
 		// Each field gets a flat key of the form prefix + index + "." + field. For example, friend
 		// 3's score is stored under "friend3.score".
-		string pidKey = key + "." + INFO_KEY_PID;
-		PlayerPrefs.SetString(pidKey, info.ObjectId);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_PID, info.ObjectId);
 
-		string fbidKey = key + "." + INFO_KEY_FBID;
-		PlayerPrefs.SetString(fbidKey, info.FBID);
-		string nameKey = key + "." + INFO_KEY_NAME;
-		PlayerPrefs.SetString(nameKey, info.Name);
-		string picKey = key + "." + INFO_KEY_PICURL;
-		PlayerPrefs.SetString(picKey, info.PictureURL);
-		string scoreKey = key + "." + INFO_KEY_SCORE;
-		PlayerPrefs.SetInt(scoreKey, info.Score);
-		string rankKey = key + "." + INFO_KEY_RANK;
-		PlayerPrefs.SetInt(rankKey, info.Rank);
-		string globalKey = key + "." + INFO_KEY_GLOBAL;
-		PlayerPrefUtils.SetBool(globalKey, info.HideFromGlobal);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_FBID, info.FBID);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_NAME, info.Name);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_PICURL, info.PictureURL);
+		PlayerPrefs.SetInt(key + "." + INFO_KEY_SCORE, info.Score);
+		PlayerPrefs.SetInt(key + "." + INFO_KEY_RANK, info.Rank);
+		PlayerPrefUtils.SetBool(key + "." + INFO_KEY_GLOBAL, info.HideFromGlobal);
 	}
 	
 	/// <summary>
