@@ -124,7 +124,7 @@ public class LeaderboardView : MonoBehaviour
             // connectivity check returns 1.
             if (socialManager.HasAuthorizedFB())
             {
-                int internetStatus = SystemUtils.CheckInternetConectivityStatus("http://google.com");
+                int internetStatus = SystemUtils.CheckInternetConnectivityStatus("http://google.com");
                 Debug.Log("Trying to auto login facebook. Check internet conectivity status = " + internetStatus);
                 if (internetStatus == 1)
                 {

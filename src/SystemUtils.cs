@@ -98,7 +98,7 @@ public class SystemUtils
 	// -1 = Error Data Connection
 	// 0 = No Connection
 	// 1 = Connected
-	public static int CheckInternetConectivityStatus(string _uri = "http://google.com")
+	public static int CheckInternetConnectivityStatus(string _uri = "http://google.com")
 	{
 		// Status comes from the first 80 characters only, so the marker must appear within them to
 		// report 1.
