@@ -122,7 +122,7 @@ public class Challenge
 				return 0f;
 			}
 			
-			float percent = ((float)current) / ((float)target);
+			float percent = ((float)current) / target;
 			return Mathf.Clamp01(percent);
 		}
 	}
@@ -175,8 +175,7 @@ public class Challenge
 		string localizedStr = Localization.TryGet(description);
 		// The NGUI colour tags show the target number in colour inside the localized text.
 		string targetText = "[FFCC00]" + target + "[-]";
-		string formatedStr = string.Format(localizedStr, targetText);
-		return formatedStr;
+		return string.Format(localizedStr, targetText);
 	}
 
 	public override string ToString ()

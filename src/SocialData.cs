@@ -300,27 +300,19 @@ public class SocialData
 		
 		// A stored string that is not a number makes Convert.ToInt64 throw a FormatException. An
 		// absent key returns MinValue instead.
-		long lastRefreshTimeBinary = System.Convert.ToInt64(dtStr);
-		return System.DateTime.FromBinary(lastRefreshTimeBinary);
+		return System.DateTime.FromBinary(System.Convert.ToInt64(dtStr));
 	}
 
 	private void DeleteInfoKey(string key)
 	{
-		string pidKey = key + "." + INFO_KEY_PID;
-		PlayerPrefs.DeleteKey(pidKey);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_PID);
 
-		string fbidKey = key + "." + INFO_KEY_FBID;
-		PlayerPrefs.DeleteKey(fbidKey);
-		string nameKey = key + "." + INFO_KEY_NAME;
-		PlayerPrefs.DeleteKey(nameKey);
-		string picKey = key + "." + INFO_KEY_PICURL;
-		PlayerPrefs.DeleteKey(picKey);
-		string scoreKey = key + "." + INFO_KEY_SCORE;
-		PlayerPrefs.DeleteKey(scoreKey);
-		string rankKey = key + "." + INFO_KEY_RANK;
-		PlayerPrefs.DeleteKey(rankKey);
-		string globalKey = key + "." + INFO_KEY_GLOBAL;
-		PlayerPrefs.DeleteKey(globalKey);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_FBID);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_NAME);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_PICURL);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_SCORE);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_RANK);
+		PlayerPrefs.DeleteKey(key + "." + INFO_KEY_GLOBAL);
 	}
 
 	private void SaveInfo(string key, PlayerInfo info)
@@ -332,21 +324,14 @@ public class SocialData
 
 		// Each field gets a flat key of the form prefix + index + "." + field. For example, friend
 		// 3's score is stored under "friend3.score".
-		string pidKey = key + "." + INFO_KEY_PID;
-		PlayerPrefs.SetString(pidKey, info.ObjectId);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_PID, info.ObjectId);
 
-		string fbidKey = key + "." + INFO_KEY_FBID;
-		PlayerPrefs.SetString(fbidKey, info.FBID);
-		string nameKey = key + "." + INFO_KEY_NAME;
-		PlayerPrefs.SetString(nameKey, info.Name);
-		string picKey = key + "." + INFO_KEY_PICURL;
-		PlayerPrefs.SetString(picKey, info.PictureURL);
-		string scoreKey = key + "." + INFO_KEY_SCORE;
-		PlayerPrefs.SetInt(scoreKey, info.Score);
-		string rankKey = key + "." + INFO_KEY_RANK;
-		PlayerPrefs.SetInt(rankKey, info.Rank);
-		string globalKey = key + "." + INFO_KEY_GLOBAL;
-		PlayerPrefUtils.SetBool(globalKey, info.HideFromGlobal);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_FBID, info.FBID);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_NAME, info.Name);
+		PlayerPrefs.SetString(key + "." + INFO_KEY_PICURL, info.PictureURL);
+		PlayerPrefs.SetInt(key + "." + INFO_KEY_SCORE, info.Score);
+		PlayerPrefs.SetInt(key + "." + INFO_KEY_RANK, info.Rank);
+		PlayerPrefUtils.SetBool(key + "." + INFO_KEY_GLOBAL, info.HideFromGlobal);
 	}
 	
 	/// <summary>
@@ -398,10 +383,10 @@ public class SocialData
 
 		if (null != leaders)
 		{
-			int	fLeaderNeighbors = leaders.Count;	
-			PlayerPrefs.SetInt(LEADER_NUM, fLeaderNeighbors);
+			int	fNumLeaders = leaders.Count;	
+			PlayerPrefs.SetInt(LEADER_NUM, fNumLeaders);
 			
-			for (int i = 0; fLeaderNeighbors > i; i++)
+			for (int i = 0; fNumLeaders > i; i++)
 			{
 				SaveInfo(LEADER_KEY + i, leaders[i]);
 			}
@@ -435,7 +420,7 @@ public class SocialData
 
 		int fNum = PlayerPrefs.GetInt(FRIEND_NUM, 0);
 		int fNumNeighbors = PlayerPrefs.GetInt(NEIGHBOR_NUM, 0);
-		int fLeaderNeighbors = PlayerPrefs.GetInt(LEADER_NUM, 0);
+		int fNumLeaders = PlayerPrefs.GetInt(LEADER_NUM, 0);
 
 		friends = new List<PlayerInfo>();
 		neighbors = new List<PlayerInfo>();
@@ -459,9 +444,9 @@ public class SocialData
 			}
 		}
 
-		if (0 < fLeaderNeighbors)
+		if (0 < fNumLeaders)
 		{
-			for (int i = 0; fLeaderNeighbors > i; i++)
+			for (int i = 0; fNumLeaders > i; i++)
 			{
 				PlayerInfo info = LoadInfo(LEADER_KEY + i);
 				leaders.Add(info);
