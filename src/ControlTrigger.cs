@@ -31,7 +31,7 @@ public class ControlTrigger : TutorialTrigger
 
 		if(_character is Player)
 		{
-			// Freezes the game until the expected direction arrives; OnRecieveInput restores a
+			// Freezes the game until the expected direction arrives; OnReceiveInput restores a
 			// time scale of 1.
 			Time.timeScale = 0;
 			tm.ShowTutorialArrow(m_inputDirection);
@@ -43,7 +43,7 @@ public class ControlTrigger : TutorialTrigger
 			foreach(InputHandler handler in inputHandlers)
 			{
 				// The subscriptions are removed in LateUpdate once m_done is set.
-				handler.inputReceiverCallback += OnRecieveInput;
+				handler.inputReceiverCallback += OnReceiveInput;
 			}
 		}
 	}
@@ -51,7 +51,7 @@ public class ControlTrigger : TutorialTrigger
 	/// <summary>
 	/// Returns true for every input. Other directions are ignored and the game stays paused.
 	/// </summary>
-	protected virtual bool OnRecieveInput(InputHandler.InputDirection _input)
+	protected virtual bool OnReceiveInput(InputHandler.InputDirection _input)
 	{
 		if(_input == m_inputDirection)
 		{
@@ -76,7 +76,7 @@ public class ControlTrigger : TutorialTrigger
 			InputHandler[] inputHandlers = m_player.gameObject.GetComponents<InputHandler>();
 			foreach(InputHandler handler in inputHandlers)
 			{
-				handler.inputReceiverCallback -= OnRecieveInput;
+				handler.inputReceiverCallback -= OnReceiveInput;
 			}
 		}
 	}

@@ -20,7 +20,7 @@ public class TestTouchInput : MonoBehaviour {
         pointerInput.onPointerDownCallback += OnPointerDown;
         pointerInput.onPointerMoveCallback += OnPointerMove;
         pointerInput.onPointerUpCallback += OnPointerUp;
-        pointerInput.inputReceiverCallback += OnRecieveInput;
+        pointerInput.inputReceiverCallback += OnReceiveInput;
 	}
 
     private void OnPointerDown(int _pointer, Vector2 _position)
@@ -38,7 +38,7 @@ public class TestTouchInput : MonoBehaviour {
         Debug.Log(string.Format("[DebugJump] Pointer({0}) Up: {1}", _pointer, _position));
     }
 
-    private bool OnRecieveInput(InputHandler.InputDirection _direction)
+    private bool OnReceiveInput(InputHandler.InputDirection _direction)
     {
         Debug.Log(string.Format("[DebugJump] Recieve Input: {0}", _direction));
         return consumeInput;
