@@ -23,7 +23,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
 		// Needs every AchievementLogic component already on this object.
 		RefreshProgress();
 
-		Messenger.Register( "end_game", OnGameEnd );
+		Messenger.Register( GameController.END_GAME, OnGameEnd );
 	}
 
 	void OnDestroy()
@@ -32,7 +32,7 @@ public class AchievementManager : SingletonBehaviour<AchievementManager>
 		m_isApplicationQuitting = true;
 		SaveAllProgresses();
 
-		Messenger.Unregister( "end_game", OnGameEnd );
+		Messenger.Unregister( GameController.END_GAME, OnGameEnd );
 	}
 
 	public Achievement[] achievements

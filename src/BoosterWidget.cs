@@ -116,12 +116,12 @@ public class BoosterWidget : MonoBehaviour
 	
 	private void OnEnable()
 	{
-		Messenger<Option.Language>.Register("option_language_change", LocalizeDescription);
+		Messenger<Option.Language>.Register(Option.LANGUAGE_CHANGE_EVENT, LocalizeDescription);
 	}
 
 	private void OnDisable()
 	{
-		Messenger<Option.Language>.Unregister("option_language_change", LocalizeDescription);
+		Messenger<Option.Language>.Unregister(Option.LANGUAGE_CHANGE_EVENT, LocalizeDescription);
 	}
 
 	public void Show()

@@ -174,7 +174,7 @@ public class Challenge
 	{
 		string localizedStr = Localization.TryGet(description);
 		// The NGUI colour tags show the target number in colour inside the localized text.
-		string targetText = "[FFCC00]" + target + "[-]";
+		string targetText = Global.NGUIColorTag.ORANGE + target + Global.NGUIColorTag.END;
 		return string.Format(localizedStr, targetText);
 	}
 

@@ -10,12 +10,12 @@ public class CoinSfxPlayer : MonoBehaviour
 
     void Awake()
     {
-        Messenger.Register("mango_collected", OnPlayerCollectCoin);
+        Messenger.Register(Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin);
     }
 
     void OnDestroy()
     {
-        Messenger.Unregister("mango_collected", OnPlayerCollectCoin);
+        Messenger.Unregister(Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin);
     }
 
     void OnPlayerCollectCoin()

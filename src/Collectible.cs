@@ -13,7 +13,7 @@ public class Collectible : LevelObject
     {
         // The tag, type and trigger flag are set before base.Awake so that the base pass turns
         // every child collider into a trigger.
-        gameObject.tag = "Item";
+        gameObject.tag = Global.ITEM_TAG;
         m_objectType = ObjectType.COLLECTIBLE;
         m_isSolidObject = false;
         if (null != m_glowFxPrefab)

@@ -36,14 +36,14 @@ public class DribbleBonusManager : SingletonBehaviour<DribbleBonusManager>
 		m_comboTimer = gameObject.AddComponent<Timer>();
 		m_comboTimer.onFinishCallback += OnComboFinish;
 		
-		Messenger.Register("mango_collected", OnPlayerCollectCoin);
+		Messenger.Register(Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin);
 		Messenger.Register(GamePlayMessage.PLAYER_FLYING, OnPlayerFly);
 		Messenger.Register(GamePlayMessage.PLAYER_LANDING, OnPlayerLand);
 	}
 
 	private void OnDestroy()
 	{
-		Messenger.Unregister("mango_collected", OnPlayerCollectCoin);
+		Messenger.Unregister(Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin);
 		Messenger.Unregister(GamePlayMessage.PLAYER_FLYING, OnPlayerFly);
 		Messenger.Unregister(GamePlayMessage.PLAYER_LANDING, OnPlayerLand);
 	}

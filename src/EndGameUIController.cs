@@ -16,8 +16,8 @@ public class EndGameUIController : CustomBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		Messenger.Register("extra_time_purchased", OnExtraTimePurchased);
-		Messenger.Register("extra_time_started", OnExtraTimeStarted);
+		Messenger.Register(ExtraTimeItemBehaviour.EXTRA_TIME_PURCHASED, OnExtraTimePurchased);
+		Messenger.Register(ExtraTimeItemBehaviour.EXTRA_TIME_STARTED, OnExtraTimeStarted);
 	}
 	
     private IEnumerator Start()
@@ -33,8 +33,8 @@ public class EndGameUIController : CustomBehaviour
 	
 	private void OnDestroy()
 	{
-		Messenger.Unregister("extra_time_purchased", OnExtraTimePurchased);
-		Messenger.Unregister("extra_time_started", OnExtraTimeStarted);
+		Messenger.Unregister(ExtraTimeItemBehaviour.EXTRA_TIME_PURCHASED, OnExtraTimePurchased);
+		Messenger.Unregister(ExtraTimeItemBehaviour.EXTRA_TIME_STARTED, OnExtraTimeStarted);
 		if (null != m_gameData)
 		{
 			m_gameData.onStateChange -= OnGameStateChange;

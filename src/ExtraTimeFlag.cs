@@ -67,14 +67,14 @@ public class ExtraTimeFlag : MonoBehaviour
 	
 	private void OnEnable()
 	{
-		Messenger<BoosterWidget>.Register("booster_bought", OnBoosterBought);
-		Messenger<ItemData, float>.Register("powermeter_start", OnBoosterStart);
+		Messenger<BoosterWidget>.Register(BoosterWidget.BOOSTER_BOUGHT, OnBoosterBought);
+		Messenger<ItemData, float>.Register(PowerMeter.START, OnBoosterStart);
 	}
 	
 	private void OnDisable()
 	{
-		Messenger<BoosterWidget>.Unregister("booster_bought", OnBoosterBought);
-		Messenger<ItemData, float>.Unregister("powermeter_start", OnBoosterStart);
+		Messenger<BoosterWidget>.Unregister(BoosterWidget.BOOSTER_BOUGHT, OnBoosterBought);
+		Messenger<ItemData, float>.Unregister(PowerMeter.START, OnBoosterStart);
 	}
 	
 	private void OnBoosterStart(ItemData item, float duration)

@@ -37,7 +37,7 @@ public class ExtraTimeItemBehaviour : ItemBehaviour {
 		if(retrying && done){
 			SingletonBehaviour<GameController>.instance.FadeOutAndResume();
 			m_start = true;
-			Messenger.Register("countdown_end", OnCountDownEnd);
+			Messenger.Register(GameController.COUNTDOWN_END, OnCountDownEnd);
 			string msg = Localization.TryGet("MSG_CONTINUE_EXTRA_TIME");
 			Messenger<string, float>.Invoke("notif_display", msg, 0.5f);
 			Messenger.Invoke(EXTRA_TIME_STARTED);
@@ -125,6 +125,6 @@ public class ExtraTimeItemBehaviour : ItemBehaviour {
 			SingletonBehaviour<GamePlayAttribute>.instance.onStateChange -= OnGameStateChanged;
 		}
 		
-		Messenger.Unregister("countdown_end", OnCountDownEnd);
+		Messenger.Unregister(GameController.COUNTDOWN_END, OnCountDownEnd);
 	}
 }

@@ -88,14 +88,14 @@ public class GamePlaySpeedUp : SingletonBehaviour<GamePlaySpeedUp>
 		{
 			gameData.onStateChange += OnGameStateChange;
 		}
-		Messenger<ItemData, float>.Register("powermeter_start", OnItemStart);
-		Messenger<ItemData>.Register("powermeter_shop", OnItemStop);
+		Messenger<ItemData, float>.Register(PowerMeter.START, OnItemStart);
+		Messenger<ItemData>.Register(PowerMeter.STOP, OnItemStop);
 	}
 
 	private void OnDestroy()
 	{
-		Messenger<ItemData, float>.Unregister("powermeter_start", OnItemStart);
-		Messenger<ItemData>.Unregister("powermeter_shop", OnItemStop);
+		Messenger<ItemData, float>.Unregister(PowerMeter.START, OnItemStart);
+		Messenger<ItemData>.Unregister(PowerMeter.STOP, OnItemStop);
 	}
 
 	/// <summary>

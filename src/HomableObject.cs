@@ -22,7 +22,7 @@ public class HomableObject : CustomBehaviour
 			return ;	
 		}
 		
-		if( _other.gameObject.tag == "Player" ) 
+		if( _other.gameObject.tag == Global.PLAYER_TAG ) 
 		{
 			m_homingScript.target = _other.transform;
 			m_homingScript.enabled = true;

@@ -373,7 +373,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
     {
         m_itemEffectOn = true;
 
-        Messenger<ItemData, float>.Invoke("powermeter_start", item, duration);
+        Messenger<ItemData, float>.Invoke(PowerMeter.START, item, duration);
 
         if (null != onEffectStart)
         {
@@ -390,7 +390,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
         // appear right after an effect.
         RandomItemPosition(m_player.cachedTransform.position.z);
 
-        Messenger<ItemData>.Invoke("powermeter_shop", _item);
+        Messenger<ItemData>.Invoke(PowerMeter.STOP, _item);
 
         if (null != onEffectStop)
         {
@@ -403,7 +403,7 @@ public class ItemManager : LevelObjectManager<ItemManager>
         // Warnings arriving after the effect has already stopped are ignored.
         if (m_itemEffectOn)
         {
-            Messenger<ItemData, float>.Invoke("powermeter_warn", _item, m_itemEffectWarningTime);
+            Messenger<ItemData, float>.Invoke(PowerMeter.WARN, _item, m_itemEffectWarningTime);
 
             if (null != onEffectAlmostStop)
             {

@@ -129,12 +129,12 @@ public class KickOffBonusManager : LevelObjectManager<KickOffBonusManager>
     
     void OnEnable()
     {
-        Messenger<int>.Register("distance_marker_hit", OnDistanceMarkerHit);
+        Messenger<int>.Register(GameController.DISTANCE_MARKER_HIT, OnDistanceMarkerHit);
     }
     
     void OnDisable()
     {
-        Messenger<int>.Unregister("distance_marker_hit", OnDistanceMarkerHit);
+        Messenger<int>.Unregister(GameController.DISTANCE_MARKER_HIT, OnDistanceMarkerHit);
     }
     
     void OnDistanceMarkerHit(int marker)

@@ -16,7 +16,7 @@ public class MagnetCollisionHandler : CustomBehaviour {
 
 		// Only disabled homing items are set up, so an item already flying to the target is not
 		// retargeted each frame it stays in the trigger.
-		if (_other.collider.gameObject.tag == "Item" && null != target && null != homing && false == homing.enabled) {
+		if (_other.collider.gameObject.tag == Global.ITEM_TAG && null != target && null != homing && false == homing.enabled) {
 			homing.target = target;
 			homing.speed = ItemAttribute.instance.homingSpeed;
 			homing.steerSpeed = ItemAttribute.instance.homingSteeringSpeed;

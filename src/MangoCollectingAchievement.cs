@@ -8,12 +8,12 @@ public class MangoCollectingAchievement : AchievementLogic
 {
 	void Awake()
 	{
-		Messenger.Register( "mango_collected", OnPlayerCollectCoin );
+		Messenger.Register( Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin );
 	}
 
 	void OnDestroy()
 	{
-		Messenger.Unregister( "mango_collected", OnPlayerCollectCoin );
+		Messenger.Unregister( Coin.MANGO_COLLECTED_EVENT, OnPlayerCollectCoin );
 	}
 
 	void OnPlayerCollectCoin()

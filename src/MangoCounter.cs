@@ -10,7 +10,7 @@ public class MangoCounter : GamePlayLabel
 	[SerializeField] private MangoCounterFX m_mangoFx;
 
 	private void OnEnable() {
-		Messenger.Register("mango_collected", OnMangoCollected);
+		Messenger.Register(Coin.MANGO_COLLECTED_EVENT, OnMangoCollected);
 		
 		if(null == ItemManager.instance)
 			return;
@@ -21,7 +21,7 @@ public class MangoCounter : GamePlayLabel
 	}
 	
 	private void OnDisable() {
-		Messenger.Unregister("mango_collected", OnMangoCollected);
+		Messenger.Unregister(Coin.MANGO_COLLECTED_EVENT, OnMangoCollected);
 		
 		if(null != ItemManager.instance) {
 			ItemManager.instance.onEffectStart -= OnItemCollected;

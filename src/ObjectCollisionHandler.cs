@@ -20,7 +20,7 @@ public class ObjectCollisionHandler : CustomBehaviour
 			return ;	
 		}
 		
-    if( "Player" == _playerObject.tag && m_obstacle != null )
+    if( Global.PLAYER_TAG == _playerObject.tag && m_obstacle != null )
     {
       m_obstacle.HandleCollision(_playerObject, _info);
     }

@@ -115,7 +115,7 @@ public class Obstacle : LevelObject
     {
         // Ladders never graze, hit or get destroyed, and the result callback is not raised for
         // them.
-        if( gameObject.tag == "Ladder" ) 
+        if( gameObject.tag == Global.LADDER_TAG ) 
         {
             return ;
         }

@@ -55,7 +55,7 @@ public class PlayerCollisionHandler : CustomBehaviour {
 			}
 
 			// Distance--Z part.
-			if ("Obstacle" == hit.collider.gameObject.tag && hit.distance < m_boundHalfLength) {
+			if (Global.OBSTACLE_TAG == hit.collider.gameObject.tag && hit.distance < m_boundHalfLength) {
 				// Can fire every frame while the obstacle stays within range.
 				OnPlayerCollide(hit.collider.gameObject, hit.point, hit.normal);
 			}

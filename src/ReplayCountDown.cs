@@ -11,12 +11,12 @@ public class ReplayCountDown : CountDownUI
 	
 	void OnEnable()
 	{
-		ZenvaVio.Messenger<int>.Register("countdown_start", this.CountDown);
+		ZenvaVio.Messenger<int>.Register(GameController.COUNTDOWN_START, this.CountDown);
 	}
 
 	void OnDisable()
 	{
-		ZenvaVio.Messenger<int>.Unregister("countdown_start", this.CountDown);
+		ZenvaVio.Messenger<int>.Unregister(GameController.COUNTDOWN_START, this.CountDown);
 	}
 	
 	public override void CountDown (int _time)
@@ -38,7 +38,7 @@ public class ReplayCountDown : CountDownUI
 		base.OnCountDownFinish ();
 		// Always restores a scale of 1, not any earlier time scale.
 		Time.timeScale = 1.0f;
-		ZenvaVio.Messenger.Invoke("countdown_end");
+		ZenvaVio.Messenger.Invoke(GameController.COUNTDOWN_END);
 	}
 	
 	protected override void OnGameStateChange (GamePlayAttribute.GameState _prev, GamePlayAttribute.GameState _next)

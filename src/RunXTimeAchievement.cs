@@ -8,12 +8,12 @@ public class RunXTimeAchievement : AchievementLogic
 {
 	void Awake()
 	{
-		Messenger.Register( "start_game", OnGameStart );
+		Messenger.Register( GameController.START_GAME, OnGameStart );
 	}
 
 	void OnDestroy()
 	{
-		Messenger.Unregister( "start_game", OnGameStart );
+		Messenger.Unregister( GameController.START_GAME, OnGameStart );
 	}
 
 	void OnGameStart()
