@@ -19,7 +19,7 @@ namespace ZenvaVio
         /// </summary>
         static Singleton()
         {
-            Singleton<T>.instance = Activator.CreateInstance<T>();
+            instance = Activator.CreateInstance<T>();
         }
     }
 }

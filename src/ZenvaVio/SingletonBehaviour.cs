@@ -1,7 +1,6 @@
 namespace ZenvaVio
 {
     using System;
-    using System.Runtime.CompilerServices;
     using UnityEngine;
     
     /// <summary>
@@ -21,24 +20,24 @@ namespace ZenvaVio
             get
             {
                 // Once OnApplicationQuit has run, every lookup returns null.
-                if (SingletonBehaviour<T>.ms_applicationIsQuitting)
+                if (ms_applicationIsQuitting)
                 {
                     return null;
                 }
-                lock (SingletonBehaviour<T>.ms_lock)
+                lock (ms_lock)
                 {
                     // The search runs only while nothing is cached. If duplicates exist, an error
                     // is logged and the first one found is still used.
-                    if (SingletonBehaviour<T>.ms_instance == null)
+                    if (ms_instance == null)
                     {
-                        SingletonBehaviour<T>.ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+                        ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
                         if (UnityEngine.Object.FindObjectsOfType(typeof(T)).Length > 1)
                         {
                             Debug.LogError("[Singleton] There're more than one instance of Singleton<" + typeof(T).ToString() + ">" + " - there should never be more than 1 singleton! Reopenning the scene might fix it.");
-                            return SingletonBehaviour<T>.ms_instance;
+                            return ms_instance;
                         }
                     }
-                    return SingletonBehaviour<T>.ms_instance;
+                    return ms_instance;
                 }
             }
         }
@@ -46,38 +45,38 @@ namespace ZenvaVio
         public static T GetInstanceOrCreate(string _name, out bool _wasCreated)
         {
             _wasCreated = false;
-            if (SingletonBehaviour<T>.instance == null)
+            if (instance == null)
             {
-                SingletonBehaviour<T>.ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-                if (SingletonBehaviour<T>.ms_instance == null)
+                ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+                if (ms_instance == null)
                 {
                     // A null or empty name falls back to the type name.
                     GameObject gameObject = new GameObject(!string.IsNullOrEmpty(_name) ? _name : typeof(T).ToString());
-                    SingletonBehaviour<T>.ms_instance = gameObject.AddComponent < T > ();
+                    ms_instance = gameObject.AddComponent<T>();
                     _wasCreated = true;
                 }
             }
-            return SingletonBehaviour<T>.ms_instance;
+            return ms_instance;
         }
         
         public static T GetInstanceOrCreate(string _name = "")
         {
             bool wasCreated = false;
-            return SingletonBehaviour<T>.GetInstanceOrCreate(_name, out wasCreated);
+            return GetInstanceOrCreate(_name, out wasCreated);
         }
         
         public static T GetInstanceOrCreate(SingletonBehaviour<T> _prefab, out bool _wasCreated)
         {
             _wasCreated = false;
-            if (SingletonBehaviour<T>.instance == null)
+            if (instance == null)
             {
-                SingletonBehaviour<T>.ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+                ms_instance = (T)UnityEngine.Object.FindObjectOfType(typeof(T));
                 // With a null prefab, only a warning is logged and the result can be null.
-                if (SingletonBehaviour<T>.ms_instance == null && _prefab != null)
+                if (ms_instance == null && _prefab != null)
                 {
-                    SingletonBehaviour<T>.ms_instance = UnityEngine.Object.Instantiate(_prefab) as T;
+                    ms_instance = UnityEngine.Object.Instantiate(_prefab) as T;
                     // Gives the clone the prefab's name instead of Unity's "(Clone)" name.
-                    SingletonBehaviour<T>.ms_instance.name = _prefab.name;
+                    ms_instance.name = _prefab.name;
                     _wasCreated = true;
                 }
                 if (_prefab == null)
@@ -85,18 +84,18 @@ namespace ZenvaVio
                     Debug.LogWarning("Cannot instantiate singleton of type '" + typeof(T).ToString() + "'. Prefab is null.");
                 }
             }
-            return SingletonBehaviour<T>.ms_instance;
+            return ms_instance;
         }
         
         public static T GetInstanceOrCreate(SingletonBehaviour<T> _prefab)
         {
             bool wasCreated = false;
-            return SingletonBehaviour<T>.GetInstanceOrCreate(_prefab, out wasCreated);
+            return GetInstanceOrCreate(_prefab, out wasCreated);
         }
         
         public virtual void OnApplicationQuit()
         {
-            SingletonBehaviour<T>.ms_applicationIsQuitting = true;
+            ms_applicationIsQuitting = true;
         }
     }
 }
